@@ -1,4 +1,4 @@
-using TORVATIA.Fx;
+using RC.Fx;
 using System.Collections;
 
 using DG.Tweening;

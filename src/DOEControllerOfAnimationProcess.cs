@@ -25,6 +25,26 @@ public class DOEControllerOfAnimationProcess<T> where T : MonoBehaviour, IDOEExe
     public bool IsPlaying { get { return isPlaying; } }
     public bool IsLooping { get { return isLooping; } }
 
+    public bool TryRun()
+    {
+        if (!executable.gameObject.activeInHierarchy)
+            return false;
+
+        ForceStop();
+        // A run cut short here was already reported as started, and its single stop is reported
+        // when this run finishes, so the manager is told of a start only when none is playing.
+        if (!isPlaying)
+        {
+            manager = executable.Source;
+            if (manager != null)
+                manager.DOEStarted(executable);
+        }
+        isPlaying = true;
+
+        coroutine = executable.StartCoroutine(onComplateCoroutine(Duration()));
+        return true;
+    }
+
     public bool TryRunLoop(float duration, int countOfLoop, Action rewind)
     {
         // Refused while already looping or with a count of zero; a negative count is accepted.

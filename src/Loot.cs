@@ -2,7 +2,6 @@ using DG.Tweening;
 using EazyTools.SoundManager;
 using I2.Loc;
 using RC.DataItem;
-using RC.PlayerData;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

@@ -1,7 +1,7 @@
 using System;
 
 using UnityEngine;
-using TORVATIA;
+using RC;
 
 using MRGS;
 
@@ -46,7 +46,7 @@ public class MRGSManager : BaseSDKManager {
 	}
 
 	public void InitMRGS() {
-		if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+		if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 			Debug.Log ("MRGSManager.InitMRGS");
 		}
 
@@ -61,7 +61,7 @@ public class MRGSManager : BaseSDKManager {
 		if (!serviceUserId.Equals(String.Empty)) {
 			this.registerUser (serviceUserId);
 		} else {
-			TORVATIA.SDK.GameCenterSDK.ConnectWasSuccess += this.connectWasSuccess;
+			RC.SDK.GameCenterSDK.ConnectWasSuccess += this.connectWasSuccess;
 		}
 
 		// Keeps the MRGS lifecycle hooks alive across scene loads.

@@ -36,7 +36,7 @@ public class IOSSKTransactionPayment {
 	public string applicationUsername;
 }
 
-public class MRGSSDK : TORVATIA.SDK.BaseSDK {
+public class MRGSSDK : RC.SDK.BaseSDK {
 	[SerializeField]
 	private MRGSManager manager;
 

@@ -224,7 +224,7 @@ public class NativeStoreAndroidGPlay : BaseSDKManager, IStoreListener
 			GetCurrencyCodeByProductID(productIdentifier),
 			(GetFloatPriceByProductID(productIdentifier)).ToString());
 
-		AppsFlyerSDK.SendEvent(AppsFlyerSDK.EventName.af_purchase, GetCurrencyCodeByProductID(productIdentifier), (GetFloatPriceByProductID(productIdentifier)).ToString()
+		AppsFlyerSDK.SendEvent(AppsFlyerSDK.EventName.completed_IAP, GetCurrencyCodeByProductID(productIdentifier), (GetFloatPriceByProductID(productIdentifier)).ToString()
 		);
 
 		FacebookSDK.SendPurchaseEvent(GetFloatPriceByProductID(productIdentifier), GetCurrencyCodeByProductID(productIdentifier));

@@ -1,5 +1,5 @@
-using TORVATIA;
-using TORVATIA.UI;
+using RC;
+using RC.UI;
 using System.Collections;
 using UnityEngine;
 
@@ -30,7 +30,7 @@ public class PointerFinishAnimationController : MonoBehaviour
 
     private IEnumerator openSplashFinish()
     {
-        TORVATIA.AudioManager.StopControlFxAudio();
+        RC.AudioManager.StopControlFxAudio();
 
         yield return new WaitForSeconds(0.5f);
         // Experience is added before checking the level-up splash so a level gained now can be

@@ -61,7 +61,7 @@ public class XmasBox : MonoBehaviour
             switch (statCache)
             {
                 case BoxStats.Empty:
-                    if (targetPageId != Pages.Id.none) buyBtn.OnClick -= pressButton;
+                    if (targetPageId != Pages.Id.None) buyBtn.OnClick -= pressButton;
                     break;
                 case BoxStats.TryGiveGift:
                     buyBtn.OnClick -= pressButton;
@@ -77,7 +77,7 @@ public class XmasBox : MonoBehaviour
             {
                 case BoxStats.Empty:
                     pulseTween = null;
-                    if (targetPageId == Pages.Id.none)
+                    if (targetPageId == Pages.Id.None)
                     {
                         hideBuyBtnContainer();
                     }
@@ -213,7 +213,7 @@ public class XmasBox : MonoBehaviour
 
         // Slot 1 (cost) is shown when there is no target page or an offer is pending; slot 0 shows
         // FREE while the free cabin is unclaimed, or Open once the collection is complete.
-        if (targetPageId == Pages.Id.none) switcher.Switch(1);
+        if (targetPageId == Pages.Id.None) switcher.Switch(1);
         else if (HasFreeGift)
         {
             buyBtnGet.setText(TextPresets.Get(TextPresets.FREE));
@@ -285,13 +285,13 @@ public class XmasBox : MonoBehaviour
         // Draws and stores the gift before navigating, so the target page's box can show it.
         gift = collection.GenGift();
 
-        if (targetPageId != Pages.Id.none) global::RC2.PageController.MoveToPageByIdFunc(targetPageId);
+        if (targetPageId != Pages.Id.None) global::RC2.PageController.MoveToPageByIdFunc(targetPageId);
         else showSplash();
     }
 
     void showOffer()
     {
-        if (targetPageId != Pages.Id.none) global::RC2.PageController.MoveToPageByIdFunc(targetPageId);
+        if (targetPageId != Pages.Id.None) global::RC2.PageController.MoveToPageByIdFunc(targetPageId);
         else SplashController.Instance.getTokensOffer.OpenSplash();
     }
 }

@@ -4,6 +4,7 @@ using System;
 using RC;
 using RC.UI;
 using RC2;
+using RoverPart = RC.RoverPart;
 
 public class XmasCollection : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using RC;
-using RC.Mount;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
-using Stores;
-using Everyplay;
 using RC.RoverPart;
 using RC.UI;
 

@@ -9,7 +9,6 @@ using RC.Level;
 using RC.RoverPart;
 using RC.SDK;
 using RC.UI;
-using RC.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +60,7 @@ namespace RC
         public static readonly int COINS_FOR_HLOOT = XMAS2016_TOKENS_CHALLENGE_REWARD_MEDIUM;
         public static readonly int LOTTERY_TICKET_COUNT = 1;
         public static int IapCarbonpackOptions = 1;    
+        public static class CarbonpackUpgradeOptions { public const int Upgrade0 = 0, Upgrade1 = 1, Upgrade2 = 2; }
 
         /// <summary>
         /// The tier order follows the array index, so index 0 is tier 1.

@@ -5,7 +5,6 @@ namespace RC {
     using RC.Level;
     using RC.UI;
     using UnityEngine;
-    using Stores;
     using System;
     using UnityEngine.SceneManagement;
     using SDK;
@@ -17,6 +16,7 @@ namespace RC {
     /// </summary>
     public class GameMode {
         private static GameModeManager _instance;
+        public static class VIEW { public const int construction = GameModeManager.OBJECT_FOR_TURN_OFF; }
 
         public interface IDataOfGameMode {
             int AttemptsBigIcon { get; }

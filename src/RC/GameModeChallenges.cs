@@ -4,7 +4,6 @@ namespace RC {
     using UI;
     using Level;
     using System;
-    using Stores;
     using System.Collections.Generic;
     using CarElement;
     using UnityEngine;
@@ -56,7 +55,7 @@ namespace RC {
         }
 
         public virtual string ChallengeName {
-            get { return RC.TextPresets.Challenges; }
+            get { return TextPresets.Challenges; }
         }
 
         public override bool CanChangeCockpit { get { return false; } }
@@ -164,7 +163,7 @@ namespace RC {
                 1);
             GameModeManager.ChallengeMissionStruct missionStruct = GameMode.Instance.ChallengeMission;
 
-            string task = RC.TextPresets.Get(RC.TextPresets.COMPLETE_A_COURSE);
+            string task = TextPresets.Get(TextPresets.COMPLETE_A_COURSE);
             missionStruct.TaskMesh.setText(task);
 
             // A completed challenge pays nothing when replayed.
@@ -188,7 +187,7 @@ namespace RC {
             if (this.reward == 0) {
                 missionStruct.RewardMesh.gameObject.SetActive(false);
             } else {
-                string reward = RC.TextPresets.GetFormat($"^CFFE702FF{{0}} {this.reward}^CFFFFFFFF{TextPresets.COINS}", new string[] { TextPresets.REWARD });
+                string reward = TextPresets.GetFormat($"^CFFE702FF{{0}} {this.reward}^CFFFFFFFF{TextPresets.COINS}", new string[] { TextPresets.REWARD });
                 missionStruct.RewardMesh.setText(reward);
             }
             missionStruct.DayMesh.setText(string.Empty);
@@ -255,7 +254,7 @@ namespace RC {
             LevelEndedConfiguration outputData = new LevelEndedConfiguration();
             outputData.headerSprite = SplashLevelEnded.HeaderType.challengeComplete;
             if (this.reward > 0) {
-                outputData.hintText = RC.TextPresets.GetFormat($"^CFFE702FF{{0}} {this.reward}^CFFFFFFFF{TextPresets.COINS}", new string[] { TextPresets.BONUS });
+                outputData.hintText = TextPresets.GetFormat($"^CFFE702FF{{0}} {this.reward}^CFFFFFFFF{TextPresets.COINS}", new string[] { TextPresets.BONUS });
             }
 
             Analytics.Instance.LogEventBalanceChange(CurrencyManager.REASON_OF_CHANGE.level_complete_coins,
@@ -276,7 +275,7 @@ namespace RC {
         public override LevelEndedConfiguration SplashLevelEnded_Failure() {
             LevelEndedConfiguration outputData = new LevelEndedConfiguration();
             outputData.headerSprite = SplashLevelEnded.GameStateToHeaderType(CoreData.gameState);
-            outputData.hintText = RC.TextPresets.GetFormat("^CFFE702FF{0}", new string[] { TextPresets.HintForEndLevel_DailyChallenge[UnityEngine.Random.Range(0,TextPresets.HintForEndLevel_DailyChallenge.Count)] });
+            outputData.hintText = TextPresets.GetFormat("^CFFE702FF{0}", new string[] { TextPresets.HintForEndLevel_DailyChallenge[UnityEngine.Random.Range(0,TextPresets.HintForEndLevel_DailyChallenge.Count)] });
             outputData.coins = CoreData.CurrentLevel.Coin;
             outputData.xp = this.GetExperienceValueByLevel();
             outputData.distance = (int)CoreData.CurrentLevel.mileage;

@@ -1,10 +1,10 @@
-using static GlobalTimeCounter;
+using static RC.GlobalTimeCounter;
 using static RC.ChallengeData;
 using RC.Currency;
 using RC.SDK;
 using RC.SDK.AdNetwork;
 using UnityEngine;
-using static CoreData;
+using static RC.CoreData;
 using RC.UI;
 
 namespace RC

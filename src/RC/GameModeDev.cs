@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using static CoreData;
+using static RC.CoreData;
 using RC.DataItem;
 using RC.RoverPart;
 using RC.UI;

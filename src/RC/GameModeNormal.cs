@@ -1,4 +1,4 @@
-using RC.App;
+using RC.UI;
 using RC.CarElement;
 using RC.DataItem;
 using RC.Level;

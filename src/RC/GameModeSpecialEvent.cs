@@ -40,7 +40,7 @@ namespace RC
             set
             {
                 levelsStatusCache = value;
-                CoreDataSaver.SaveChallengLevels(key: "Xmas2016_LevelsStatus", data: levelsStatusCache);
+                CoreDataSaver.SaveChallengLevels(key: "Xmas2016_LevelsStatus", isLevelComplete: levelsStatusCache);
             }
         }
 

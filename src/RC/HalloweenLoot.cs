@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EazyTools.SoundManager;
 using RC.DataItem;
-using RC.PlayerData;
 using RC.UI;
 using UnityEngine;
 

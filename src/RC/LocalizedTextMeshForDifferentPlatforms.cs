@@ -1,7 +1,6 @@
 using UnityEngine;
 using RC.UI;
 using RC;
-using RC.RaceWindow.Buildings;
 
 namespace RC
 {

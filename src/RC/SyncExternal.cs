@@ -9,9 +9,7 @@ using UnityEngine.Networking;
 
 using RC;
 using RC.SDK;
-using RC.SDK.Scene;
 using RC.UI;
-using RC.UI.Community;
 
 using SimpleJSON;
 

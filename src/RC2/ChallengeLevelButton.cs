@@ -109,7 +109,7 @@ namespace RC2
             levelText.setText(levelId);
             // Every status other than LOCK shows as unlocked; COMPLETED adds the complete icon
             // below.
-            if (status == RC.ChallengeData.ChallengeStatus.LOCK)
+            if (status == RC.ChallengeData.ChallengeStatus.LOCKED)
             {
                 StatusOfLevelButton = LevelButtonStatus.LOCKED;
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using RC;
 using RC.UI;
-using RC.Utils;
 
 namespace RC2
 {

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using DarkTonic.MasterAudio;
 using RC;
 using RC.UI;
-using RC.Utils;
 
 namespace RC2
 {

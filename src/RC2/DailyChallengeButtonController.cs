@@ -1,4 +1,4 @@
-using RC.GameModeDailyChallenges;
+using static RC.GameModeDailyChallenges;
 using RC.UI;
 using UnityEngine;
 

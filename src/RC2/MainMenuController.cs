@@ -126,7 +126,7 @@ namespace RC2
             GameModeNormal.CheckLevelsForAchievements();
 
             // Отсылаем достижения на Game Centrer
-            if (CoreDataShop.AllTrophies[561].State == DataItem.TrophyData.TrophyState.EMPTY)
+            if (CoreDataShop.AllTrophies[561].State == RC.DataItem.TrophyData.TrophyState.EMPTY)
             {
                 GameCenterSDK.SetAchievements(100, CoreDataSocial.Achievements.ViewFromAbove);
             }

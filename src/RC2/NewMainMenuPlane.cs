@@ -439,7 +439,7 @@ namespace RC2
         {
             if (isPanelAvalible)
             {
-                onDown();
+                onDown.Invoke();
             }
         }
 
@@ -447,7 +447,7 @@ namespace RC2
         {
             if (isPanelAvalible)
             {
-                onUp();
+                onUp.Invoke();
             }
 
         }

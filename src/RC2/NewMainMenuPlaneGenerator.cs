@@ -442,7 +442,7 @@ namespace RC2
             // The loop starts at tier 1, so tier 0 never raises the badge.
             for (int i = 1; i < RC.GameModeChallenges.LevelToUnlockTierCount; i++) {
                 if (ExperienceManager.Level >= RC.GameModeChallenges.GetLevelToUnlockTier(i) && needShoowDailyChallengesNotifications
-                && RC.GameModeChallenges.Self.ChallengeData.GetTierStatus(i) == RC.ChallengeData.TierStatus.Unlocked) {
+                && RC.GameModeChallenges.Self.ChallengeData.GetTierStatus(i) == RC.ChallengeData.ChallengeStatus.UNLOCKED) {
                     haveSomethingToShow = true;
                 }
             }

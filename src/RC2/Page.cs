@@ -1,5 +1,4 @@
 using RC;
-using RC.RaceWindow.Audio;
 using DG.Tweening;
 using RC.UI;
 using DG.Tweening;

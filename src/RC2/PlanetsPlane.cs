@@ -6,7 +6,6 @@ using RC.UI;
 
 using RC2;
 using RC.Level;
-using RC2.Level.ExperienceLevel;
 
 namespace RC2
 {
@@ -78,15 +77,15 @@ namespace RC2
 
                 if (isClickEnableCache)
                 {
-                    item.OnDown += onDown;
-                    item.OnUp += onUp;
+                    item.OnDown += onDown.Invoke;
+                    item.OnUp += onUp.Invoke;
 
                     item.OnClick += clickPanel;
                 }
                 else
                 {
-                    item.OnDown -= onDown;
-                    item.OnUp -= onUp;
+                    item.OnDown -= onDown.Invoke;
+                    item.OnUp -= onUp.Invoke;
 
                     item.OnClick -= clickPanel;
                 }

@@ -1,4 +1,3 @@
-using RC2Utill;
 using System;
 using System.Collections.Generic;
 using tk2dRuntime.TileMap;

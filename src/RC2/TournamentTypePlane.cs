@@ -2,6 +2,7 @@ using UnityEngine;
 
 using RC;
 using RC.UI;
+using SDK = RC.SDK;
 
 namespace RC2
 {

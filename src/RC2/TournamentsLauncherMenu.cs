@@ -4,6 +4,7 @@ using UnityEngine;
 using RC;
 using RC.DataItem;
 using RC.UI;
+using SDK = RC.SDK;
 
 namespace RC2
 {

@@ -2,7 +2,7 @@ using DG.Tweening;
 using RC;
 using RC.UI;
 using System;
-using Tk2dExtentions;
+using DataItem = RC.DataItem;
 using UnityEngine;
 using UnityEngine.Events;
 

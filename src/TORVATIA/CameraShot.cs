@@ -7,7 +7,7 @@ using UnityEngine;
 
 
 
-namespace TORVATIA
+namespace RC
 {
     public class CameraShot : MonoBehaviour
     {

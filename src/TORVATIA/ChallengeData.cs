@@ -1,12 +1,12 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using GameMode;
+using static RC.GameMode;
 using CodeStage.AntiCheat.ObscuredTypes;
-using TORVATIA.Currency;
-using TORVATIA.SDK;
+using RC.Currency;
+using RC.SDK;
 
-namespace TORVATIA
+namespace RC
 {
 	public class ChallengeData : IDataOfGameMode
 	{
@@ -153,12 +153,12 @@ namespace TORVATIA
 				// Repeating the same value skips the save and the LivesWasChanged callback.
 				if ( attempts == value )
 				{
-					if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+					if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 						Debug.Log( "(12fadd-1) Attempts:" + value + ", not changed" );
 					return;
 				}
 
-				if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+				if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 					Debug.Log( "(12fadd-2) Attempts:" + value );
 
 				attempts = value;
@@ -187,11 +187,11 @@ namespace TORVATIA
 		{
 		};
 
-		public TORVATIA.Currency.CurrencyItem AttemptsPrice
+		public RC.Currency.CurrencyItem AttemptsPrice
 		{
 			get
 			{
-				return new TORVATIA.Currency.CurrencyItem( DailyLivePrice, TORVATIA.Currency.CurrencyType.CRYSTALS );
+				return new RC.Currency.CurrencyItem( DailyLivePrice, RC.Currency.CurrencyType.CRYSTALS );
 			}
 		}
 
@@ -299,7 +299,7 @@ namespace TORVATIA
 					var daily = preloadDailyChallange[ 0 ];
 					if ( daily != -1 )
 					{
-						if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+						if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 							Debug.Log( "(12fadd-3) ChallengeData.GetNextRandomDailyChallenge from : preloadDailyChallange" + daily );
 						return daily;
 					}
@@ -318,7 +318,7 @@ namespace TORVATIA
 					PlayerPrefs.SetInt( "DailyChallengeRandomIndex", dailyId );
 				}
 
-				if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+				if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 					Debug.Log( "(12fadd-4) ChallengeData.GetNextRandomDailyChallenge from : randomDailyId" + dailyId );
 				return dailyId;
 			}
@@ -577,7 +577,7 @@ namespace TORVATIA
 
 		public void UpdateNotifiaction()
 		{
-			if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+			if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 				Debug.Log( "(12fadd-12) updateNotifiaction" );
 			NotificationManager.CancelNotificationBuId( nameOfChallenge + "Attempts" );
 
@@ -598,7 +598,7 @@ namespace TORVATIA
 			}
 			if ( anyAlarmsWasActive )
 			{
-				if ( TORVATIA.UI.SplashDevMenu.isLogDebugInfo )
+				if ( RC.UI.SplashDevMenu.isLogDebugInfo )
 					Debug.Log( "(12fadd-13) anyAlarmsWasActive " + nameOfChallenge + "Attempts time: " + minTime );
 				NotificationManager.SetOnesNotification( nameOfChallenge + "Attempts", TextPresets.Get( TextPresets.All_daily_challenge_attempts_restored_Good_luck ), minTime );
 			}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace TORVATIA
+namespace RC
 {
     public partial class GlobalTimeCounter : MonoBehaviour
     {
@@ -240,7 +240,7 @@ namespace TORVATIA
                     if (key.Equals("NewDayAlarm"))
                         createDailyAlarm();
 
-                    if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                    if (RC.UI.SplashDevMenu.isLogDebugInfo)
                         Debug.Log("===> TORVATIA ACTIVE_ALARM: " + key);
                 }
             }
@@ -275,7 +275,7 @@ namespace TORVATIA
         {
             if (canLoad)
             {
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("TORVATIA *Show* ApplicationAction");
 
                 canLoad = false;
@@ -305,7 +305,7 @@ namespace TORVATIA
         {
             if (canSave)
             {
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("TORVATIA *Hide* ApplicationAction");
 
                 canSave = false;
@@ -324,7 +324,7 @@ namespace TORVATIA
                 DateTime hideApplicationTime = DateTime.UtcNow;
                 // Elapsed time since the last show, clamped to zero if the clock moved backwards.
                 TimeSpan applicationUptime = hideApplicationTime.Ticks - showApplicationTime.Ticks <= 0 ? new TimeSpan(0) : new TimeSpan(hideApplicationTime.Ticks - showApplicationTime.Ticks);
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("TORVATIA ApplicationUptime currentsession: " + applicationUptime.TotalSeconds);
 
                 if (PlayerPrefs.HasKey("Globaltime.ApplicationUptime"))
@@ -335,7 +335,7 @@ namespace TORVATIA
                     applicationUptime = applicationUptime.Add(new TimeSpan(ftime));
                 }
 
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("TORVATIA ApplicationUptime total: " + applicationUptime.TotalSeconds);
 
                 PlayerPrefs.SetString("Globaltime.ApplicationUptime", applicationUptime.Ticks.ToString());
@@ -351,7 +351,7 @@ namespace TORVATIA
         /// </summary>
         private void saveAlarms()
         {
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("SaveAlarms enter");
 
             List<String> just4save = new List<string>();
@@ -360,7 +360,7 @@ namespace TORVATIA
             try
             {
                 PlayerPrefsX.SetStringArray("AllAlarms", just4save.ToArray());
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("Alarms updated");
             }
             catch (Exception ex)
@@ -378,7 +378,7 @@ namespace TORVATIA
             // Throws if the saved time cannot be parsed. The exception is not caught here, so
             // loadAlarms and loadTimers abort.
             DateTime prefsTime = DateTime.Parse(CoreDataLoader.GetSaveTime());
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("PrefsTime: " + prefsTime);
             if (prefsTime > DateTime.UtcNow)
                 Debug.LogWarning("You time traveler");
@@ -407,7 +407,7 @@ namespace TORVATIA
         /// </summary>
         private void loadAlarms()
         {
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("LoadAlarms active");
 
             // Loading replaces all in-memory alarms, so any alarm added before the first show is
@@ -423,7 +423,7 @@ namespace TORVATIA
                 reloadWithValidationTime = true;
             }
 
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("DeltaTime: " + deltatime);
             List<String> keys = allRealStopwatches.Keys.ToList<String>();
             // Real stopwatches are credited with local time away. This happens here only, so
@@ -621,7 +621,7 @@ namespace TORVATIA
         /// <param name="alarmID">ID будильника.</param>
         public static void AddNewAlarm(String alarmID, float time, bool withValidation = false)
         {
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("TORVATIA GlobalTimeCounter: AddNewAlarm alarmID " + alarmID + " time " + time);
 
             // Raised before the dictionaries change and also for re-adds, so listeners cannot tell
@@ -644,7 +644,7 @@ namespace TORVATIA
         /// <param name="alarmID">ID будильника.</param>
         public static bool AlarmIsActive(String alarmID)
         {
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("TORVATIA GlobalTimeCounter: AlarmIsActive " + alarmID + " " + allAlarms.ContainsKey(alarmID));
             return allAlarms.ContainsKey(alarmID);
         }
@@ -786,7 +786,7 @@ namespace TORVATIA
 
             try {
                 PlayerPrefsX.SetStringArray("AllTimers", just4save.ToArray());
-                if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+                if (RC.UI.SplashDevMenu.isLogDebugInfo)
                     Debug.Log("Timers updated");
             }
             catch (Exception ex) {
@@ -795,7 +795,7 @@ namespace TORVATIA
         }
         
         private void loadTimers() {
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("(79122f-0) LoadTimers active");
 
 
@@ -810,7 +810,7 @@ namespace TORVATIA
                 reloadWithValidationTime = true;
             }
 
-            if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo)
+            if (RC.UI.SplashDevMenu.isLogDebugInfo)
                 Debug.Log("(79122f-1) DeltaTime: " + deltatime);
 
             try {

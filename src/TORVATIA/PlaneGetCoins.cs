@@ -1,9 +1,9 @@
 using System;
-using TORVATIA.DataItem.Purchase;
+using RC.DataItem.Purchase;
 using System.Collections.Generic;
-using TORVATIA;
+using RC;
 
-namespace TORVATIA
+namespace RC
 {
 	public class PlaneGetCoins : UI.BasePlane
 	{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace TORVATIA {
+namespace RC {
     public partial class GlobalTimeCounter {
         /// <summary>
         /// The numeric values are stored in saved strings, so the existing numbers must not change.

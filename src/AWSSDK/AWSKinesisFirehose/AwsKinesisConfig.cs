@@ -9,6 +9,8 @@ namespace AWSSDK.AWSKinesisFirehose
     /// </summary>
     public class AwsKinesisConfig
     {
+        public AwsKinesisConfig() { }
+
         /// <summary>
         /// A copy constructor. WriteKinesisLogs is not copied, so the copy keeps its default of
         /// false.

@@ -1,6 +1,5 @@
 using EazyTools.SoundManager;
 using RC.DataItem;
-using RC.PlayerData;
 using UnityEngine;
 
 namespace RC.CarElement

@@ -1,5 +1,4 @@
 using RC.DataItem;
-using RC.PlayerData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

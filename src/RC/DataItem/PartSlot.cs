@@ -146,7 +146,7 @@ namespace RC.DataItem
                 Part part = GameController.Instance.partManager.GetPartPref(this.CurrentPartType);
                 // Each cell offset is taken at the new rotation; an offset outside the grid throws
                 // IndexOutOfRangeException.
-                for (int i = 0; i < part.PartMatrix.Length; i++)
+                for (int i = 0; i < part.PartMatrix.Count; i++)
                 {
                     var cell = part.PartMatrix[i].GetCellByRotation(this.GetRotatePosition, part.PartMatrix[i]);
                     var slot = constructionZoneGM[this.PosI + cell.Yoffset, this.PosJ + cell.Xoffset];
@@ -159,7 +159,7 @@ namespace RC.DataItem
                             cs.ClearType();
                         }
                     }
-                    slot.SetLockedType(CoreDataShop.PartType.Locked, slot.rotatePosition, imageHidden: false);
+                    slot.SetLockedType(CoreDataShop.PartType.Locked, slot.rotatePosition, hideImage: false);
                     this.allChildSlots.Add(constructionZoneGM[this.PosI + cell.Yoffset, this.PosJ + cell.Xoffset]);
                     slot.WasUpdated(slot);
                 }

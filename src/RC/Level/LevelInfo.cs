@@ -1,5 +1,6 @@
 using UnityEngine;
 using RC.Currency;
+using static RC.Level.Level;
 
 namespace RC.Level
 {

@@ -2,6 +2,7 @@ using System;
 using DG.Tweening;
 using RC.UI;
 using UnityEngine;
+using static RC.Level.Level;
 
 namespace RC.Level
 {

@@ -9,7 +9,6 @@ namespace RC.MiniGame
     using RC.SDK.AdNetwork;
     using RC.UI;
     using RC2;
-    using RC2.MiniGame;
     using tk2dRuntime.TileMap;
     using UnityEngine;
 

@@ -1,4 +1,3 @@
-using DalvoNia;
 using UnityEngine;
 using System;
 

@@ -32,7 +32,7 @@ namespace RC.SDK {
 		/// <returns>The in app.</returns>
 		/// <param name="receiptBase64">Receipt base64.</param>
 		/// <param name="transactionId">Transaction identifier.</param>
-		public static void ValidateInApp( string receiptBase64, string oldReceipt, string transactionId, bool tansactionComplete, string productIdentifier, RC.NativeStore.RCTransactionState rcTransactionState ) {
+		public static void ValidateInApp( string receiptBase64, string oldReceipt, string transactionId, bool tansactionComplete, string productIdentifier, NativeStore.RCTransactionState rcTransactionState ) {
 		}
 
 		/// <summary>

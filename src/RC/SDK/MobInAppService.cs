@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using RC.Currency;
 using RC.UI;
-using RC.UI.Wnd;
 using UnityEngine;
 using MiniJSON;
-using Stores;
 using UnityEngine.UI;
 
 namespace RC.SDK {

@@ -2,10 +2,7 @@ using UnityEngine;
 
 using System.Collections.Generic;
 using RC.DataItem;
-using RC.UI.Social;
 using System.Linq;
-using RC.SDK.SDKEnums;
-using RC.Utilities;
 using DG.Tweening;
 
 namespace RC.UI
@@ -397,7 +394,7 @@ namespace RC.UI
             if (btnPartSlot == null)
                 return;
 
-            if (slot.CurrentPartType == CoreDataShop.PartType.default_partType || slot.CurrentPartType == CoreDataShop.PartType.Locked) {
+            if (slot.CurrentPartType == CoreDataShop.PartType.None || slot.CurrentPartType == CoreDataShop.PartType.Locked) {
                 // Clearing a slot that held a cabin hides the pilot icon along with it.
                 if (btnPartSlot.CurrentPartType == CoreDataShop.PartType.cabin && heroIcon != null )
                     heroIcon.gameObject.SetActive (false);

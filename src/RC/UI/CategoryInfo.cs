@@ -1,5 +1,4 @@
 using System;
-using RC.Mount;
 
 namespace RC.UI
 {

@@ -3,7 +3,6 @@ namespace RC.UI
 	using DG.Tweening;
 	using Level;
 	using RC.Currency;
-	using RC.Model;
 	using RC.SDK;
 	using RC.SDK.AdNetwork;
 	using System;

@@ -6,11 +6,7 @@ using System;
 using DG.Tweening;
 using System.Linq;
 using RC.DataItem;
-using RC.Gacha;
-using RC.DataItem.Parts;
-using RC.DataItem.Equips;
 using RC.Currency;
-using RC.Quests;
 using RC.SDK;
 
 namespace RC.UI

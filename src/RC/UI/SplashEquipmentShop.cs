@@ -376,7 +376,7 @@ namespace RC.UI
             {
                 if (CoreDataShop.IsLockedEquip(equipComplect.Key) && (!CoreDataShop.ListPurchasedEquipmentId.Contains(equipComplect.Key))) continue;
 
-                if ((!CoreData.ActiveSpecialEvents.Contains("Xmas2015")) && (equipComplect.Value.EquipmentOfEvent != RC.DataItem.EquipmentData.EquipEventType.None) && !CoreDataShop.ListPurchasedEquipmentId.Contains(equipComplect.Key)) continue;
+                if ((!CoreData.ActiveSpecialEvents.Contains("Xmas2015")) && (equipComplect.Value.EquipmentOfEvent != CoreDataShop.GameSpecialEvents.None) && !CoreDataShop.ListPurchasedEquipmentId.Contains(equipComplect.Key)) continue;
 
                 bool isExist = false;
                 foreach (PlaneGetEquipment plane in allPlane)

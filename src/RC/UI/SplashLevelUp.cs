@@ -6,8 +6,6 @@ namespace RC.UI
 
 	using Currency;
 	using Level;
-	using Model;
-	using Option;
 	using RC.SDK;
 
 	/// <summary>

@@ -14,6 +14,7 @@ namespace RC.UI {
         [SerializeField]
         protected TutorialMenuSplash shopTutorial;
 
+        protected bool firstBuyActionIsValid;
 
         protected override void OnDisable() {
             base.OnDisable();

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 
-namespace TORVATIA.ActionObjects
+namespace RC.ActionObjects
 {
     [SelectionBase]
     public class LoopElevator : MonoBehaviour

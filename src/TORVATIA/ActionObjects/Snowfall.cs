@@ -2,7 +2,7 @@ using RC2;
 using System;
 using UnityEngine;
 
-namespace TORVATIA.ActionObjects
+namespace RC.ActionObjects
 {
     public class Snowfall : MonoBehaviour
     {

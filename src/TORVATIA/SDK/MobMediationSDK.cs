@@ -1,13 +1,13 @@
 using UnityEngine;
 
-namespace TORVATIA.SDK {
+namespace RC.SDK {
 	/// <summary>
 	/// These static members return fixed values and do not call MobMediationManager. The callbacks
 	/// below are raised by MobMediationManager.
 	/// </summary>
 	public class MobMediationSDK : BaseSDK {
 		[SerializeField]
-		private TORVATIA.SDK.AdNetwork.MobMediationManager mobMediationManager;
+		private RC.SDK.AdNetwork.MobMediationManager mobMediationManager;
 
 		#region Callbacks
 
@@ -44,18 +44,18 @@ namespace TORVATIA.SDK {
 			return string.Empty;
 		}
 
-		public static bool IsRewardedVideoAvalible(TORVATIA.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
+		public static bool IsRewardedVideoAvalible(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
 			return true;
 		}
 
-		public static void ShowRewardedVideo(TORVATIA.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id) {
+		public static void ShowRewardedVideo(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id) {
 		}
 
-		public static bool IsInterstitialAvalible(TORVATIA.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
+		public static bool IsInterstitialAvalible(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
 			return false;
 		}
 
-		public static void ShowInterstitial(TORVATIA.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id, bool force = false) {
+		public static void ShowInterstitial(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id, bool force = false) {
 		}
 
 		public static bool IsInterstitialActive {

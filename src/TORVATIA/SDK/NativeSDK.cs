@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace TORVATIA.SDK {
+namespace RC.SDK {
 	public class NativeSDK : BaseSDK {
 		[SerializeField]
 		private NativeStore nativeStore;
@@ -31,13 +31,13 @@ namespace TORVATIA.SDK {
 					NativeStoreAndroidGPlay.InitStore (nativeStoreAndroidGPlay);
 				}
 
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("NativeSDK.Init : initStore init complete. start");
 				}
 
 				NativeStore.InitStore(nativeStore);
 
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("NativeSDK.Init : initStore init complete. end");
 				}
 

@@ -1,4 +1,4 @@
-using CoreDataShop;
+using static RC.CoreDataShop;
 using RC.Currency;
 using RC.UI;
 using System;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using UnityEngine.Analytics;
 
-namespace TORVATIA.SDK.AdNetwork {
+namespace RC.SDK.AdNetwork {
 	/// <summary>
 	/// Singleton that picks one ad network at startup by configured weights. Interstitials pass
 	/// through new-player, payer and cooldown gates; rewarded videos do not.
@@ -106,7 +106,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		/// Sets InitWasSuccess at the end of its first pass, so the loop body runs once.
 		/// </summary>
 		public IEnumerator InitMediation(bool useCooldown = true) {
-			if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+			if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 				Debug.Log ("MobMediationManager.InitMediation useCooldown: " + useCooldown);
 			}
 
@@ -142,7 +142,7 @@ namespace TORVATIA.SDK.AdNetwork {
 					if ((this.applovinManager != null) && (!AppLovinManager.WasInit)) {
 						AppLovinManager.Init (this.applovinManager);
 					}
-					if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+					if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 						Debug.Log ("MobMediationManager.InitMediation applovin");
 					}
 					// Instance stays null if no prefab is assigned and the network was never
@@ -153,7 +153,7 @@ namespace TORVATIA.SDK.AdNetwork {
 					if ((this.supersonicManager != null) && (!SupersonicManager.WasInit)) {
 						SupersonicManager.Init (this.supersonicManager);
 					}
-					if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+					if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 						Debug.Log ("MobMediationManager.InitMediation supersonic");
 					}
 					this.activeNetwork = SupersonicManager.Instance;
@@ -162,7 +162,7 @@ namespace TORVATIA.SDK.AdNetwork {
 					if ((this.unityADSManager != null) && (!UnityADSManager.WasInit)) {
 						UnityADSManager.Init (this.unityADSManager);
 					}
-					if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+					if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 						Debug.Log ("MobMediationManager.InitMediation unityads");
 					}
 					this.activeNetwork = UnityADSManager.Instance;
@@ -219,7 +219,7 @@ namespace TORVATIA.SDK.AdNetwork {
 			if (this.activeNetwork != null) {
 				var isAvalible = this.activeNetwork.IsInterstitialAvalible (adZone);
 
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("MobMediation.IsInterstitialAvalible : " + isAvalible);
 				}
 
@@ -236,7 +236,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		public void ShowInterstitial(ADZones adZone, string window_id, bool force = false) {
 			if (this.activeNetwork != null) {
 
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("MobMediation.ShowInterstitial: " + window_id);
 				}
 
@@ -246,12 +246,12 @@ namespace TORVATIA.SDK.AdNetwork {
 					// 30 sees the ad.
 					if (CoreData.MainData.CountOfStartingGame <= CoreDataSocial.AdBeforeStartsIteration) {
 						if (CoreData.TimeAfterInstall.TotalHours < CoreDataSocial.AdBeforeHours){
-							if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+							if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 								Debug.Log ("MobMediation.ShowInterstitial : " + "MobMediation does not showed, " +
 									"CoreData.MainData.CountOfStartingGame: " + CoreData.MainData.CountOfStartingGame +
 									" <= " + CoreDataSocial.AdBeforeStartsIteration);
 							}
-							if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+							if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 								Debug.Log ("MobMediation.ShowInterstitial : " + "MobMediation does not showed, " +
 									"CoreData.TimeAfterInstall: " + CoreData.TimeAfterInstall.TotalHours +
 									" < " + CoreDataSocial.AdBeforeHours);
@@ -263,7 +263,7 @@ namespace TORVATIA.SDK.AdNetwork {
 					// Any stored receipt index above zero, or any SeqiAP, marks the player as a
 					// payer, and payers never get unforced interstitials.
 					if (PlayerPrefs.GetInt ("TransactionReceiptIndex") > 0 || CoreData.MainData.SeqiAP > 0) {
-						if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+						if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 							Debug.Log ("MobMediation.ShowInterstitial : " + "MobMediation does not showed, " +
 								"SeqiAp > 0");
 						}
@@ -271,14 +271,14 @@ namespace TORVATIA.SDK.AdNetwork {
 					}
 
 					if (GlobalTimeCounter.AlarmIsActive ("BlockAd")) {
-						if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+						if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 							Debug.Log ("MobMediation.ShowInterstitial : " + "Block AD timer is active;");
 						}
 						return;
 					}
 
 					if (GlobalTimeCounter.AlarmIsActive ("AdWarmup")) {
-						if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+						if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 							Debug.Log ("MobMediation.ShowInterstitial : " + "Warmup AD timer is active;");
 						}
 						return;
@@ -287,7 +287,7 @@ namespace TORVATIA.SDK.AdNetwork {
 					// AdTimer is the cooldown started after an interstitial finishes or a reward
 					// is granted.
 					if (GlobalTimeCounter.AlarmIsActive ("AdTimer")) {
-						if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+						if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 							Debug.Log ("MobMediation.ShowInterstitial : " + "Block AD timer is active;");
 						}
 						return;
@@ -310,7 +310,7 @@ namespace TORVATIA.SDK.AdNetwork {
 			if (this.activeNetwork != null) {
 				var isAvalible = this.activeNetwork.IsRewardedVideoAvalible (adZone);
 
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("MobMediation.IsRewardedAvalible : " + isAvalible);
 				}
 
@@ -324,7 +324,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		/// </summary>
 		public void ShowRewarded(ADZones adZone, string window_id) {
 			if (this.activeNetwork != null) {
-				if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+				if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 					Debug.Log ("MobMediation.ShowRewarded : " + window_id);
 				}
 
@@ -353,7 +353,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		}
 
 		private void loadingConfigWasCompleteAction(bool configWasApply) {
-			if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+			if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 				Debug.Log ("MobMediation.loadingConfigWasCompleteAction : configWasApply " + configWasApply);
 			}
 
@@ -366,7 +366,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		}
 
 		private void OnAdVideoStarted(MobMediationSDK.AdType adType) {
-			if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+			if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 				Debug.Log ("MobMediation.OnAdRewardedVideoStarted");
 			}
 
@@ -386,7 +386,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		}
 
 		private void OnAdVideoFinished(MobMediationSDK.AdType adType) {
-			if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+			if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 				Debug.Log ("MobMediation.OnAdVideoFinished");
 			}
 
@@ -415,7 +415,7 @@ namespace TORVATIA.SDK.AdNetwork {
 		}
 
 		private void OnAdRewardedSuccess() {
-			if (TORVATIA.UI.SplashDevMenu.isLogDebugInfo) {
+			if (RC.UI.SplashDevMenu.isLogDebugInfo) {
 				Debug.Log ("MobMediation.OnAdRewardedSuccess");
 			}
 

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Stubs.Servers;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The engine's part of the game: registers the scene builders, loads scene 0 and turns typed
+    /// commands into input and frames. The tests drive the game through the same calls.
+    /// </summary>
+    public static class Game
+    {
+        /// <summary>Length of one frame in seconds.</summary>
+        public const float Frame = 1f / 30f;
+
+        public static void Start()
+        {
+            LocalServers.Start();
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Wait(3f);
+        }
+
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
+
+        /// <summary>Steps the frame loop for the given game time.</summary>
+        public static void Wait(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.Step(Frame);
+            }
+        }
+
+        /// <summary>Runs one typed command and returns what it prints.</summary>
+        public static string Run(string command)
+        {
+            string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            switch (words[0])
+            {
+                case "tap":
+                    Tap(Find(words[1]));
+                    return null;
+                case "drag":
+                    Drag(Find(words[1]), Find(words[2]));
+                    return null;
+                case "hold":
+                    Hold(Find(words[1]), Seconds(words[2]));
+                    return null;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    Wait(Frame);
+                    return null;
+                case "wait":
+                    Wait(Seconds(words[1]));
+                    return null;
+                case "screen":
+                    return Screen();
+                default:
+                    throw new ArgumentException("unknown command " + words[0]);
+            }
+        }
+
+        private static float Seconds(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The active object of that name (or ending in that path), tappable ones first.</summary>
+        public static GameObject Find(string name)
+        {
+            GameObject found = Engine.Components<tk2dUIItem>(false).Select(item => item.gameObject).FirstOrDefault(go => Named(go, name))
+                ?? Engine.Components<Transform>(false).Select(t => t.gameObject).FirstOrDefault(go => Named(go, name));
+            if (found == null)
+            {
+                throw new ArgumentException("nothing named " + name + " on the screen");
+            }
+            return found;
+        }
+
+        private static bool Named(GameObject go, string name)
+        {
+            return go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name, StringComparison.Ordinal));
+        }
+
+        private static string Path(GameObject go)
+        {
+            return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+        }
+
+        private static Vector3 ScreenPoint(GameObject go)
+        {
+            Camera camera = Camera.main;
+            return camera == null ? go.transform.position : camera.WorldToScreenPoint(go.transform.position);
+        }
+
+        public static void Tap(GameObject go)
+        {
+            Input.SetMouse(ScreenPoint(go), true);
+            tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+            if (item != null)
+            {
+                item.Tap();
+            }
+            Wait(Frame);
+            Input.SetMouse(ScreenPoint(go), false);
+            Wait(0.1f);
+        }
+
+        public static void Hold(GameObject go, float seconds)
+        {
+            tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+            Input.SetMouse(ScreenPoint(go), true);
+            if (item != null)
+            {
+                item.Press();
+            }
+            Wait(seconds);
+            Input.SetMouse(ScreenPoint(go), false);
+            if (item != null)
+            {
+                item.Release();
+            }
+            Wait(Frame);
+        }
+
+        public static void Drag(GameObject from, GameObject to)
+        {
+            tk2dUIItem item = from.GetComponent<tk2dUIItem>();
+            Vector3 start = ScreenPoint(from);
+            Input.SetMouse(start, true);
+            if (item != null)
+            {
+                item.Press();
+            }
+            Wait(Frame);
+            Vector3 end = ScreenPoint(to);
+            for (int i = 1; i <= 10; i++)
+            {
+                Input.SetMouse(Vector3.Lerp(start, end, i / 10f), true);
+                Wait(Frame);
+            }
+            Input.SetMouse(end, false);
+            if (item != null)
+            {
+                item.Release();
+            }
+            Wait(0.1f);
+        }
+
+        /// <summary>The visible texts and the tappable names of the active scene objects.</summary>
+        public static string Screen()
+        {
+            StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+            foreach (tk2dTextMesh mesh in Engine.Components<tk2dTextMesh>(false))
+            {
+                if (!string.IsNullOrWhiteSpace(mesh.text))
+                {
+                    text.Append("  text  ").Append(mesh.gameObject.name).Append(": ").Append(mesh.text.Replace("\n", " | ")).Append('\n');
+                }
+            }
+            List<string> tappable = Engine.Components<tk2dUIItem>(false).Where(item => item.enabled).Select(item => item.gameObject.name).Distinct().ToList();
+            text.Append("  tap   ").Append(string.Join(", ", tappable));
+            return text.ToString();
+        }
+    }
+}
