@@ -38,7 +38,7 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
 
     private int countOfPlayingDOECache = 0;
 
-    public int CountOfPlayingDOE
+    public override int CountOfPlayingDOE
     {
         get
         {
@@ -46,7 +46,7 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
         }
     }
 
-    public bool IsPlaying
+    public override bool IsPlaying
     {
         get
         {
@@ -103,12 +103,12 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
         }
     }
 
-    public void DOEStarted(IDOEExecutable executable)
+    public override void DOEStarted(IDOEExecutable executable)
     {
         countOfPlayingDOECache++;
     }
 
-    public void DOEStoped(IDOEExecutable executable)
+    public override void DOEStoped(IDOEExecutable executable)
     {
         // A stop without a matching start is logged and the counter clamped to zero rather than
         // going negative.
@@ -130,7 +130,7 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
         }
     }
 
-    public void ManagerOfDOEExecutableChanged(IDOEExecutable executable)
+    public override void ManagerOfDOEExecutableChanged(IDOEExecutable executable)
     {
         // Losing an executable to another manager counts as it stopping here.
         DOEStoped(executable);

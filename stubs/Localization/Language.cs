@@ -1,6 +1,9 @@
 // Stand-in for the M2H Localization package (global Language, LanguageCode): no translations are
-// shipped, so every key reads back as itself; the current language is English.
+// shipped, so every key reads back as itself. The chosen language (English until switched) is kept in
+// PlayerPrefs, and a switch runs the registered callbacks and sends ChangedLanguage to the scripts.
 using System;
+using System.Linq;
+using UnityEngine;
 
 public enum LanguageCode
 {
@@ -19,12 +22,24 @@ public static class Language
         return key;
     }
 
+    private const string PrefsKey = "Language";
+
     public static LanguageCode CurrentLanguage()
     {
-        return LanguageCode.EN;
+        return (LanguageCode)PlayerPrefs.GetInt(PrefsKey, (int)LanguageCode.EN);
     }
 
-    // Registers a callback to run after a language switch (none happens off-device).
+    public static void SwitchLanguage(LanguageCode code)
+    {
+        PlayerPrefs.SetInt(PrefsKey, (int)code);
+        switchCallbacks?.Invoke();
+        foreach (GameObject go in Engine.Components<Transform>(false).Select(t => t.gameObject).ToList())
+        {
+            go.SendMessage("ChangedLanguage", code, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    // Registers a callback to run after a language switch.
     public static void OnSwitchLanguage(Action callback)
     {
         switchCallbacks += callback;

@@ -7,6 +7,15 @@ namespace UnityEngine
 {
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLog(string text, LogType type)
+        {
+            logMessageReceived?.Invoke(text, string.Empty, type);
+        }
+
         public static string persistentDataPath
         {
             get { return Engine.DataPath; }
@@ -28,6 +37,12 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
+
+        // Sends OnApplicationQuit; the host stops at the end of the frame.
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
 
         public static void OpenURL(string url)
         {

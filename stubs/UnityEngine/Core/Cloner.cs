@@ -106,6 +106,34 @@ namespace UnityEngine
             return fields;
         }
 
+        // As Unity's serializer does for a new component: null serialized strings, arrays, lists
+        // and [Serializable] class fields get an empty value.
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType)
+                {
+                    continue;
+                }
+                if (t == typeof(string))
+                {
+                    f.SetValue(target, string.Empty);
+                }
+                else if (t.IsArray)
+                {
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else if (depth < 4 && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    FillDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         // Types Unity's serializer keeps: primitives, enums, strings, structs, engine objects,
         // [Serializable] classes, and arrays or List<> of those.
         private static bool Serializable(Type t)

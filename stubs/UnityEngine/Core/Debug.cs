@@ -25,6 +25,7 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text);
             }
+            Application.RaiseLog(text, type);
         }
 
         public static void Log(object message)

@@ -135,6 +135,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillDefaults(c);
             c.owner = this;
             components.Add(c);
             if (activeInHierarchy)

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AndroidJavaClass/AndroidJavaObject: off-device there is no Java VM, so calls
-// are logged. Calling exitGame on the current activity, the game's quit path, is logged as a quit
-// request: the engine stand-in has no Application.Quit.
+// are logged. Calling exitGame on the current activity, the game's quit path, quits the application.
 using System;
 
 namespace UnityEngine
@@ -29,7 +28,7 @@ namespace UnityEngine
             Debug.Log("AndroidJavaObject: " + description + "." + methodName + "(" + string.Join(", ", args) + ") called off-device");
             if (methodName == "exitGame" && description.EndsWith(".currentActivity", StringComparison.Ordinal))
             {
-                Debug.Log("AndroidJavaObject: exitGame requested: the application would quit here");
+                Application.Quit();
             }
         }
     }

@@ -180,11 +180,21 @@ namespace UnityEngine.Purchasing
     }
 
     // The local store behind UnityPurchasing. Test-facing statics: NextPurchaseSucceeds lets the next
-    // purchase go through once (then it clears), Prices sets a product's price (default 0.99).
+    // purchase go through once (then it clears), Prices sets a product's price (default 0.99). Both are
+    // cleared by Engine.Reset.
     public class StandInStore : IStoreController
     {
         public static bool NextPurchaseSucceeds;
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
+
+        static StandInStore()
+        {
+            Engine.Resetting += () =>
+            {
+                NextPurchaseSucceeds = false;
+                Prices.Clear();
+            };
+        }
 
         // The store signs its receipts like Google Play does; GooglePlayTangle hands out the public
         // half, so CrossPlatformValidator checks them for real. The key pair exists for this run only.

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Collider2D and its shapes (BoxCollider2D, CircleCollider2D, EdgeCollider2D,
-// PolygonCollider2D): each gives Physics2D its outline in world space.
+// Stand-in for UnityEngine.Collider2D and its shapes (BoxCollider2D, CircleCollider2D, EdgeCollider2D):
+// each gives Physics2D its outline in world space.
 namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
@@ -23,33 +23,23 @@ namespace UnityEngine
             get { return GetComponentInParent<Rigidbody2D>(); }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Shape s = WorldShape();
-                Vector2 c = (s.min + s.max) * 0.5f;
-                return new Bounds(new Vector3(c.x, c.y, transform.position.z), (Vector3)(s.max - s.min));
-            }
-        }
-
-        internal abstract Shape WorldShape();
+        internal abstract PhysicsShape WorldShape();
 
         // World point of a local point: position + rotation * (lossy scale * p).
         internal Vector2 ToWorld(Vector2 p)
         {
-            Vector3 s = Geo.LossyScale(transform);
-            return (Vector2)transform.position + Geo.Rotate(transform.rotation, new Vector2(p.x * s.x, p.y * s.y));
+            Vector3 s = PhysicsGeo.LossyScale(transform);
+            return (Vector2)transform.position + PhysicsGeo.Rotate(transform.rotation, new Vector2(p.x * s.x, p.y * s.y));
         }
 
-        internal Shape PointsShape(Vector2[] local, bool closed)
+        internal PhysicsShape PointsShape(Vector2[] local, bool closed)
         {
             var pts = new Vector2[local == null ? 0 : local.Length];
             for (int i = 0; i < pts.Length; i++)
             {
                 pts[i] = ToWorld(local[i]);
             }
-            return Shape.Poly(pts, closed);
+            return PhysicsShape.Poly(pts, closed);
         }
     }
 
@@ -63,7 +53,7 @@ namespace UnityEngine
             set { m_Size = value; }
         }
 
-        internal override Shape WorldShape()
+        internal override PhysicsShape WorldShape()
         {
             float hx = m_Size.x * 0.5f, hy = m_Size.y * 0.5f;
             return PointsShape(new[] { new Vector2(-hx, -hy), new Vector2(hx, -hy), new Vector2(hx, hy), new Vector2(-hx, hy) }, true);
@@ -80,11 +70,11 @@ namespace UnityEngine
             set { m_Radius = value; }
         }
 
-        internal override Shape WorldShape()
+        internal override PhysicsShape WorldShape()
         {
-            Vector3 s = Geo.LossyScale(transform);
+            Vector3 s = PhysicsGeo.LossyScale(transform);
             float k = System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
-            return Shape.Circle(transform.position, m_Radius * k);
+            return PhysicsShape.Circle(transform.position, m_Radius * k);
         }
     }
 
@@ -99,29 +89,9 @@ namespace UnityEngine
             set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         }
 
-        internal override Shape WorldShape()
+        internal override PhysicsShape WorldShape()
         {
             return PointsShape(m_Points, false);
-        }
-    }
-
-    // One closed outline (counter-clockwise or clockwise).
-    public class PolygonCollider2D : Collider2D
-    {
-        [SerializeField] private Vector2[] m_Points =
-        {
-            new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f)
-        };
-
-        public Vector2[] points
-        {
-            get { return (Vector2[])m_Points.Clone(); }
-            set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
-        internal override Shape WorldShape()
-        {
-            return PointsShape(m_Points, true);
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    internal static class Geo
+    internal static class PhysicsGeo
     {
         internal const float Deg2Rad = (float)(Math.PI / 180.0);
 
@@ -70,7 +70,7 @@ namespace UnityEngine
             return d1 * d2 < 0f && d3 * d4 < 0f;
         }
 
-        internal static bool TouchesCircle(Shape s, Vector2 c, float r)
+        internal static bool TouchesCircle(PhysicsShape s, Vector2 c, float r)
         {
             if (s.circle)
             {
@@ -80,7 +80,7 @@ namespace UnityEngine
             return s.Inside(c) || s.Nearest(c, out q) < r;
         }
 
-        internal static bool Overlap(Shape a, Shape b)
+        internal static bool Overlap(PhysicsShape a, PhysicsShape b)
         {
             if (a.circle)
             {
@@ -119,7 +119,7 @@ namespace UnityEngine
 
         // Contacts of a moving shape d against a fixed shape s: normals point from s towards d, depth is
         // the overlap (negative: a gap smaller than the margin m).
-        internal static void Collide(Shape d, Shape s, float m, List<Hit> hits)
+        internal static void Collide(PhysicsShape d, PhysicsShape s, float m, List<PhysicsHit> hits)
         {
             Vector2 q;
             if (d.circle)
@@ -131,13 +131,13 @@ namespace UnityEngine
                     if (dist < d.radius + s.radius + m)
                     {
                         Vector2 n = Dir(diff);
-                        hits.Add(new Hit(s.center + n * s.radius, n, d.radius + s.radius - dist));
+                        hits.Add(new PhysicsHit(s.center + n * s.radius, n, d.radius + s.radius - dist));
                     }
                 }
                 else if (s.Inside(d.center))
                 {
                     float dist = s.Nearest(d.center, out q);
-                    hits.Add(new Hit(q, Dir(q - d.center), d.radius + dist));
+                    hits.Add(new PhysicsHit(q, Dir(q - d.center), d.radius + dist));
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace UnityEngine
                         float dist = (d.center - q).magnitude;
                         if (dist < d.radius + m)
                         {
-                            hits.Add(new Hit(q, Dir(d.center - q), d.radius - dist));
+                            hits.Add(new PhysicsHit(q, Dir(d.center - q), d.radius - dist));
                         }
                     }
                 }
@@ -157,7 +157,7 @@ namespace UnityEngine
             {
                 if (d.Inside(s.center))
                 {
-                    hits.Add(new Hit(s.center, Dir(d.center - s.center), s.radius));
+                    hits.Add(new PhysicsHit(s.center, Dir(d.center - s.center), s.radius));
                     return;
                 }
                 for (int i = 0; i < d.Segments; i++)
@@ -166,7 +166,7 @@ namespace UnityEngine
                     float dist = (q - s.center).magnitude;
                     if (dist < s.radius + m)
                     {
-                        hits.Add(new Hit(q, Dir(q - s.center), s.radius - dist));
+                        hits.Add(new PhysicsHit(q, Dir(q - s.center), s.radius - dist));
                     }
                 }
                 return;
@@ -178,11 +178,11 @@ namespace UnityEngine
                     float dist = s.Nearest(v, out q);
                     if (s.Inside(v))
                     {
-                        hits.Add(new Hit(v, Dir(q - v), dist));
+                        hits.Add(new PhysicsHit(v, Dir(q - v), dist));
                     }
                     else if (dist < m)
                     {
-                        hits.Add(new Hit(v, Dir(v - q), -dist));
+                        hits.Add(new PhysicsHit(v, Dir(v - q), -dist));
                     }
                     continue;
                 }
@@ -206,7 +206,7 @@ namespace UnityEngine
                     float sv = Vector2.Dot(v - a, n);
                     if (sv < m && sv > -sc)
                     {
-                        hits.Add(new Hit(v, n, -sv));
+                        hits.Add(new PhysicsHit(v, n, -sv));
                     }
                 }
             }
@@ -215,18 +215,18 @@ namespace UnityEngine
                 if (d.Inside(v))
                 {
                     float dist = d.Nearest(v, out q);
-                    hits.Add(new Hit(v, Dir(v - q), dist));
+                    hits.Add(new PhysicsHit(v, Dir(v - q), dist));
                 }
             }
         }
     }
 
-    internal struct Hit
+    internal struct PhysicsHit
     {
         internal Vector2 point, normal;
         internal float depth;
 
-        internal Hit(Vector2 point, Vector2 normal, float depth)
+        internal PhysicsHit(Vector2 point, Vector2 normal, float depth)
         {
             this.point = point;
             this.normal = normal;
@@ -235,7 +235,7 @@ namespace UnityEngine
     }
 
     // A collider's outline in world space: a circle, a closed polygon or an open chain.
-    internal sealed class Shape
+    internal sealed class PhysicsShape
     {
         internal bool circle, closed;
         internal Vector2 center;
@@ -243,17 +243,17 @@ namespace UnityEngine
         internal Vector2[] pts = new Vector2[0];
         internal Vector2 min, max;
 
-        internal static Shape Circle(Vector2 c, float r)
+        internal static PhysicsShape Circle(Vector2 c, float r)
         {
-            var s = new Shape { circle = true, center = c, radius = Math.Abs(r) };
+            var s = new PhysicsShape { circle = true, center = c, radius = Math.Abs(r) };
             s.min = c - new Vector2(s.radius, s.radius);
             s.max = c + new Vector2(s.radius, s.radius);
             return s;
         }
 
-        internal static Shape Poly(Vector2[] p, bool closed)
+        internal static PhysicsShape Poly(Vector2[] p, bool closed)
         {
-            var s = new Shape { pts = p, closed = closed && p.Length > 2 };
+            var s = new PhysicsShape { pts = p, closed = closed && p.Length > 2 };
             if (p.Length == 0)
             {
                 return s;
@@ -285,7 +285,7 @@ namespace UnityEngine
             return pts[(i + 1) % pts.Length];
         }
 
-        internal bool Near(Shape o, float m)
+        internal bool Near(PhysicsShape o, float m)
         {
             return min.x - m <= o.max.x && o.min.x - m <= max.x && min.y - m <= o.max.y && o.min.y - m <= max.y;
         }
@@ -317,14 +317,14 @@ namespace UnityEngine
         {
             if (circle)
             {
-                q = center + Geo.Dir(p - center) * radius;
+                q = center + PhysicsGeo.Dir(p - center) * radius;
                 return (q - p).magnitude;
             }
             q = pts.Length > 0 ? pts[0] : p;
             float best = (q - p).magnitude;
             for (int i = 0; i < Segments; i++)
             {
-                Vector2 c = Geo.Closest(p, A(i), B(i));
+                Vector2 c = PhysicsGeo.Closest(p, A(i), B(i));
                 float d = (c - p).magnitude;
                 if (d < best)
                 {

@@ -13,7 +13,7 @@ namespace UnityEngine
             var found = new List<Collider2D>();
             foreach (Collider2D c in Engine.Components<Collider2D>(false))
             {
-                if (c != null && c.enabled && Geo.TouchesCircle(c.WorldShape(), point, radius))
+                if (c != null && c.enabled && PhysicsGeo.TouchesCircle(c.WorldShape(), point, radius))
                 {
                     found.Add(c);
                 }

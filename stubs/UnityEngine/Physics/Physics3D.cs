@@ -22,20 +22,18 @@ namespace UnityEngine
                 }
                 Vector3 center, ext;
                 c.Box(out center, out ext);
+                float[] oa = { o.x, o.y, o.z }, da = { d.x, d.y, d.z }, ca = { center.x, center.y, center.z }, ea = { ext.x, ext.y, ext.z };
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
                 bool miss = false;
-                for (int i = 0; i < 3 && !miss; i++)
+                for (int i = 0; i < 3; i++)
                 {
-                    float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                    float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                    float lo = (i == 0 ? center.x : i == 1 ? center.y : center.z) - (i == 0 ? ext.x : i == 1 ? ext.y : ext.z);
-                    float hi = lo + 2f * (i == 0 ? ext.x : i == 1 ? ext.y : ext.z);
-                    if (Math.Abs(di) < 1e-9f)
+                    float lo = ca[i] - ea[i], hi = ca[i] + ea[i];
+                    if (Math.Abs(da[i]) < 1e-9f)
                     {
-                        miss = oi < lo || oi > hi;
+                        miss |= oa[i] < lo || oa[i] > hi;
                         continue;
                     }
-                    float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
+                    float t1 = (lo - oa[i]) / da[i], t2 = (hi - oa[i]) / da[i];
                     enter = Math.Max(enter, Math.Min(t1, t2));
                     exit = Math.Min(exit, Math.Max(t1, t2));
                 }
@@ -43,7 +41,7 @@ namespace UnityEngine
                 if (!miss && enter >= 0f && enter <= exit && enter <= maxDistance && enter < best)
                 {
                     best = enter;
-                    hitInfo = new RaycastHit { collider = c, point = o + d * enter, distance = enter };
+                    hitInfo = new RaycastHit { collider = c, point = o + d * enter };
                 }
             }
             return hitInfo.collider != null;
@@ -100,7 +98,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
 
         public Transform transform
         {
@@ -127,16 +124,6 @@ namespace UnityEngine
             get { return GetComponentInParent<Rigidbody>(); }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 center, ext;
-                Box(out center, out ext);
-                return new Bounds(center, ext * 2f);
-            }
-        }
-
         // Local box of the collider (centre and size before scaling).
         internal abstract void LocalBox(out Vector3 center, out Vector3 size);
 
@@ -145,7 +132,7 @@ namespace UnityEngine
         {
             Vector3 c, size;
             LocalBox(out c, out size);
-            Vector3 s = Geo.LossyScale(transform);
+            Vector3 s = PhysicsGeo.LossyScale(transform);
             center = transform.position + Physics.Rotate(transform.rotation, Vector3.Scale(c, s));
             extents = Vector3.Scale(size, s) * 0.5f;
             extents = new Vector3(Math.Abs(extents.x), Math.Abs(extents.y), Math.Abs(extents.z));

@@ -30,7 +30,7 @@ namespace UnityEngine
         sealed class Col
         {
             internal Collider2D c;
-            internal Shape s;
+            internal PhysicsShape s;
             internal Body b;
         }
 
@@ -38,7 +38,7 @@ namespace UnityEngine
         {
             internal Body b;
             internal Col dyn, stat;
-            internal Hit h;
+            internal PhysicsHit h;
             internal Vector2 t, vRel;
             internal float accN, accT;
         }
@@ -88,7 +88,7 @@ namespace UnityEngine
             {
                 if (rb != null && !bodies.ContainsKey(rb))
                 {
-                    var b = new Body { rb = rb, m = rb.mass, p = (Vector2)rb.transform.position + Geo.Rotate(rb.transform.rotation, rb.centerOfMass) };
+                    var b = new Body { rb = rb, m = rb.mass, p = (Vector2)rb.transform.position + PhysicsGeo.Rotate(rb.transform.rotation, rb.centerOfMass) };
                     for (Transform t = rb.transform.parent; t != null; t = t.parent)
                     {
                         b.depth++;
@@ -244,14 +244,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                g.W += b.rb.angularVelocityDeg * Geo.Deg2Rad * b.m;
+                g.W += b.rb.angularVelocityDeg * PhysicsGeo.Deg2Rad * b.m;
                 mw += b.m;
             }
             g.W /= mw;
             foreach (Body b in g.bodies)
             {
                 b.wheel &= any;
-                Shape s = null;
+                PhysicsShape s = null;
                 foreach (Col c in g.cols)
                 {
                     if (c.b == b && !c.c.isTrigger)
@@ -265,7 +265,7 @@ namespace UnityEngine
                 if (b.wheel)
                 {
                     b.wheelInertia = b.inertia;
-                    b.spin = b.rb.angularVelocityDeg * Geo.Deg2Rad - g.W;
+                    b.spin = b.rb.angularVelocityDeg * PhysicsGeo.Deg2Rad - g.W;
                 }
                 g.I += (b.wheel ? 0f : b.inertia) + b.m * (b.p - g.c0).sqrMagnitude;
             }
@@ -276,13 +276,14 @@ namespace UnityEngine
         {
             float drag = 1f / (1f + dt * AngularDrag);
             bool moved = false;
+            g.V += Physics2D.gravity * dt;
             foreach (Body b in g.bodies)
             {
                 Rigidbody2D rb = b.rb;
                 Vector2 r = b.p - g.c0;
                 b.ext = rb.force * dt + rb.impulse;
-                g.V += (rb.force * dt + rb.impulse) / g.M + Physics2D.gravity * dt;
-                g.W += (Geo.Cross(r, rb.force) * dt + Geo.Cross(r, rb.impulse)) / g.I;
+                g.V += (rb.force * dt + rb.impulse) / g.M;
+                g.W += (PhysicsGeo.Cross(r, rb.force) * dt + PhysicsGeo.Cross(r, rb.impulse)) / g.I;
                 if (b.wheel)
                 {
                     b.spin = (b.spin + rb.torque / b.wheelInertia * dt) * drag;
@@ -315,7 +316,7 @@ namespace UnityEngine
                         continue;
                     }
                     float step = wj.motor.maxMotorTorque / w.wheelInertia * dt;
-                    float delta = Math.Clamp(wj.motor.motorSpeed * Geo.Deg2Rad - w.spin, -step, step);
+                    float delta = Math.Clamp(wj.motor.motorSpeed * PhysicsGeo.Deg2Rad - w.spin, -step, step);
                     w.spin += delta;
                     g.W -= w.wheelInertia * delta / g.I;
                 }
@@ -329,7 +330,7 @@ namespace UnityEngine
             }
             float margin = Touch + (g.V.magnitude + Math.Abs(g.W) * reach) * dt;
             var contacts = new List<Contact>();
-            var hits = new List<Hit>();
+            var hits = new List<PhysicsHit>();
             foreach (Col d in g.cols)
             {
                 if (d.c.isTrigger)
@@ -343,8 +344,8 @@ namespace UnityEngine
                         continue;
                     }
                     hits.Clear();
-                    Geo.Collide(d.s, s.s, margin, hits);
-                    foreach (Hit h in hits)
+                    PhysicsGeo.Collide(d.s, s.s, margin, hits);
+                    foreach (PhysicsHit h in hits)
                     {
                         var ct = new Contact { b = d.b, dyn = d, stat = s, h = h, t = new Vector2(h.normal.y, -h.normal.x) };
                         ct.vRel = PointVelocity(g, ct);
@@ -382,7 +383,7 @@ namespace UnityEngine
                 foreach (Contact ct in contacts)
                 {
                     Vector2 r = ct.h.point - g.c0;
-                    float left = ct.h.depth - Vector2.Dot(shift + Geo.Turn(r, turn) - r, ct.h.normal);
+                    float left = ct.h.depth - Vector2.Dot(shift + PhysicsGeo.Turn(r, turn) - r, ct.h.normal);
                     if (left > deepest)
                     {
                         deepest = left;
@@ -399,18 +400,18 @@ namespace UnityEngine
             foreach (Body b in g.bodies)
             {
                 Rigidbody2D rb = b.rb;
-                Vector2 p = c + Geo.Turn(b.p - g.c0, turn);
-                b.newRot = Geo.TurnZ(rb.transform.rotation, turn + (b.wheel ? b.spin * dt : 0f));
-                Vector2 pos = p - Geo.Rotate(b.newRot, rb.centerOfMass);
+                Vector2 p = c + PhysicsGeo.Turn(b.p - g.c0, turn);
+                b.newRot = PhysicsGeo.TurnZ(rb.transform.rotation, turn + (b.wheel ? b.spin * dt : 0f));
+                Vector2 pos = p - PhysicsGeo.Rotate(b.newRot, rb.centerOfMass);
                 b.newPos = new Vector3(pos.x, pos.y, rb.transform.position.z);
-                rb.linearVelocity = g.V + Geo.Cross(g.W, p - c);
-                rb.angularVelocityDeg = (g.W + (b.wheel ? b.spin : 0f)) / Geo.Deg2Rad;
+                rb.linearVelocity = g.V + PhysicsGeo.Cross(g.W, p - c);
+                rb.angularVelocityDeg = (g.W + (b.wheel ? b.spin : 0f)) / PhysicsGeo.Deg2Rad;
             }
 
             foreach (Contact ct in contacts)
             {
                 ct.b.ext += ct.h.normal * ct.accN + ct.t * ct.accT;
-                if (ct.h.depth > -Touch)
+                if (ct.h.depth > -Touch || ct.accN > 0f)
                 {
                     Touching(ct, current);
                 }
@@ -420,17 +421,17 @@ namespace UnityEngine
 
         static Vector2 PointVelocity(Group g, Contact ct)
         {
-            Vector2 v = g.V + Geo.Cross(g.W, ct.h.point - g.c0);
-            return ct.b.wheel ? v + Geo.Cross(ct.b.spin, ct.h.point - ct.b.p) : v;
+            Vector2 v = g.V + PhysicsGeo.Cross(g.W, ct.h.point - g.c0);
+            return ct.b.wheel ? v + PhysicsGeo.Cross(ct.b.spin, ct.h.point - ct.b.p) : v;
         }
 
         static float Mass(Group g, Contact ct, Vector2 d)
         {
-            float rn = Geo.Cross(ct.h.point - g.c0, d);
+            float rn = PhysicsGeo.Cross(ct.h.point - g.c0, d);
             float k = 1f / g.M + rn * rn / g.I;
             if (ct.b.wheel)
             {
-                float wn = Geo.Cross(ct.h.point - ct.b.p, d);
+                float wn = PhysicsGeo.Cross(ct.h.point - ct.b.p, d);
                 k += wn * wn / ct.b.wheelInertia;
             }
             return k;
@@ -439,32 +440,32 @@ namespace UnityEngine
         static void Apply(Group g, Contact ct, Vector2 j)
         {
             g.V += j / g.M;
-            g.W += Geo.Cross(ct.h.point - g.c0, j) / g.I;
+            g.W += PhysicsGeo.Cross(ct.h.point - g.c0, j) / g.I;
             if (ct.b.wheel)
             {
-                ct.b.spin += Geo.Cross(ct.h.point - ct.b.p, j) / ct.b.wheelInertia;
+                ct.b.spin += PhysicsGeo.Cross(ct.h.point - ct.b.p, j) / ct.b.wheelInertia;
             }
         }
 
         static void Touching(Contact ct, Dictionary<(int, int), Pair> current)
         {
             var key = (ct.dyn.c.GetInstanceID(), ct.stat.c.GetInstanceID());
-            var point = new ContactPoint2D { point = ct.h.point, normal = ct.h.normal };
             Pair p;
-            if (current.TryGetValue(key, out p))
+            if (!current.TryGetValue(key, out p))
             {
-                var list = new List<ContactPoint2D>(p.toA.contacts) { point };
-                p.toA.contacts = list.ToArray();
-                point.normal = -point.normal;
-                list = new List<ContactPoint2D>(p.toB.contacts) { point };
-                p.toB.contacts = list.ToArray();
-                return;
+                current[key] = p = new Pair { a = ct.dyn.c, b = ct.stat.c };
+                p.toA = new Collision2D { collider = p.b, gameObject = p.b.gameObject, relativeVelocity = -ct.vRel, contacts = new ContactPoint2D[0] };
+                p.toB = new Collision2D { collider = p.a, gameObject = p.a.gameObject, relativeVelocity = ct.vRel, contacts = new ContactPoint2D[0] };
             }
-            p = new Pair { a = ct.dyn.c, b = ct.stat.c };
-            p.toA = new Collision2D { collider = p.b, gameObject = p.b.gameObject, relativeVelocity = -ct.vRel, contacts = new[] { point } };
-            point.normal = -point.normal;
-            p.toB = new Collision2D { collider = p.a, gameObject = p.a.gameObject, relativeVelocity = ct.vRel, contacts = new[] { point } };
-            current[key] = p;
+            p.toA.contacts = Append(p.toA.contacts, new ContactPoint2D { point = ct.h.point, normal = ct.h.normal });
+            p.toB.contacts = Append(p.toB.contacts, new ContactPoint2D { point = ct.h.point, normal = -ct.h.normal });
+        }
+
+        static ContactPoint2D[] Append(ContactPoint2D[] list, ContactPoint2D point)
+        {
+            Array.Resize(ref list, list.Length + 1);
+            list[list.Length - 1] = point;
+            return list;
         }
 
         // Each joint carries the share of outside pushes (contacts, added forces) that the bodies on its far
@@ -499,8 +500,10 @@ namespace UnityEngine
                 near[l.a].Add(l.b);
                 near[l.b].Add(l.a);
             }
+            float tolerance = 1e-4f * (total.magnitude + g.M * 1e-3f);
             for (int it = 0; it < 200; it++)
             {
+                float change = 0f;
                 foreach (Body b in g.bodies)
                 {
                     if (near[b].Count == 0)
@@ -512,7 +515,12 @@ namespace UnityEngine
                     {
                         sum += phi[o];
                     }
+                    change = Math.Max(change, (sum / near[b].Count - phi[b]).magnitude);
                     phi[b] = sum / near[b].Count;
+                }
+                if (change < tolerance)
+                {
+                    break;
                 }
             }
             foreach (var l in g.links)
@@ -538,7 +546,7 @@ namespace UnityEngine
                 {
                     Col a = cols[i], b = cols[k];
                     if ((a.c.isTrigger || b.c.isTrigger) && (a.b != null || b.b != null) && a.b != b.b
-                        && a.s.Near(b.s, 0f) && Geo.Overlap(a.s, b.s))
+                        && a.s.Near(b.s, 0f) && PhysicsGeo.Overlap(a.s, b.s))
                     {
                         int ia = a.c.GetInstanceID(), ib = b.c.GetInstanceID();
                         now[ia < ib ? (ia, ib) : (ib, ia)] = new Pair { a = a.c, b = b.c };

@@ -79,7 +79,7 @@ namespace UnityEngine
         // The force is given in the body's local axes.
         public void AddRelativeForce(Vector2 f)
         {
-            force += Geo.Rotate(transform.rotation, f);
+            force += PhysicsGeo.Rotate(transform.rotation, f);
         }
 
         public void AddTorque(float t)
