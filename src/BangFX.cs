@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using RC.Fx;
@@ -9,6 +10,8 @@ using UnityEngine;
 /// </summary>
 public class BangFX : MonoBehaviour
 {
+    private const int PARTICLE_EMIT = 20;
+
     [SerializeField] private tk2dSprite bubble;
     [SerializeField] private ParticleSystem particles;
     [SerializeField] private float showTime = 0.6f;
@@ -39,18 +42,19 @@ public class BangFX : MonoBehaviour
             bubble.SetSprite((int)choices[Random.Range(0, choices.Count)]);
             bubble.gameObject.SetActive(true);
             bubble.transform.localScale = Vector3.zero;
-            scaleAnimation = bubble.transform.DOScale(Vector3.one, showTime / 3f).SetEase(Ease.OutBack);
+            scaleAnimation = bubble.transform.DOScale(Vector3.one, showTime / 3f).SetEase(Ease.InOutBack);
         }
 
         if (particles != null)
-            particles.Play();
+            particles.Emit(PARTICLE_EMIT);
 
-        CancelInvoke("hide");
-        Invoke("hide", showTime);
+        StopAllCoroutines();
+        StartCoroutine(hideAfterShow());
     }
 
-    private void hide()
+    private IEnumerator hideAfterShow()
     {
+        yield return new WaitForSeconds(showTime);
         if (bubble != null)
             bubble.gameObject.SetActive(false);
     }

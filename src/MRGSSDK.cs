@@ -41,6 +41,9 @@ public class MRGSSDK : RC.SDK.BaseSDK {
 	private MRGSManager manager;
 
 	public override void Init() {
-
+		if (!WasInit && manager != null && !MRGSManager.WasInit) {
+			MRGSManager.Init(manager);
+			WasInit = true;
+		}
 	}
 }

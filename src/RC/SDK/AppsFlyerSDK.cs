@@ -52,19 +52,30 @@ namespace RC.SDK {
 
         public override void Init()
         {
-             
+            if (!WasInit && appsFlyerManager != null && !AppsFlyerManager.WasInit)
+            {
+                AppsFlyerManager.Init(appsFlyerManager);
+                WasInit = true;
+            }
         }
 
         //*------------------------------------------------------------*//
 
+        // Events are dropped until AppsFlyerManager is initialized.
         public static void SendEvent(EventName eventName, object eventData)
         {
-           
+            if (AppsFlyerManager.WasInit)
+            {
+                AppsFlyerManager.Instance.SendEvent(eventName, eventData);
+            }
         }
 
         public static void SendEvent(EventName eventName, string currencyCode, string eventData)
         {
-
+            if (AppsFlyerManager.WasInit)
+            {
+                AppsFlyerManager.Instance.SendEvent(eventName, currencyCode, eventData);
+            }
         }
         //*------------------------------------------------------------*//
     }

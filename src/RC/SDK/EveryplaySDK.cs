@@ -14,61 +14,97 @@ namespace RC.SDK {
 
         public override void Init()
         {
+            if (!WasInit && everyplayManager != null && !EveryplayManager.WasInit)
+            {
+                EveryplayManager.Init(everyplayManager);
+                WasInit = true;
+            }
         }
         //*------------------------------------------------------------*//
 
         public static bool EveryplayReadyForRecording
         {
-            // Always false, so callers that gate on it see recording as never ready.
+            // False until the manager is initialized and Everyplay has reported ready.
             get
             {
-                return false;
+                return EveryplayManager.WasInit && EveryplayManager.Instance.EveryplayReadyForRecording;
             }
         }
         //*------------------------------------------------------------*//
 
         public static bool VideoBufferIsActive
         {
-            // Always false. The static actions below return without doing anything and never reach
-            // everyplayManager.
+            // False until the manager is initialized. The static actions below do nothing until then.
             get
             {
-                return false;
+                return EveryplayManager.WasInit && EveryplayManager.Instance.VideoBufferIsActive;
             }
         }
         //*------------------------------------------------------------*//
 
         public static void StartRecording()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.StartRecording();
+            }
         }
         public static void StopRecording()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.StopRecording();
+            }
         }
         //*------------------------------------------------------------*//
 
         public static void PauseRecording()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.PauseRecording();
+            }
         }
         public static void ResumeRecording()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.ResumeRecording();
+            }
         }
         //*------------------------------------------------------------*//
 
         public static void OpenEveryplay()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.OpenEveryplay();
+            }
         }
         public static void OpenEveryplay(string path)
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.OpenEveryplay(path);
+            }
         }
         //*------------------------------------------------------------*//
 
         public static void EditVideo()
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.EditVideo();
+            }
         }
         //*------------------------------------------------------------*//
 
         public static void ShareVideo(int levelId, string distance)
         {
+            if (EveryplayManager.WasInit)
+            {
+                EveryplayManager.Instance.ShareVideo(levelId, distance);
+            }
         }
         //*------------------------------------------------------------*//
     }

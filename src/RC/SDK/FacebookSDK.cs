@@ -10,8 +10,8 @@ namespace RC.SDK
     public class FacebookSDK : BaseSDK
     {
         /// <summary>
-        /// Every member here is empty. Init, SendPurchaseEvent and the private callbacks do
-        /// nothing, so no purchase is reported to Facebook through this class.
+        /// Init starts FacebookSDKManager. SendPurchaseEvent and the private callbacks are empty:
+        /// the manager has no member to hand them on to, so no purchase is reported to Facebook.
         /// </summary>
         public FacebookSDK() : base() { ; }
         //*------------------------------------------------------------*//
@@ -23,7 +23,11 @@ namespace RC.SDK
 
         public override void Init()
         {
-
+            if (!WasInit && facebookSDKManager != null && !FacebookSDKManager.WasInit)
+            {
+                FacebookSDKManager.Init(facebookSDKManager);
+                WasInit = true;
+            }
         }
         //*------------------------------------------------------------*//
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace RC.SDK {
 	/// <summary>
-	/// Init is empty, so the assigned manager prefab is never instantiated from here.
+	/// Init creates GPGameServManager from the assigned prefab.
 	/// </summary>
 	public class GPGameServSDK : BaseSDK {
 
@@ -19,6 +19,10 @@ namespace RC.SDK {
 		/// Init this instance.
 		/// </summary>
 		public override void Init() {
+			if( !WasInit && gpGameServManager != null && !GPGameServManager.WasInit ) {
+				GPGameServManager.Init(gpGameServManager);
+				WasInit = true;
+			}
 		}
 		
 		#endregion

@@ -2,8 +2,8 @@ using UnityEngine;
 
 namespace RC.SDK {
 	/// <summary>
-	/// Static facade whose members are empty or return an empty string; they never reach
-	/// HelpshiftManager.
+	/// Static facade over HelpshiftManager; every call is a no-op or returns an empty string until
+	/// HelpshiftManager.WasInit is true.
 	/// </summary>
 	public class HelpshiftSDK : BaseSDK {
 
@@ -20,6 +20,10 @@ namespace RC.SDK {
 		/// Init this instance.
 		/// </summary>
 		public override void Init() {
+			if( !WasInit && helpshiftManager != null && !HelpshiftManager.WasInit ) {
+				HelpshiftManager.Init(helpshiftManager);
+				WasInit = true;
+			}
 		}
 		
 		#endregion
@@ -30,12 +34,18 @@ namespace RC.SDK {
 		/// Shows the conversation.
 		/// </summary>
 		public static void ShowConversation() {
+			if( HelpshiftManager.WasInit ) {
+				HelpshiftManager.Instance.ShowConversation();
+			}
 		}
 
 		/// <summary>
 		/// Shows the FAQ.
 		/// </summary>
 		public static void ShowFAQ() {
+			if( HelpshiftManager.WasInit ) {
+				HelpshiftManager.Instance.ShowFAQ();
+			}
 		}
 
 		/// <summary>
@@ -43,7 +53,10 @@ namespace RC.SDK {
 		/// </summary>
 		/// <returns>The device token.</returns>
 		public static string GetDeviceToken() {
-            // Always empty, so callers must handle a missing token.
+			if( HelpshiftManager.WasInit ) {
+				return HelpshiftManager.Instance.GetDeviceToken();
+			}
+            // Empty before init, so callers must handle a missing token.
             return string.Empty;
 		}
 
@@ -51,6 +64,9 @@ namespace RC.SDK {
 		/// Applications the quit.
 		/// </summary>
 		public static void ApplicationQuit() {
+			if( HelpshiftManager.WasInit ) {
+				HelpshiftManager.Instance.ApplicationQuit();
+			}
 		}
 		
 		#endregion

@@ -36,19 +36,22 @@ namespace RC.SDK {
 		#region Services
 
 		public override void Init () {
-			//init class in KtPlayManager when it starts
+			if (!WasInit && ktPlayManager != null && !KTPlayManager.WasInit) {
+				KTPlayManager.Init(ktPlayManager);
+				WasInit = true;
+			}
 		}
 
-		public static bool ActivityStatus => false;
+		public static bool ActivityStatus => KTPlayManager.WasInit && KTPlayManager.Instance.ActivityStatus;
         
         public static bool IsKTPlayEnabled()
         {
-            return false;
+            return KTPlayManager.WasInit && KTPlayManager.Instance.IsEnabled();
         }
 
-		public static void Show () {;}
+		public static void Show () { if (KTPlayManager.WasInit) KTPlayManager.Instance.Show(); }
 
-		public static void SetNotificationEnabled (bool state) {}
+		public static void SetNotificationEnabled (bool state) { if (KTPlayManager.WasInit) KTPlayManager.Instance.SetNotificationEnabled(state); }
 
 		#endregion
 	}

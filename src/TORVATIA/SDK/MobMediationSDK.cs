@@ -2,8 +2,8 @@ using UnityEngine;
 
 namespace RC.SDK {
 	/// <summary>
-	/// These static members return fixed values and do not call MobMediationManager. The callbacks
-	/// below are raised by MobMediationManager.
+	/// Static facade over MobMediationManager: every call is a no-op or returns false or an empty
+	/// string until MobMediationManager.WasInit is true. The callbacks below are raised by it.
 	/// </summary>
 	public class MobMediationSDK : BaseSDK {
 		[SerializeField]
@@ -38,35 +38,48 @@ namespace RC.SDK {
 		#endregion
 
 		public override void Init() {
+			if(!WasInit && mobMediationManager != null && !RC.SDK.AdNetwork.MobMediationManager.WasInit) {
+				RC.SDK.AdNetwork.MobMediationManager.Init(mobMediationManager);
+				WasInit = true;
+			}
 		}
 
 		public static string GetActiveNetworkName() {
+			if(RC.SDK.AdNetwork.MobMediationManager.WasInit) {
+				return RC.SDK.AdNetwork.MobMediationManager.Instance.GetActiveNetworkName();
+			}
 			return string.Empty;
 		}
 
 		public static bool IsRewardedVideoAvalible(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
-			return true;
+			return RC.SDK.AdNetwork.MobMediationManager.WasInit && RC.SDK.AdNetwork.MobMediationManager.Instance.IsRewardedAvalible(adZone);
 		}
 
 		public static void ShowRewardedVideo(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id) {
+			if(RC.SDK.AdNetwork.MobMediationManager.WasInit) {
+				RC.SDK.AdNetwork.MobMediationManager.Instance.ShowRewarded(adZone, window_id);
+			}
 		}
 
 		public static bool IsInterstitialAvalible(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone) {
-			return false;
+			return RC.SDK.AdNetwork.MobMediationManager.WasInit && RC.SDK.AdNetwork.MobMediationManager.Instance.IsInterstitialAvalible(adZone);
 		}
 
 		public static void ShowInterstitial(RC.SDK.AdNetwork.MobMediationManager.ADZones adZone, string window_id, bool force = false) {
+			if(RC.SDK.AdNetwork.MobMediationManager.WasInit) {
+				RC.SDK.AdNetwork.MobMediationManager.Instance.ShowInterstitial(adZone, window_id, force);
+			}
 		}
 
 		public static bool IsInterstitialActive {
 			get {
-				return false;
+				return RC.SDK.AdNetwork.MobMediationManager.WasInit && RC.SDK.AdNetwork.MobMediationManager.Instance.IsInterstitialActive;
 			}
 		}
 
 		public static bool IsRewardedActive {
 			get {
-				return true;
+				return RC.SDK.AdNetwork.MobMediationManager.WasInit && RC.SDK.AdNetwork.MobMediationManager.Instance.IsRewardedActive;
 			}
 		}
 	}
