@@ -1,5 +1,7 @@
 using System;
 using System.Reflection;
+using RC;
+using RC.UI;
 using UnityEngine;
 
 namespace Host
@@ -69,6 +71,79 @@ namespace Host
         public static object Get(object target, string name)
         {
             return Field(target.GetType(), name).GetValue(target);
+        }
+
+        /// <summary>
+        /// Gives each unset serialized field of the script that holds a UI part a blank
+        /// placeholder child named after the field, so the names a person taps are the scripts' own
+        /// field names (texts, shadow texts, buttons, sprites, items,
+        /// objects, animations); an item or open/close field takes the script's own one when its
+        /// object has it. Fields named in skip, and fields of other types, are left as they are.
+        /// </summary>
+        public static T Fill<T>(T script, params string[] skip) where T : Component
+        {
+            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)
+                        && (UnityEngine.Object)f.GetValue(script) == null && Array.IndexOf(skip, f.Name) < 0)
+                    {
+                        Component part = Part(f.FieldType, f.Name, script.transform);
+                        if (part != null)
+                        {
+                            Set(script, f.Name, f.FieldType == typeof(GameObject) ? (object)part.gameObject : part);
+                        }
+                    }
+                }
+            }
+            return script;
+        }
+
+        /// <summary>Adds a component of a type known at run time.</summary>
+        public static Component Add(GameObject go, Type type)
+        {
+            return (Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(go, null);
+        }
+
+        /// <summary>The blank placeholder Fill makes for a field of that type (null for other types).</summary>
+        public static Component Part(Type type, string name, Transform parent)
+        {
+            Component own = (Component)typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(parent.gameObject, null);
+            if (own != null && (type == typeof(tk2dUIItem) || type == typeof(DOEOpeningClosing)))
+            {
+                return own;
+            }
+            if (type == typeof(tk2dTextMesh))
+            {
+                return Text(name, parent);
+            }
+            if (type == typeof(ShadowTextMesh))
+            {
+                ShadowTextMesh shadow = Add<ShadowTextMesh>(name, parent);
+                return Set(shadow, "mainMesh", shadow.gameObject.AddComponent<tk2dTextMesh>(), "needToTranslate", false);
+            }
+            if (typeof(BaseButton).IsAssignableFrom(type))
+            {
+                return Fill(Add(Item(name, parent).gameObject, type));
+            }
+            if (type == typeof(tk2dUIItem))
+            {
+                return Item(name, parent);
+            }
+            if (typeof(tk2dBaseSprite).IsAssignableFrom(type))
+            {
+                return Add(Object(name, parent), type == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : type);
+            }
+            if (type == typeof(GameObject) || type == typeof(Transform))
+            {
+                return Object(name, parent).transform;
+            }
+            if (type == typeof(BoxCollider) || typeof(DOEAnimation).IsAssignableFrom(type) || type == typeof(DOEOpeningClosing))
+            {
+                return Add(Object(name, parent), type);
+            }
+            return null;
         }
 
         private static FieldInfo Field(Type type, string name)

@@ -23,7 +23,18 @@ namespace Host
             LocalServers.Start();
             Scenes.Register();
             SceneManager.LoadScene(0);
-            Wait(3f);
+            // Two frames bring up the services; then the app window takes focus, as on a phone
+            // (the first "show", before any network answer).
+            Wait(2 * Frame);
+            Engine.Pause(false);
+            // Scene 0 waits on the network (the config) for up to 10 s: its frames give the
+            // replies real time to come in, then the first scene loads.
+            for (int i = 0; i < 400 && SceneManager.GetActiveScene().buildIndex == 0; i++)
+            {
+                System.Threading.Thread.Sleep(2);
+                Wait(Frame);
+            }
+            Wait(1f);
         }
 
         public static void Quit()
@@ -48,13 +59,13 @@ namespace Host
             switch (words[0])
             {
                 case "tap":
-                    Tap(Find(words[1]));
+                    Tap(Find(command.Substring(command.IndexOf(' ') + 1).Trim()));
                     return null;
                 case "drag":
                     Drag(Find(words[1]), Find(words[2]));
                     return null;
                 case "hold":
-                    Hold(Find(words[1]), Seconds(words[2]));
+                    Hold(Find(string.Join(" ", words, 1, words.Length - 2)), Seconds(words[words.Length - 1]));
                     return null;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -89,7 +100,13 @@ namespace Host
 
         private static bool Named(GameObject go, string name)
         {
-            return go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name, StringComparison.Ordinal));
+            return go.activeInHierarchy && (Shown(go.name) == name || Shown(Path(go)).EndsWith("/" + name, StringComparison.Ordinal));
+        }
+
+        /// <summary>A name as typed and printed: a line break in it reads as a space.</summary>
+        private static string Shown(string name)
+        {
+            return name.Replace('\n', ' ');
         }
 
         private static string Path(GameObject go)
@@ -157,7 +174,7 @@ namespace Host
             Wait(0.1f);
         }
 
-        /// <summary>The visible texts and the tappable names of the active scene objects.</summary>
+        /// <summary>The visible texts, the sprites shown and the tappable names of the active scene objects.</summary>
         public static string Screen()
         {
             StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
@@ -168,7 +185,12 @@ namespace Host
                     text.Append("  text  ").Append(mesh.gameObject.name).Append(": ").Append(mesh.text.Replace("\n", " | ")).Append('\n');
                 }
             }
-            List<string> tappable = Engine.Components<tk2dUIItem>(false).Where(item => item.enabled).Select(item => item.gameObject.name).Distinct().ToList();
+            List<string> sprites = Engine.Components<tk2dBaseSprite>(false).Where(sprite => sprite.spriteId != 0).Select(sprite => sprite.gameObject.name + "#" + sprite.spriteId).ToList();
+            if (sprites.Count > 0)
+            {
+                text.Append("  sprite ").Append(string.Join(", ", sprites)).Append('\n');
+            }
+            List<string> tappable = Engine.Components<tk2dUIItem>(false).Where(item => item.enabled).Select(item => Shown(item.gameObject.name)).Distinct().ToList();
             text.Append("  tap   ").Append(string.Join(", ", tappable));
             return text.ToString();
         }

@@ -14,18 +14,25 @@ namespace Host
             SceneManager.Register(0, "MainLoader", MainLoader);
             SceneManager.Register(1, "Game", GameScene);
             SceneManager.Register(2, "MenuNew", MenuNew);
+            SceneManager.Register(LevelScenes.Resolve);
         }
 
         private static void MainLoader()
         {
+            MainLoaderScene.Create();
+            EventsScene.Alarms();
         }
 
         private static void GameScene()
         {
+            Host.GameScene.Build();
+            EventsScene.Alarms();
         }
 
         private static void MenuNew()
         {
+            MenuNewScene.Build();
+            EventsScene.Alarms();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Stubs.Servers;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +11,8 @@ namespace Tests
 {
     /// <summary>
     /// Starts the game as the host does, on a fresh data folder: the engine is reset, the local
-    /// servers run, scene 0 is loaded and the frames are stepped by the host's commands.
+    /// servers run with their default stores (seed them, like saved data, in the start's action),
+    /// scene 0 is loaded and the frames are stepped by the host's commands.
     /// </summary>
     public static class Harness
     {
@@ -18,7 +21,66 @@ namespace Tests
             Engine.Reset();
             Engine.DataPath = Path.Combine(Path.GetTempPath(), "rover-tests", Guid.NewGuid().ToString("N"));
             Engine.Reset();
+            NewProcess();
+            LocalServers.Clear();
             beforeStart?.Invoke();
+            Host.Game.Start();
+        }
+
+        /// <summary>
+        /// The start's static state as a new process has it (statics outlive Engine.Reset): no game
+        /// state, no config loaded, the loader's two flags down; no page, back stack, spin count,
+        /// balances or store controller.
+        /// </summary>
+        public static void NewProcess()
+        {
+            RC.GameLoaderController.AllComponentsWasLoadedState = false;
+            RC.GameLoaderController.LoadingConfigWasCompleteState = false;
+            RC.CoreData.gameState = RC.CoreData.GameState.none;
+            RC.CoreDataConfigLoader.SetConfigNotLoaded();
+            Static(typeof(RC2.PageController), "currentPageCache", RC2.Pages.Id.None);
+            RC2.PageController.ClearStack();
+            Static(typeof(RC.CoreData), "spinsAvailableCache", int.MinValue);
+            Static(typeof(NativeStoreAndroidGPlay), "m_StoreController", null);
+            Static(typeof(NativeStoreAndroidGPlay), "m_StoreExtensionProvider", null);
+            RC.Currency.CurrencyManager.ClearAllCurrency();
+        }
+
+        private static void Static(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+        }
+
+        /// <summary>
+        /// Starts a profile that has raced, so the start goes to MenuNew; closes the boot offer
+        /// (Escape) and waits out the planet-unlock animation, as a player would. The seed writes
+        /// saved data before the start.
+        /// </summary>
+        public static void StartInMenu(Action seed = null)
+        {
+            Start(() =>
+            {
+                PlayerPrefs.SetInt("totalCountOfRace", 3);
+                seed?.Invoke();
+            });
+            Run("key Escape", "wait 6");
+        }
+
+        /// <summary>
+        /// Starts in the menu (as StartInMenu) and taps PlayBtn: the selected planet's level (Earth,
+        /// the one unlocked) opens on Game's build screen.
+        /// </summary>
+        public static void StartInBuild(Action seed = null)
+        {
+            StartInMenu(seed);
+            Run("tap PlayBtn", "wait 2");
+        }
+
+        /// <summary>Starts again on the same saved data, as a new process would.</summary>
+        public static void Restart()
+        {
+            Engine.Reset();
+            NewProcess();
             Host.Game.Start();
         }
 

@@ -52,18 +52,7 @@ namespace RC
         #endregion assets
 
         #region saved data
-        /// <summary>
-        /// Loads everything and counts one more game start.
-        /// </summary>
         public static void LoadAllData()
-        {
-            LoadAllData(true);
-        }
-
-        /// <summary>
-        /// countStart is false when a synced profile is reloaded, which is not a new start.
-        /// </summary>
-        public static void LoadAllData(bool countStart)
         {
             CoreDataOptions.soundEffectActive = PlayerPrefs.GetInt("SoundEffect", 1) != 0;
             CoreDataOptions.soundMusicActive = PlayerPrefs.GetInt("SoundMusic", 1) != 0;
@@ -71,7 +60,7 @@ namespace RC
             loadLevels();
             loadParts();
             loadEquipment();
-            loadMainData(countStart);
+            loadMainData();
 
             CoreData.MainData.constructedRoverHashes = PlayerPrefsX.GetStringArray("ConstructedRovers").ToList();
             LoadConstructionZone("ConstructionZone");
@@ -206,7 +195,7 @@ namespace RC
             }
         }
 
-        private static void loadMainData(bool countStart)
+        private static void loadMainData()
         {
             TimeSpan gameTime;
             CoreData.MainData.TotalGameTime = TimeSpan.TryParse(PlayerPrefs.GetString("GameStopwatch", string.Empty), out gameTime) ? gameTime : TimeSpan.Zero;
@@ -216,7 +205,7 @@ namespace RC
             CoreData.MainData.SeqLocationFinish = PlayerPrefs.GetInt("seqLocationFinish", 0);
             CoreData.MainData.SeqiAP = PlayerPrefs.GetInt("SeqiAP", 0);
             CoreData.MainData.MoneyiAP = PlayerPrefs.GetInt("MoneyiAP", 0);
-            CoreData.MainData.CountOfStartingGame = PlayerPrefs.GetInt("countOfStartingGame", 0) + (countStart ? 1 : 0);
+            CoreData.MainData.CountOfStartingGame = PlayerPrefs.GetInt("countOfStartingGame", 0);
 
             DateTime firstLaunch;
             CoreData.MainData.FirstLaunchDate = DateTime.TryParse(PlayerPrefs.GetString("FirstLaunchDate", string.Empty), out firstLaunch) ? firstLaunch : DateTime.Now;

@@ -286,7 +286,7 @@ namespace RC
             CoreDataSocial.Tournament.OldRecord = packet.OldTournamentRecord;
             ExperienceManager.Apply(packet.UserLevel, packet.UserExperience, packet.UserExperienceTotal);
 
-            CoreDataLoader.LoadAllData(false);
+            CoreDataLoader.LoadAllData();
             if (sendBack) SyncManager.SendDataToSrv();
         }
 
@@ -345,7 +345,7 @@ namespace RC
             CoreDataSocial.Tournament.OldRecord = 0;
             ExperienceManager.Apply(1, 0, 0);
 
-            CoreDataLoader.LoadAllData(false);
+            CoreDataLoader.LoadAllData();
         }
         #endregion packet
 

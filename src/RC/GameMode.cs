@@ -264,6 +264,8 @@ namespace RC {
                             slot.SetType(typeOfPart, model.GetPartSideConnectors(typeOfPart), rotatePosition, false);
                             constructionZoneGM[i, j] = slot;
                         }
+                    } else if (constructionZoneGM[i, j] == null) {
+                        constructionZoneGM[i, j] = slot;
                     }
                 }
             }

@@ -76,6 +76,23 @@ namespace RC
             objectsToHide[7] = ChallengeMission.ObjectForGTournamentParts;
         }
 
+        // The mode's mission view follows this scene object: shown on enable, updated each
+        // frame, restored on disable (see GameMode.ChallengeMissionOnEnable and its siblings).
+        void OnEnable()
+        {
+            CoreData.gameMode.ChallengeMissionOnEnable();
+        }
+
+        void Update()
+        {
+            CoreData.gameMode.ChallengeMissionUpdate();
+        }
+
+        void OnDisable()
+        {
+            CoreData.gameMode.ChallengeMissionOnDisable();
+        }
+
         public void SwitchObjectsTo(int objectForSomething)
         {
             // Every group is turned off first, so an object listed in both another group and the

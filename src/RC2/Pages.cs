@@ -14,10 +14,10 @@ namespace RC2
             None,
             MainMenu,
             /// <summary>
-            /// Values are fixed by order; value 2 is skipped, and the name lookup uses these enum
-            /// names.
+            /// Values are fixed by order, and the name lookup uses these enum names.
             /// </summary>
-            TiersOfChallengesMenu = 3,
+            PlayMenu,
+            TiersOfChallengesMenu,
             TournamentsType,
             TournamentsLauncher,
             TrophyMenu,
@@ -33,9 +33,6 @@ namespace RC2
         private static Pages _instance;
 
         [SerializeField] public Page MainMenu;
-        /// <summary>
-        /// PlayMenu is not registered in OnEnable, so it cannot be reached by id or name.
-        /// </summary>
         [SerializeField] public Page PlayMenu;
         [SerializeField] public Page TiersOfChallengesMenu;
         [SerializeField] public Page TournamentsType;
@@ -66,6 +63,7 @@ namespace RC2
             // Dictionary Add throws on a duplicate key, so enabling this a second time without
             // clearing the maps throws on the first add.
             add(Id.MainMenu, MainMenu);
+            add(Id.PlayMenu, PlayMenu);
             add(Id.TiersOfChallengesMenu, TiersOfChallengesMenu);
             add(Id.TournamentsType, TournamentsType);
             add(Id.TournamentsLauncher, TournamentsLauncher);

@@ -290,7 +290,7 @@ namespace RC2
         /// <summary>
         /// Determines which plane in the center of the screen
         /// </summary>
-        public void FindeCurrentPlane(int indexOfPanel, bool withAnimation = true, float sensitivity = 0, bool snapping = false)
+        public void FindeCurrentPlane(int indexOfPanel, bool withAnimation = true, float sensitivity = 0, bool snapping = true)
         {
             FindeCurrentPlane(indexOfPanel * sharePlaneFromeContent, withAnimation, sensitivity, snapping);
         }

@@ -39,10 +39,12 @@ public static class Language
         }
     }
 
-    // Registers a callback to run after a language switch.
+    // Registers a callback to run after a language switch; it runs at once for the language already
+    // chosen, as the package has loaded one by the time scripts ask (the patterns they build are needed now).
     public static void OnSwitchLanguage(Action callback)
     {
         switchCallbacks += callback;
+        callback();
     }
 }
 

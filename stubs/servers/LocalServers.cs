@@ -22,8 +22,8 @@ namespace Stubs.Servers
         // Lock this while reading or seeding the stores; requests are handled under it.
         public static readonly object Gate = new object();
 
-        // Served encrypted: the game config and the IAP bonus config.
-        public static string Config = "{}";
+        // Served encrypted: the game config (by default the shipped servers/config.json) and the IAP bonus config.
+        public static string Config = DefaultConfig();
         public static string IapConfig = "{}";
         // Coupon id -> reply text; a missing id answers 404.
         public static readonly Dictionary<string, string> Coupons = new Dictionary<string, string>();
@@ -40,6 +40,9 @@ namespace Stubs.Servers
         public static readonly List<AnalyticsRecord> AnalyticsRecords = new List<AnalyticsRecord>();
         public static readonly List<ServerRequest> Requests = new List<ServerRequest>();
         public static int NtpRequests;
+        // The UTC time the SNTP responder reports, moving on with this machine's clock; null is this machine's clock.
+        public static DateTime? Clock { get; private set; }
+        static DateTime clockSetAt;
 
         static HttpListener listener;
         static UdpClient ntp;
@@ -108,10 +111,11 @@ namespace Stubs.Servers
         {
             lock (Gate)
             {
-                Config = "{}";
+                Config = DefaultConfig();
                 IapConfig = "{}";
                 TournamentSeed = null;
                 NtpRequests = 0;
+                Clock = null;
                 Coupons.Clear();
                 Tickers.Clear();
                 Profiles.Clear();
@@ -122,6 +126,13 @@ namespace Stubs.Servers
                 AnalyticsRecords.Clear();
                 Requests.Clear();
             }
+        }
+
+        // The game config shipped next to the program (stubs/servers/config.json), else an empty one.
+        public static string DefaultConfig()
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "config.json");
+            return File.Exists(path) ? File.ReadAllText(path) : "{}";
         }
 
         // Reads a JSON object {"coupon id": reply, ...}; a string reply is served as is, other JSON as text.
@@ -217,9 +228,10 @@ namespace Stubs.Servers
                 reply[2] = request[2];
                 reply[3] = 0xEC;
                 Array.Copy(request, 40, reply, 24, 8); // originate = the client's transmit time
-                WriteTimestamp(reply, 16, DateTime.UtcNow);
-                WriteTimestamp(reply, 32, DateTime.UtcNow);
-                WriteTimestamp(reply, 40, DateTime.UtcNow);
+                DateTime now = Now;
+                WriteTimestamp(reply, 16, now);
+                WriteTimestamp(reply, 32, now);
+                WriteTimestamp(reply, 40, now);
                 Interlocked.Increment(ref NtpRequests);
                 try
                 {
@@ -230,6 +242,19 @@ namespace Stubs.Servers
                     return;
                 }
             }
+        }
+
+        // The clock the SNTP responder reports (see Clock).
+        public static DateTime Now
+        {
+            get { return Clock.HasValue ? Clock.Value + (DateTime.UtcNow - clockSetAt) : DateTime.UtcNow; }
+        }
+
+        // Sets the reported clock to utc from now on (null: this machine's clock).
+        public static void SetClock(DateTime? utc)
+        {
+            clockSetAt = DateTime.UtcNow;
+            Clock = utc;
         }
 
         // NTP format: big-endian seconds since 1900-01-01 UTC, then the fraction in 1/2^32 s.

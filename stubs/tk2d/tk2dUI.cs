@@ -1,6 +1,7 @@
 // Stand-in for the 2D Toolkit UI (tk2dUIItem, tk2dUITouch, tk2dUIManager, tk2dUIScrollableArea,
 // tk2dUIMask). There is no touch input: the host presses, releases or taps an item, which raises
-// the item's events in the library's order; scrollable areas keep their value and lengths.
+// the item's events in the library's order; scrollable areas keep their value and lengths, and a
+// drag on their background item scrolls them.
 using System;
 using UnityEngine;
 
@@ -63,8 +64,14 @@ public class tk2dUIItem : MonoBehaviour
         }
     }
 
-    // Host-facing: the finger lifts over the item: OnUp, then OnClick, then OnRelease.
+    // Host-facing: the finger lifts: OnUp, then OnClick (only if the pointer is still over the
+    // item, as in tk2d), then OnRelease.
     public void Release()
+    {
+        Release(UnderPointer());
+    }
+
+    private void Release(bool over)
     {
         if (!isPressed)
         {
@@ -80,11 +87,11 @@ public class tk2dUIItem : MonoBehaviour
         {
             OnUpUIItem(this);
         }
-        if (OnClick != null)
+        if (over && OnClick != null)
         {
             OnClick();
         }
-        if (OnClickUIItem != null)
+        if (over && OnClickUIItem != null)
         {
             OnClickUIItem(this);
         }
@@ -102,7 +109,22 @@ public class tk2dUIItem : MonoBehaviour
     public void Tap()
     {
         Press();
-        Release();
+        Release(true);
+    }
+
+    // The pointer is over the item's box collider (an item without one counts as under it).
+    private bool UnderPointer()
+    {
+        Collider box = GetComponent<Collider>();
+        Camera camera = Camera.main;
+        if (box == null || camera == null)
+        {
+            return true;
+        }
+        Vector3 center, ext;
+        box.Box(out center, out ext);
+        Vector3 p = camera.ScreenToWorldPoint(Input.mousePosition);
+        return Mathf.Abs(p.x - center.x) <= ext.x && Mathf.Abs(p.y - center.y) <= ext.y;
     }
 
     private Vector2 ScreenPosition()
@@ -170,7 +192,29 @@ public class tk2dUIScrollableArea : MonoBehaviour
     [SerializeField] private float percent;
     [SerializeField] private float destValue;
 
+    // The item whose drag scrolls the area: while it is pressed the content follows the pointer.
+    public tk2dUIItem backgroundUIItem;
+    private float dragStart = float.NaN;
+    private float dragValue;
+
     public event Action<tk2dUIScrollableArea> OnScroll;
+
+    private void Update()
+    {
+        if (backgroundUIItem == null || !backgroundUIItem.IsPressed || Track <= 0f || Camera.main == null)
+        {
+            dragStart = float.NaN;
+            return;
+        }
+        Vector3 p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        float pointer = scrollAxes == Axes.XAxis ? -p.x : p.y;
+        if (float.IsNaN(dragStart))
+        {
+            dragStart = pointer;
+            dragValue = percent;
+        }
+        Value = dragValue + (pointer - dragStart) / Track;
+    }
 
     // Scroll position 0..1; a change raises OnScroll.
     public float Value

@@ -50,7 +50,8 @@ namespace AWSSDK.AWSKinesisFirehose
 
         /// <summary>
         /// Unity log types. How they are applied is decided by the client that uses this config.
+        /// None by default, so a config that names no levels streams no log messages.
         /// </summary>
-        public LogType[] LogLevels { get; set; }
+        public LogType[] LogLevels { get; set; } = new LogType[0];
     }
 }

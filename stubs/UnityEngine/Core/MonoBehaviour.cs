@@ -27,9 +27,15 @@ namespace UnityEngine
                 m = Messages.Find(GetType(), methodName, 0);
                 args = null;
             }
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            // As in Unity, a method that is not a coroutine is just called.
+            if (!typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && gameObject.activeInHierarchy)
+            {
+                m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
                 return null;
             }
             if (!gameObject.activeInHierarchy)
@@ -41,7 +47,8 @@ namespace UnityEngine
 
         private Coroutine Begin(IEnumerator routine, string methodName)
         {
-            if (!gameObject.activeInHierarchy)
+            // A destroyed script (fake null) starts nothing either.
+            if (this == null || !gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;

@@ -305,20 +305,18 @@ namespace UnityEngine
             g.W *= drag;
 
             // Motors turn their wheel towards motorSpeed with at most maxMotorTorque; the body feels the reaction.
+            // They are solved with the contacts below, so a driven wheel that grips the ground rolls the body along.
+            var motors = new List<(WheelJoint2D j, Body w, float[] acc)>();
             foreach (var (j, a, bb) in g.links)
             {
                 Rigidbody2D wr, ar;
                 if (j is WheelJoint2D wj && wj.useMotor && wj.Sides(out wr, out ar))
                 {
                     Body w = wr == a.rb ? a : bb;
-                    if (!w.wheel)
+                    if (w.wheel)
                     {
-                        continue;
+                        motors.Add((wj, w, new float[1]));
                     }
-                    float step = wj.motor.maxMotorTorque / w.wheelInertia * dt;
-                    float delta = Math.Clamp(wj.motor.motorSpeed * PhysicsGeo.Deg2Rad - w.spin, -step, step);
-                    w.spin += delta;
-                    g.W -= w.wheelInertia * delta / g.I;
                 }
             }
 
@@ -357,6 +355,15 @@ namespace UnityEngine
             // Sequential impulses: no approach past the surface within this step, friction up to Friction * normal.
             for (int it = 0; it < Iterations; it++)
             {
+                foreach (var (wj, w, acc) in motors)
+                {
+                    float lim = wj.motor.maxMotorTorque * dt;
+                    float total = Math.Clamp(acc[0] + (wj.motor.motorSpeed * PhysicsGeo.Deg2Rad - w.spin) * w.wheelInertia, -lim, lim);
+                    float delta = (total - acc[0]) / w.wheelInertia;
+                    acc[0] = total;
+                    w.spin += delta;
+                    g.W -= w.wheelInertia * delta / g.I;
+                }
                 foreach (Contact ct in contacts)
                 {
                     Vector2 n = ct.h.normal;

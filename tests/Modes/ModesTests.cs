@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using Stubs.Servers;
+using RC;
+using RC.Currency;
+using UnityEngine;
+using Xunit;
+using LevelName = RC.Level.Level.LevelName;
+
+namespace Tests.Modes
+{
+    /// <summary>
+    /// Each game mode entered from the menu as a player does, played on the plain track (finish at
+    /// 50 m) and ended with its own result (issue 14).
+    /// </summary>
+    public class ModesTests
+    {
+        /// <summary>Starts the race and drives to the finish flag.</summary>
+        private static string Race()
+        {
+            return Harness.Run("tap BtnPlay", "wait 1", "hold BtnForward 15", "wait 10", "screen");
+        }
+
+        private static int Balance(CurrencyType type)
+        {
+            return CurrencyManager.GetCurrency(type).Balance;
+        }
+
+        [Fact]
+        public void PlanetFinishKeepsTheRecordAndTheRankItBringsUnlocksTheNextPlanet()
+        {
+            // 95 of the 100 XP of rank 2, at which Mars unlocks.
+            Harness.StartInBuild(() => ExperienceManager.Apply(1, 95, 95));
+            Assert.Contains("LevelUpInfo", Race());
+            string screen = Harness.Run("tap BtnCloseLevelUp", "wait 8", "screen");
+            Assert.Contains("RewardText: +500", screen);
+            Assert.Contains("Header#178", screen);
+            Assert.Contains("scene MenuNew", Harness.Run("tap BtnCloseLevelEnd", "wait 8", "screen"));
+            Assert.True(CoreData.AllLevel[(int)LevelName.Earth].WasComplete);
+            Assert.Equal(50, CoreData.AllLevel[(int)LevelName.Earth].RecordMileage);
+            Assert.True(CoreData.AllLevel[(int)LevelName.Mars].UnlockedByUserLevel);
+            Assert.Contains("planetTitleText: Mars", Harness.Run("screen"));
+        }
+
+        [Fact]
+        public void MoonChallengeFromItsTierIsCompletedSavedAndPaid()
+        {
+            Harness.StartInMenu();
+            Harness.Run("tap DailyChallengesBtn", "wait 2");
+            Assert.Contains("TaskMesh: COMPLETE_A_COURSE", Harness.Run("tap Level 0", "wait 3", "screen"));
+            Assert.Contains("Header#6", Race());
+            Assert.Equal(505, Balance(CurrencyType.COINS));
+            Assert.Equal(2, PlayerPrefs.GetInt("MoonAttempts"));
+            Assert.Equal(new[] { 2, 1, 1 }, PlayerPrefsX.GetIntArray("MoonChallengeLevelsStatus").Take(3));
+            Assert.Contains("scene MenuNew", Harness.Run("tap BtnCloseLevelEnd", "wait 8", "screen"));
+        }
+
+        [Fact]
+        public void DailyChallengePaysCrystalsAndASpinThenWaitsForItsTimer()
+        {
+            Harness.StartInMenu();
+            Assert.Contains("scene Game", Harness.Run("tap ChallengesBtn", "wait 1", "tap btnPlay", "wait 3", "screen"));
+            Assert.Equal(CoreData.GameModeId.Dailychallenge, CoreData.gameMode.Id);
+            Race();
+            // The daily XP brings rank 2 (5 crystals), the challenge 2 crystals and a spin.
+            Assert.Contains("RewardText: +200xp", Harness.Run("tap BtnCloseLevelUp", "wait 8", "screen"));
+            Assert.Equal(7, Balance(CurrencyType.CRYSTALS));
+            Assert.Equal(1, CoreData.SpinsAvailable);
+            Assert.Equal(2, PlayerPrefs.GetInt("MoonAttempts"));
+            string menu = Harness.Run("tap BtnCloseLevelEnd", "wait 8", "tap ChallengesBtn", "wait 1", "tap btnPlay", "wait 1", "screen");
+            Assert.Contains("scene MenuNew", menu);
+            Assert.Contains("btnTextMesh: Next_challenge_in", menu);
+        }
+
+        /// <summary>
+        /// The local NTP server reports 20 Dec 2016, which the NTP client rejects (over a year from
+        /// the device clock), so the game is offline and keeps the event that the saved data says
+        /// was active, with the saved block of levels (12..17).
+        /// </summary>
+        [Fact]
+        public void XmasLevelFromTheEventMenuTakesALifeAndPaysTokens()
+        {
+            Harness.StartInMenu(() =>
+            {
+                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
+                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                PlayerPrefs.SetInt("Xmas2016LastLevels", 12);
+            });
+            Assert.Contains("timerText: SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("tap Christmas event", "wait 2", "screen"));
+            Assert.Contains("countText: 20/20", Harness.Run("tap Level1", "wait 3", "screen"));
+            string screen = Race();
+            Assert.Contains("Header#6", screen);
+            Assert.Contains("countText: 19/20", screen);
+            Assert.Equal(5, Balance(CurrencyType.TOKENS));
+            Assert.Equal(2, PlayerPrefsX.GetIntArray("Xmas2016_LevelsStatus")[12]);
+        }
+
+        /// <summary>With the network clock (today) the 2016 event is over: its tile opens nothing.</summary>
+        [Fact]
+        public void XmasEventIsRefusedOutsideItsWindow()
+        {
+            Harness.StartInMenu(() => PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" }));
+            Assert.True(NTP.IsOk);
+            Assert.False(CoreData.EventActive("Xmas2016"));
+            Assert.DoesNotContain("Level1", Harness.Run("tap Christmas event", "wait 2", "screen"));
+        }
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using RC;
+using RC.SDK;
+using RC.UI;
+using Stubs.Servers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Online
+{
+    /// <summary>The online services and SDK screens, from the start, against the local replacements.</summary>
+    public class OnlineTests
+    {
+        [Fact]
+        public void ConfigIsReloadedOnResumeAfterItsAlarmWithTheUpdateScreen()
+        {
+            // A new process has read no session yet.
+            Harness.StartInMenu(() => typeof(CoreDataConfigLoader).GetField("currentSessionCounter", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0));
+            JObject config = JObject.Parse(LocalServers.DefaultConfig());
+            config["hash"] = "resume-hash";
+            config["Garage"][0]["currencyPrice"]["count"] = 4321;
+            lock (LocalServers.Gate) LocalServers.Config = config.ToString();
+
+            // The alarm runs out while the app is away and is cleared on the next frame; the
+            // return after that reloads the config.
+            Background(200);
+            Harness.Run("wait 1");
+            Background(40);
+            Assert.True(SplashController.Instance.splashUpdateScreen.gameObject.activeSelf);
+            Assert.Contains("UPDATING", Harness.Run("screen"));
+
+            // The applied config restarts the game from scene 0.
+            Assert.True(Until(() => PlayerPrefs.GetString("OldConfHash") == "resume-hash"));
+            Assert.StartsWith("scene MainLoader", Harness.Run("screen"));
+            Harness.Run("wait 3");
+            Assert.StartsWith("scene MenuNew", Harness.Run("screen"));
+            Assert.Equal(4321, GarageController.GarageSlot1Price);
+        }
+
+        [Fact]
+        public void ProfileSyncWaitsForSignInSoNothingIsSent()
+        {
+            // Sync (check, send, merge, account switch) starts only for a signed-in player; off
+            // device no one is, so neither a forced sync nor a return to the app reaches the server.
+            Harness.StartInMenu(() =>
+            {
+                PlayerPrefs.SetInt("splashTutorial_2", 1);
+                PlayerPrefs.SetString("service_OldGCUserID", "G:alice");
+            });
+            SyncManager.StartForceSync();
+            Background(200);
+
+            Assert.True(SyncManager.WasInit);
+            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.Contains("profile_"));
+            Assert.Empty(LocalServers.Profiles);
+            Assert.Equal("G:alice", CoreDataSync.service_OldGCUserID);
+            Assert.False(SplashController.Instance.splashLockScreen.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TickerAndIapBonusComeFromTheSyncReplacement()
+        {
+            var pack = CoreDataShop.Purchases[CoreDataShop.PurchaseType.CRYSTAL_PACK];
+            var before = pack.GameCurrency;
+            try
+            {
+                Harness.StartInMenu(() =>
+                {
+                    LocalServers.Tickers[""] = "Rovers wanted on Mars";
+                    LocalServers.IapConfig = new JObject { ["iap_config"] = new JArray(new JObject { ["country"] = CoreDataSync.service_Country, ["crystals1"] = 7 }) }.ToString();
+                });
+
+                Assert.Contains("TickerText: Rovers wanted on Mars", Harness.Run("screen"));
+                Assert.Equal(before.Money + 7, pack.GameCurrency.Money);
+                // The jackpot and bigfoot reports need a signed-in player.
+                Assert.DoesNotContain(LocalServers.Requests, r => r.Path.EndsWith("jackpot") || r.Path.EndsWith("bigfoot"));
+            }
+            finally
+            {
+                pack.GameCurrency = before;
+            }
+        }
+
+        [Fact]
+        public void AnalyticsReachTheStreamWithInstallConsentAndSessions()
+        {
+            Harness.StartInMenu();
+            Assert.True(Until(() => Events("EventGDPR").Any()));
+            JObject install = Events("Install").First();
+            Assert.Equal(CoreDataSync.service_DeviceID, (string)install["globals"]["user_id"]);
+            Assert.Equal(1, (int)install["globals"]["session_index"]);
+
+            Background(60);
+            Engine.Pause(true);
+            Assert.Equal(2, PlayerPrefs.GetInt("Analytics.sessionCount"));
+        }
+
+        [Fact]
+        public void NotificationsAreScheduledOnPauseAndADailyOneStartsTheChallenge()
+        {
+            Harness.StartInMenu();
+            AndroidNotificationManager.Scheduled.Clear();
+            Engine.Pause(true);
+            Assert.NotEmpty(AndroidNotificationManager.Scheduled);
+            Assert.NotEmpty(NotificationManager.GetAllReceivedNotifiactionID());
+
+            PlayerPrefsX.SetStringArray("NotificationIds", new[] { "DailyChallengeTimer" });
+            Engine.Pause(false);
+            Harness.Run("wait 3");
+            Assert.StartsWith("scene Game", Harness.Run("screen"));
+            Assert.Equal(CoreData.GameModes.DailyChallenges, CoreData.gameMode);
+        }
+
+        [Fact]
+        public void SignedOutPlayerHasNoLeaderboardOrAchievementButtons()
+        {
+            Harness.StartInMenu();
+            string settings = Harness.Run("tap SettingsBtn", "wait 2", "screen");
+
+            Assert.False(GameCenterManager.WasInit);
+            Assert.Equal(string.Empty, CoreDataSync.service_GCUserID);
+            Assert.DoesNotContain("gameCenterButton", settings);
+            Assert.DoesNotContain("achievementsButton", settings);
+            Assert.DoesNotContain("synchronizeButton", settings);
+        }
+
+        [Fact]
+        public void HelpScreenOpensTheSupportFaq()
+        {
+            Harness.StartInMenu();
+            List<string> log = Log();
+            SplashController.Instance.splashHelp.OpenSplash();
+            Harness.Run("tap btnFaq");
+
+            Assert.Contains(log, l => l.Contains("showFAQs"));
+            Assert.False(SplashController.Instance.splashHelp.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithdrawingConsentRestartsFromSceneZero()
+        {
+            Harness.StartInMenu();
+            SplashController.Instance.splashWithdrawConsent.OpenSplash();
+            Assert.Contains("Withdraw_consent", Harness.Run("screen"));
+
+            Harness.Run("tap yesBtn");
+            Assert.StartsWith("scene MainLoader", Harness.Run("screen"));
+            Harness.Run("wait 3");
+            Assert.StartsWith("scene MenuNew", Harness.Run("screen"));
+            Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
+        }
+
+        [Fact]
+        public void DevMenuTogglesSwitchThemselvesBackOff()
+        {
+            Harness.StartInMenu();
+            SplashController.Instance.splashDevMenu.OpenSplash();
+            Harness.Run("tap godMode");
+
+            Assert.False(((BtnOnOff)Host.Build.Get(SplashController.Instance.splashDevMenu, "godMode")).stateOn);
+        }
+
+        /// <summary>The app goes to the background; its saved clock says the given seconds passed; it comes back.</summary>
+        private static void Background(double seconds)
+        {
+            Engine.Pause(true);
+            foreach (string key in new[] { "currentTimeState", "LocalTimeWasValid" })
+            {
+                if (DateTime.TryParse(PlayerPrefs.GetString(key), out DateTime t))
+                {
+                    PlayerPrefs.SetString(key, t.AddSeconds(-seconds).ToString());
+                }
+            }
+            PlayerPrefs.SetString("Analytics.sessionPauseDate", DateTime.UtcNow.AddSeconds(-seconds).Ticks.ToString());
+            Engine.Pause(false);
+        }
+
+        private static IEnumerable<JObject> Events(string name)
+        {
+            lock (LocalServers.Gate)
+            {
+                return LocalServers.AnalyticsRecords.SelectMany(r => Encoding.UTF8.GetString(r.Data).Split('\n', StringSplitOptions.RemoveEmptyEntries))
+                    .Select(JObject.Parse).Where(e => (string)e["event"] == name).ToList();
+            }
+        }
+
+        private static List<string> Log()
+        {
+            List<string> log = new List<string>();
+            Application.logMessageReceived += (text, stack, type) => log.Add(text);
+            return log;
+        }
+
+        private static bool Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Harness.Run("wait 0.1");
+            }
+            return condition();
+        }
+    }
+}
