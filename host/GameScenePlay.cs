@@ -84,7 +84,12 @@ namespace Host
             {
                 go.GetComponent<BoxCollider2D>().size = new Vector2(2.2f, 2.2f);
                 HingeJoint2D rudder = Host.Build.Object("Rudder", go.transform).AddComponent<HingeJoint2D>();
-                special = Host.Build.Set(go.AddComponent<PartSPrCabin>(), "rudderHingtJoint", rudder,
+                // The roof (off unless a perk or a checkpoint's saved state turns it on) and its debris.
+                RoofJoint roof = Host.Build.Add<RoofJoint>("Roof", go.transform);
+                roof.brokenObjects = Host.Build.Object("RoofBroken", go.transform);
+                roof.brokenObjects.SetActive(false);
+                roof.gameObject.SetActive(false);
+                special = Host.Build.Set(go.AddComponent<PartSPrCabin>(), "rudderHingtJoint", rudder, "_roofJoint", roof,
                     "properties", new PartSPrCabin.CabinSpecialProperties(CabinConsumption), "gyroProperties", new PartSPrGyro.GyroSpecialProperties(180, 600));
                 physics = Host.Build.Set(go.AddComponent<PartSPhCabin>(), "partSPrCabin", special);
             }
@@ -200,6 +205,24 @@ namespace Host
             Host.Build.Set(trophy, "titleText", Host.Build.Text("TrophyTitle", trophy.transform), "trophyNameText", Host.Build.Text("TrophyName", trophy.transform),
                 "progressText", Host.Build.Text("TrophyProgress", trophy.transform), "okBtn", Button("BtnTrophyOk", trophy.transform));
             splashes.trophyTskNotification = trophy;
+            splashes.splashPause = Pause(splashes.transform);
+        }
+
+        /// <summary>
+        /// The pause menu: resume, restart, main menu, the two cross-promo banners, and the three
+        /// objects its OnEnable finds by path and hides.
+        /// </summary>
+        private static SplashPause Pause(Transform parent)
+        {
+            SplashPause pause = Host.Build.Add<SplashPause>("Splash_Pause", parent);
+            Transform t = pause.transform, content = Host.Build.Object("Content", t).transform;
+            Host.Build.Object("Background30", Host.Build.Object("Background60", t).transform);
+            Host.Build.Object("Anchor (MiddleCenter)", content);
+            Host.Build.Object("Anchor (UpperCenter)", content);
+            tk2dUIItem bottom = Host.Build.Item("BtnBottomBanner", t);
+            return Host.Build.Set(pause, "btnResume", Button("BtnResume", t, 0f, 2f), "btnRestart", Button("BtnRestart", t),
+                "btnMainMenu", Button("BtnPauseMainMenu", t, 0f, -2f), "topBanner", Host.Build.Item("BtnTopBanner", t), "bottomBanner", bottom,
+                "bottomBannerSprite", Host.Build.Add<tk2dSprite>("BottomBanner", bottom.transform), "headLabelTextMesh", Shadow("PauseHeader", t));
         }
 
         /// <summary>The level-end splash: header, hint, reward, distance or time, ad offer, checkpoint countdown.</summary>

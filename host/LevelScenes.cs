@@ -49,7 +49,9 @@ namespace Host
             ground.size = new Vector2(length, 10f);
             ground.transform.position = new Vector3(StartEdge + length / 2f, GroundTop - 5f, 0f);
 
-            Trigger<CheckPoint>("CheckPoint", root.transform, CheckPointX);
+            // A rover restarted here is rebuilt at its build height, CheckPointX further on.
+            CheckPoint checkPoint = Trigger<CheckPoint>("CheckPoint", root.transform, CheckPointX);
+            Build.Set(checkPoint, "roverOffset", new Vector3(0f, -checkPoint.transform.position.y, 0f));
 
             BaseLoot battery = Trigger<BaseLoot>("Battery", root.transform, BatteryX);
             battery.lootType = BaseLoot.LootType.Battary;

@@ -35,6 +35,10 @@ namespace Host
                 {
                     Console.WriteLine("error: " + e.Message);
                 }
+                if (UnityEngine.Engine.QuitRequested)
+                {
+                    return 0;
+                }
             }
             Game.Quit();
             return 0;

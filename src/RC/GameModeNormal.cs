@@ -59,7 +59,9 @@ namespace RC
             id = CoreData.GameModeId.Normal;
 
 			// определяем ссылку на собствунного себя
-            self = this;
+            // (GameModeTournament's init runs this too; Self stays the Normal mode.)
+            if (GetType() == typeof(GameModeNormal))
+                self = this;
         }
 
 		/// <summary>

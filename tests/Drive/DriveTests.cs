@@ -1,7 +1,9 @@
 using System.Linq;
 using RC;
 using RC.Currency;
+using Newtonsoft.Json.Linq;
 using RC.RoverPart;
+using Stubs.Servers;
 using Xunit;
 using PT = RC.CoreDataShop.PartType;
 
@@ -60,11 +62,30 @@ namespace Tests.Drive
             Assert.True(idle - CoreData.CurrentLevel.energy > 3f, "energy " + CoreData.CurrentLevel.energy);
 
             CoreData.CurrentLevel.energy = 1f;
-            Harness.Run("hold BtnForward 1", "wait 5");
+            Harness.Run("hold BtnForward 0.5");
             Assert.Equal(CoreData.GameState.fuelEmpty, CoreData.gameState);
+            // Empty, the controls no longer drive: the rover only rolls on.
+            float speed = CarBlackBox.exactSpeed;
+            Harness.Run("hold BtnForward 1", "wait 4");
+            Assert.True(CarBlackBox.exactSpeed <= speed, "speed " + CarBlackBox.exactSpeed);
             string screen = Harness.Run("screen");
             Assert.Contains("Header#73", screen);
             Assert.Matches(@"DistanceText: \d+m", screen);
+        }
+
+        [Fact]
+        public void TheDynamoWheelRefillsTheBatteryAsItTurns()
+        {
+            Harness.StartInBuild(() => CoreDataSaver.SavePart(PT.wheel_carbon_generator, 1));
+            Harness.Run("drag BtnPart_wheel_carbon_generator BtnPartSlot_1_4", "wait 0.5", "tap BtnPlay", "wait 1");
+            int refills = 0;
+            for (int i = 0; i < 8; i++)
+            {
+                float before = CoreData.CurrentLevel.energy;
+                Harness.Run("hold BtnForward 0.5");
+                refills += CoreData.CurrentLevel.energy > before ? 1 : 0;
+            }
+            Assert.True(refills >= 2, "refills " + refills);
         }
 
         [Fact]
@@ -97,6 +118,100 @@ namespace Tests.Drive
             Assert.Equal(coins + 500, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
             Assert.Equal(1, CoreData.AllLevel[1].TotalFinishLevelCount);
             Assert.True(ExperienceManager.Experience > 0);
+        }
+    
+        [Fact]
+        public void DrivingOffTheTrackEndsTheRunPastTheCriticalAltitudeWithACoinsOffer()
+        {
+            Harness.StartInBuild();
+            int coins = CurrencyManager.GetCurrency(CurrencyType.COINS).Balance;
+            // Backwards off the ground's start (x -40): below the level's bottom (-20) for 2 s.
+            Harness.Run("tap BtnPlay", "wait 1", "hold BtnBack 12");
+            Assert.Equal(CoreData.GameState.criticalAltitude, CoreData.gameState);
+            string screen = Harness.Run("wait 6", "screen");
+            Assert.Contains("Header#72", screen);
+            Assert.Contains("AdText: GET_FREE_COINS | 100‰", screen);
+            Harness.Run("tap BtnWatchVideo", "wait 1");
+            Assert.Equal(coins + 100, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
+        }
+
+        /// <summary>Leaves the cabin 0.05 energy to spend: the level-end splash is up 5 s later.</summary>
+        private static string RunDry()
+        {
+            CoreData.CurrentLevel.energy = 0.05f;
+            return Harness.Run("wait 5", "screen");
+        }
+
+        [Fact]
+        public void ACheckpointRestartRebuildsTheRoverThereFreeThenForCrystalsOrAnAd()
+        {
+            Harness.StartInBuild(() => CurrencyManager.SetMoney(7, CurrencyType.CRYSTALS));
+            // Past the checkpoint rolling at 4.5 m/s: the splash (which stops loot) opens before the battery.
+            Harness.Run("tap BtnPlay", "wait 1", "hold BtnForward 3", "wait 9");
+            float saved = CheckPoint.LastTakenCheckpoint.checkpointSettings.energy;
+            string screen = RunDry();
+            Assert.Matches("CountdownText: (10|9|8)\r?\n", screen);
+            Assert.Contains("BtnCheckpointCrystalsText: FREE", screen);
+
+            Harness.Run("tap BtnCheckpointCrystals", "wait 1");
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            Assert.InRange(CarBlackBox.cabinTransformPosition.x, 39.5f, 40.5f);
+            Assert.InRange(CarBlackBox.cabinTransformPosition.y, -1f, 1f);
+            Assert.InRange(CoreData.CurrentLevel.energy, saved - 2f, saved);
+            Assert.Equal(2, RoverImpact.GetCountOfActivePart(PT.wheel_base));
+            Assert.DoesNotContain("CountdownText", Harness.Run("screen"));
+
+            // The second restart costs 5 crystals; the third is paid by a rewarded ad.
+            Assert.Contains("BtnCheckpointCrystalsText: 5Œ", RunDry());
+            Harness.Run("tap BtnCheckpointCrystals", "wait 1");
+            Assert.Equal(2, CurrencyManager.GetCurrency(CurrencyType.CRYSTALS).Balance);
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            RunDry();
+            Harness.Run("tap BtnCheckpointVideo", "wait 1");
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            Assert.Equal(3, CoreData.CurrentLevel.CountOfUsingCheckpoint);
+        }
+
+        [Fact]
+        public void ThePauseMenuResumesRestartsOrGoesToTheMenu()
+        {
+            Harness.StartInBuild();
+            Harness.Run("tap BtnPlay", "wait 1", "tap BtnPause", "wait 0.5");
+            Assert.Equal(CoreData.GameState.pause, CoreData.gameState);
+            Assert.Contains("BtnResume", Harness.Run("screen"));
+            Harness.Run("tap BtnResume", "wait 0.5");
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            // Restart reloads the Game scene on its build screen.
+            Assert.Contains("BtnPlay", Harness.Run("tap BtnPause", "wait 0.5", "tap BtnRestart", "wait 2", "screen"));
+            Assert.Equal(CoreData.GameState.roverBuilderMenu, CoreData.gameState);
+            Assert.Contains("scene MenuNew", Harness.Run("tap BtnPlay", "wait 1", "tap BtnPause", "wait 0.5", "tap BtnPauseMainMenu", "wait 3", "screen"));
+        }
+
+        [Fact]
+        public void TheLevelEndOffersARefuelWhenEmptyAndCoinsOrCrystalsAtTheFinishByTheConfig()
+        {
+            // The config's odds: a refuel always, the crystal offer never (coins instead).
+            Harness.StartInBuild(() =>
+            {
+                JObject config = JObject.Parse(LocalServers.Config);
+                config["IngameCoeff"]["game_refuel_coef"] = 100;
+                config["IngameCoeff"]["game_crystal_coins_coef"] = 0;
+                LocalServers.Config = config.ToString();
+            });
+            Harness.Run("tap BtnPlay", "wait 1", "hold BtnForward 2");
+            CoreData.CurrentLevel.energy = 0.05f;
+            Assert.Contains("AdText: REFUEL_THE_ROVER", Harness.Run("wait 6", "screen"));
+            Harness.Run("tap BtnWatchVideo", "wait 1");
+            Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
+            Assert.InRange(CoreData.CurrentLevel.energy, 98f, 100f);
+            Assert.Equal(1, CoreData.CurrentLevel.countOfRefuel);
+
+            Harness.Run("hold BtnForward 15", "wait 8");
+            Assert.Equal(CoreData.GameState.finish, CoreData.gameState);
+            Assert.Contains("AdText: GET_FREE_COINS", Harness.Run("screen"));
+            int coins = CurrencyManager.GetCurrency(CurrencyType.COINS).Balance, bonus = CoreData.GetVideoViewBonus(CurrencyType.COINS);
+            Harness.Run("tap BtnWatchVideo", "wait 1");
+            Assert.Equal(coins + bonus, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
         }
     }
 }

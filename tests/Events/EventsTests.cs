@@ -138,7 +138,13 @@ namespace Tests.Events
         public void AnAdEventDoublesTheVideoReward()
         {
             EventToday(GameEvent.EventTarget.Ad, 801);
-            Harness.StartInBuild();
+            // The config's odds give the crystal offer (not the coins one) at every finish.
+            Harness.StartInBuild(() =>
+            {
+                var config = Newtonsoft.Json.Linq.JObject.Parse(Stubs.Servers.LocalServers.Config);
+                config["IngameCoeff"]["game_crystal_coins_coef"] = 100;
+                Stubs.Servers.LocalServers.Config = config.ToString();
+            });
             Harness.Run("tap BtnPlay", "wait 1", "hold BtnForward 15", "wait 8");
             Assert.Contains("AdText: GET_FREE_CRYSTALS | 2Œ", Harness.Run("screen"));
             int crystals = Crystals;

@@ -1,5 +1,8 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using RC;
 using RC.Currency;
+using RC2;
 using UnityEngine;
 using Xunit;
 
@@ -12,13 +15,20 @@ namespace Tests.Menu
     public class MenuTests
     {
         [Fact]
-        public void PagesGoForwardAndBack()
+        public void PagesGoForwardAndBackAndQuitFromTheMainPage()
         {
             Harness.StartInMenu();
             Assert.Contains("soundMusicButton", Harness.Run("tap SettingsBtn", "wait 1", "screen"));
             Assert.Contains("PlayBtn", Harness.Run("key Escape", "wait 1", "screen"));
             Assert.Contains("Plane_new_part_Level 2", Harness.Run("tap Planets", "wait 1", "screen"));
             Assert.Contains("PlayBtn", Harness.Run("key Escape", "wait 1", "screen"));
+            // With no popup and no page to go back to, Escape quits: the scripts get OnApplicationQuit
+            // (the clock keeper schedules the reminders) and the host stops.
+            Assert.False(Engine.QuitRequested);
+            AndroidNotificationManager.Scheduled.Clear();
+            Harness.Run("key Escape");
+            Assert.True(Engine.QuitRequested);
+            Assert.NotEmpty(AndroidNotificationManager.Scheduled);
         }
 
         [Fact]
@@ -49,6 +59,54 @@ namespace Tests.Menu
             Assert.Contains("SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("tap Planets", "wait 1", "tap Earth/buttonLeaderboard", "wait 1", "screen"));
         }
 
+        /// <summary>
+        /// The asset loader locks the tournament at rank 1000000 (the config names no tournament), so
+        /// its card stays locked and neither the card nor the Tournaments tile opens its pages; the
+        /// test goes there as the tile does. Not signed in, the launcher is unavailable.
+        /// </summary>
+        [Fact]
+        public void TournamentCardIsLockedAndItsLauncherNeedsSignIn()
+        {
+            Harness.StartInMenu();
+            for (int i = 0; i < 15; i++)
+            {
+                Harness.Run("tap ScrollRightBtn", "wait 0.6");
+            }
+            string screen = Harness.Run("tap PlayBtn", "wait 1", "screen");
+            Assert.Contains("planetTitleText: Tournament", screen);
+            Assert.Contains("PlanetInfoTextMesh: 暂未开放，敬请期待", screen);
+            Assert.Equal(Pages.Id.MainMenu, PageController.CurrentPage);
+
+            PageController.MoveToPageFunc(Pages.Instance.TournamentsType);
+            Assert.Contains("UnavailableTitle: SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("wait 1", "tap Tournament", "wait 1", "screen"));
+            Assert.Equal(Pages.Id.TournamentsLauncher, PageController.CurrentPage);
+        }
+
+        [Fact]
+        public void TiersTheRankReachesAreUnlockedAndSaved()
+        {
+            Harness.StartInMenu(() =>
+            {
+                ExperienceManager.Apply(6, 0, 1000);
+                PlayerPrefs.SetInt("SplashLevelUpPrevLevel", 6);
+            });
+            string screen = Harness.Run("tap Challenges", "wait 3", "screen");
+            Assert.Contains("infoText: Description_of_Challenges", screen);
+            // Tier 2 opens at rank 6, tier 3 at rank 9.
+            Assert.Equal(2, Regex.Matches(screen, "unlockTierInfoText: Each_completed_level_gives").Count);
+            Assert.Equal(14, Regex.Matches(screen, "lockTierInfoText: ReachLevelToUnlockTier").Count);
+            Assert.Equal(20, PlayerPrefsX.GetIntArray("MoonChallengeLevelsStatus").TakeWhile(s => s == 1).Count());
+        }
+
+        [Fact]
+        public void TrophyCardOpensItsTaskProgress()
+        {
+            Harness.StartInMenu();
+            string screen = Harness.Run("tap TrophiesBtn", "wait 3", "tap Alien", "wait 2", "screen");
+            Assert.Contains("progressText: Progress: 0/1", screen);
+            Assert.Contains("tasksText: ^CFFFFFFFFSET_M_600_TITAN", screen);
+        }
+
         [Fact]
         public void SettingsToggleIsSaved()
         {
@@ -65,6 +123,20 @@ namespace Tests.Menu
             Assert.Contains("btnTextMesh: Daily_challenge", before);
             CurrencyManager.AddMoney(25, CurrencyType.CRYSTALS, CurrencyManager.REASON_OF_CHANGE.none);
             Assert.NotEqual(Line(before, "balanceText"), Line(Harness.Run("wait 0.1", "screen"), "balanceText"));
+        }
+
+        [Fact]
+        public void DailyButtonCountsDownWhileItsTimerRuns()
+        {
+            // The timer saved running by the last session; no boot offer opens while it runs.
+            Harness.Start(() =>
+            {
+                PlayerPrefs.SetInt("totalCountOfRace", 3);
+                PlayerPrefsX.SetStringArray("AllTimers", new[] { "DailyChallengeTimer/0/3600/2" });
+            });
+            string screen = Harness.Run("wait 2", "screen");
+            Assert.Contains("firstSprite#39", screen);
+            Assert.Matches(@"btnTextMesh: \d+TEXT_FORMATTER_[HM] \d+TEXT_FORMATTER_[MS]", screen);
         }
 
         private static string Line(string screen, string name)

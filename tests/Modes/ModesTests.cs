@@ -104,5 +104,46 @@ namespace Tests.Modes
             Assert.False(CoreData.EventActive("Xmas2016"));
             Assert.DoesNotContain("Level1", Harness.Run("tap Christmas event", "wait 2", "screen"));
         }
+
+        /// <summary>
+        /// The tournament card is locked for every rank (the asset loader sets its unlock rank to
+        /// 1000000) and the launcher, woken at start, found no signed-in player: no tournament runs.
+        /// </summary>
+        [Fact]
+        public void TournamentStaysLockedAndUnavailableWithoutSignIn()
+        {
+            Harness.StartInMenu(() => ExperienceManager.Apply(16, 0, 0));
+            for (int i = 0; i < 20 && Harness.Run("screen").Contains("ScrollRightBtn"); i++)
+            {
+                Harness.Run("tap ScrollRightBtn", "wait 2");
+            }
+            string screen = Harness.Run("tap Tournament", "wait 2", "tap Tournament", "wait 3", "screen");
+            Assert.Contains("planetTitleText: Tournament", screen);
+            Assert.Contains("PlanetPercentTextMesh: ^CFFFFFFFFLOCKED", screen);
+            Assert.Equal(RC2.Pages.Id.MainMenu, RC2.PageController.CurrentPage);
+            Assert.Equal(RC2.TournamentsLauncherMenu.TournamentsStatus.Unavailable, RC2.TournamentsLauncherMenu.Instance.Status);
+            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.Contains("tournament"));
+        }
+
+        /// <summary>
+        /// A failed Xmas level ends as a planet failure (GameModeNormal.Self), which must be the
+        /// Normal mode, not the tournament one that also runs GameModeNormal's init.
+        /// </summary>
+        [Fact]
+        public void XmasFailurePostsNoTournamentResult()
+        {
+            Harness.StartInMenu(() =>
+            {
+                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
+                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                PlayerPrefs.SetInt("Xmas2016LastLevels", 12);
+            });
+            Harness.Run("tap Christmas event", "wait 2", "tap Level1", "wait 3", "tap BtnPlay", "wait 1", "hold BtnForward 2");
+            CoreData.CurrentLevel.energy = 1f;
+            Assert.Contains("Header#73", Harness.Run("hold BtnForward 1", "wait 5", "screen"));
+            Harness.Run("wait 3");
+            Assert.Contains(LocalServers.Requests, r => r.Path.EndsWith("planet_board_result"));
+            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.EndsWith("tournament_result"));
+        }
     }
 }

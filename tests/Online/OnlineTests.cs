@@ -35,8 +35,7 @@ namespace Tests.Online
             Assert.Contains("UPDATING", Harness.Run("screen"));
 
             // The applied config restarts the game from scene 0.
-            Assert.True(Until(() => PlayerPrefs.GetString("OldConfHash") == "resume-hash"));
-            Assert.StartsWith("scene MainLoader", Harness.Run("screen"));
+            Assert.True(Until(() => PlayerPrefs.GetString("OldConfHash") == "resume-hash" && Harness.Run("screen").StartsWith("scene MainLoader")));
             Harness.Run("wait 3");
             Assert.StartsWith("scene MenuNew", Harness.Run("screen"));
             Assert.Equal(4321, GarageController.GarageSlot1Price);

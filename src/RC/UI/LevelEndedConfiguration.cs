@@ -39,7 +39,7 @@ namespace RC.UI
 
 			// If no crystal video is available, this falls through to the coins offer rather than
 			// failing.
-			if ((rnd <= CoreData.COINS_TO_CRYSTAL_COEF) && AdForCrystal(crystals, zoneCrystals))
+			if ((rnd <= CoreData.CRYSTAL_COINS_COEF) && AdForCrystal(crystals, zoneCrystals))
 			{
 				return true;
 			}

@@ -38,9 +38,10 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        // Sends OnApplicationQuit; the host stops at the end of the frame.
+        // Sends OnApplicationQuit; the host stops after the command that quit.
         public static void Quit()
         {
+            Engine.QuitRequested = true;
             Engine.Quit();
         }
 

@@ -226,6 +226,9 @@ namespace UnityEngine
             }
         }
 
+        // Set by Application.Quit: the game asked to end.
+        public static bool QuitRequested { get; internal set; }
+
         // Sends OnApplicationQuit to every active script.
         public static void Quit()
         {
@@ -267,6 +270,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Reload();
+            QuitRequested = false;
             Resetting?.Invoke();
         }
     }
