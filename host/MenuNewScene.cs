@@ -205,8 +205,8 @@ namespace Host
         }
 
         /// <summary>Blank placeholders for the script's unset UI fields (see Build.Fill).</summary>
-        internal static T Fill<T>(T script, params string[] skip) where T : Component => Host.Build.Fill(script, skip);
+        private static T Fill<T>(T script, params string[] skip) where T : Component => Host.Build.Fill(script, skip);
 
-        internal static Component Part(Type type, string name, Transform parent) => Host.Build.Part(type, name, parent);
+        private static Component Part(Type type, string name, Transform parent) => Host.Build.Part(type, name, parent);
     }
 }

@@ -24,20 +24,20 @@ namespace Host
             buy.gameObject.SetActive(false);
             Transform timer = Build.Object("freeSpinTimerContainer", t).transform;
             RouletteResult result = Build.Add<RouletteResult>("RouletteResult", t);
-            MenuNewScene.Fill(result, "openCloseAnimation");
+            Build.Fill(result, "openCloseAnimation");
             result.gameObject.SetActive(false);
             CustomizerAction back = Build.Button<CustomizerAction>("backButton", t);
             ((UnityEngine.Events.UnityEvent)Build.Get(back, "onClick")).persistentCalls.Add(new UnityEngine.Events.PersistentCall(page, "GoBack"));
-            SimpleBtn toLottery = MenuNewScene.Fill(Build.Button<SimpleBtn>("goToLotteryBtn", t));
+            SimpleBtn toLottery = Build.Fill(Build.Button<SimpleBtn>("goToLotteryBtn", t));
 
             MiniGames game = page.gameObject.AddComponent<MiniGames>();
-            Build.Set(game, "buyButtonCotainer", buy, "buyButtonTitleText", MenuNewScene.Part(typeof(ShadowTextMesh), "buyButtonTitleText", buy),
-                "buyButtonText", MenuNewScene.Part(typeof(ShadowTextMesh), "buyButtonText", buy), "buyButton", MenuNewScene.Part(typeof(SimpleBtn), "buyButton", buy),
+            Build.Set(game, "buyButtonCotainer", buy, "buyButtonTitleText", Build.Part(typeof(ShadowTextMesh), "buyButtonTitleText", buy),
+                "buyButtonText", Build.Part(typeof(ShadowTextMesh), "buyButtonText", buy), "buyButton", Build.Part(typeof(SimpleBtn), "buyButton", buy),
                 "backButton", back, "backButtonAnimationDuration", 0.2f, "page", page, "goToLotteryBtn", toLottery,
                 "lampsAroundSpinsCount", Build.Add<LampsContainer>("lampsAroundSpinsCount", t), "arrowIndicators", Build.Add<LampsContainer>("arrowIndicators", t),
                 "lever", Lever(t), "rouletteResult", result, "freeSpinTimerContainer", timer.gameObject,
                 "freeSpinTimerText", Build.Text("freeSpinTimerText", timer), "freeSpinTimerIcon", Build.Add<tk2dSprite>("freeSpinTimerIcon", timer));
-            MenuNewScene.Fill(game);
+            Build.Fill(game);
 
             tk2dUIScrollableArea area = Scroll(t);
             Build.Set(Build.Add<MinigamesSwitcher>("MinigamesSwitcher", t), "btn", toLottery, "area", area);
@@ -51,16 +51,16 @@ namespace Host
             Transform switcher = Build.Object("switcher", t).transform;
             Transform buy = Build.Object("buyBtnContainer", switcher).transform;
             Build.Set((ObjectSwitcher)Build.Get(box, "switcher"), "container", switcher);
-            Build.Set(box, "TapAndMatchTextMesh", MenuNewScene.Part(typeof(ShadowTextMesh), "TapAndMatchTextMesh", switcher), "buyBtnContainer", buy.gameObject,
-                "buyBtn", Build.Item("buyBtn", buy), "CostTextMesh", MenuNewScene.Part(typeof(ShadowTextMesh), "CostTextMesh", buy),
-                "buyBtnTitleText", MenuNewScene.Part(typeof(ShadowTextMesh), "buyBtnTitleText", buy));
-            MenuNewScene.Fill(box);
+            Build.Set(box, "TapAndMatchTextMesh", Build.Part(typeof(ShadowTextMesh), "TapAndMatchTextMesh", switcher), "buyBtnContainer", buy.gameObject,
+                "buyBtn", Build.Item("buyBtn", buy), "CostTextMesh", Build.Part(typeof(ShadowTextMesh), "CostTextMesh", buy),
+                "buyBtnTitleText", Build.Part(typeof(ShadowTextMesh), "buyBtnTitleText", buy));
+            Build.Fill(box);
 
             LotteryMenu menu = page.gameObject.AddComponent<LotteryMenu>();
             System.Collections.Generic.List<LotteryCell> cells = new System.Collections.Generic.List<LotteryCell>();
             for (int i = 0; i < LotteryMenu.LotteryCellsCount; i++)
             {
-                LotteryCell cell = MenuNewScene.Fill(Build.Button<LotteryCell>("Cell" + (i + 1), t));
+                LotteryCell cell = Build.Fill(Build.Button<LotteryCell>("Cell" + (i + 1), t));
                 cell.cellId = i;
                 cell.transform.localPosition = new Vector3(i % 4 - 1.5f, 1 - i / 4, 0); // a 4 x 3 board
                 ((GameObject)Build.Get(cell, "winHighlight")).SetActive(false);
@@ -68,7 +68,7 @@ namespace Host
                 cells.Add(cell);
             }
             Build.Set(box, "lotteryMenu", menu);
-            MenuNewScene.Fill(Build.Set(menu, "lotteryBox", box, "page", page, "area", Scroll(t), "LotteryCellBtnList", cells));
+            Build.Fill(Build.Set(menu, "lotteryBox", box, "page", page, "area", Scroll(t), "LotteryCellBtnList", cells));
 
             // The prize splash, and the message box that refuses a ticket when short (if no other page made it).
             SplashController splashes = Object.FindObjectOfType<SplashController>();
@@ -89,11 +89,11 @@ namespace Host
             for (int i = 0; i < ids.Length; i++)
             {
                 row = i % 5 == 0 ? Build.Object("row", container).transform : row;
-                XmasPartSlot slot = MenuNewScene.Fill(Build.Add<XmasPartSlot>("Slot_" + ids[i], row));
+                XmasPartSlot slot = Build.Fill(Build.Add<XmasPartSlot>("Slot_" + ids[i], row));
                 slot.id = ids[i];
                 slot.type = CoreDataShop.AllEquipComplect.ContainsKey(ids[i]) ? XmasPartSlot.SlotType.Equipments : XmasPartSlot.SlotType.Part;
             }
-            MenuNewScene.Fill(Build.Set(page.gameObject.AddComponent<global::LotteryCollection>(), "page", page, "container", container));
+            Build.Fill(Build.Set(page.gameObject.AddComponent<global::LotteryCollection>(), "page", page, "container", container));
             return page;
         }
 

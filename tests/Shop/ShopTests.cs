@@ -145,14 +145,16 @@ namespace Tests.Shop
             LocalServers.Coupons["GIFT50"] = "{\"reward\":{\"count\":50,\"type\":\"CRYSTALS\"}}";
             // The native side hands the link to this handler.
             DeepLinkingHandler links = new GameObject("DeepLinkingHandler").AddComponent<DeepLinkingHandler>();
+            // The link in the app's own scheme, as the handler reads it.
+            string link = typeof(DeepLinkingHandler).GetField("protocol", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + "coupon/GIFT50";
             int before = Crystals;
-            links.DidGotUrl("rovercraft://coupon/GIFT50");
+            links.DidGotUrl(link);
             Until(() => Crystals != before);
             Assert.Contains("rewardText: 50", Harness.Run("wait 1", "screen"));
             Assert.Equal(before + 50, Crystals);
 
             Harness.Run("tap btnOk", "wait 1");
-            links.DidGotUrl("rovercraft://coupon/GIFT50");
+            links.DidGotUrl(link);
             Assert.Contains("messageText: Already_used_this_coupon", Harness.Run("wait 1", "screen"));
             Assert.Equal(before + 50, Crystals);
             Assert.Single(LocalServers.Requests.FindAll(r => r.Host == "coupons.example"));
