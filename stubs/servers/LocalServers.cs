@@ -55,11 +55,6 @@ namespace Stubs.Servers
             get { return "http://" + Host + ":" + HttpPort; }
         }
 
-        public static bool Running
-        {
-            get { return listener != null; }
-        }
-
         // Starts both servers (once) and points every host of ServerSettings.Hosts at them.
         public static void Start()
         {
@@ -133,19 +128,6 @@ namespace Stubs.Servers
         {
             string path = Path.Combine(AppContext.BaseDirectory, "config.json");
             return File.Exists(path) ? File.ReadAllText(path) : "{}";
-        }
-
-        // Reads a JSON object {"coupon id": reply, ...}; a string reply is served as is, other JSON as text.
-        public static void LoadCoupons(string path)
-        {
-            var table = JObject.Parse(File.ReadAllText(path));
-            lock (Gate)
-            {
-                foreach (var p in table.Properties())
-                {
-                    Coupons[p.Name] = p.Value.Type == JTokenType.String ? (string)p.Value : p.Value.ToString(Formatting.None);
-                }
-            }
         }
 
         // The config stream: byte b at position p becomes ((b + 200 + p) & 0xFF) ^ key[p % 4],

@@ -31,38 +31,6 @@ namespace UnityEngine
             return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
         }
 
-        // Slab test; distance along the ray to the entry point (0 when the origin is inside).
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            distance = 0f;
-            double tMin = double.NegativeInfinity, tMax = double.PositiveInfinity;
-            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            for (int i = 0; i < 3; i++)
-            {
-                double oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                double di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                double li = i == 0 ? lo.x : i == 1 ? lo.y : lo.z;
-                double hiI = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
-                if (Math.Abs(di) < 1e-12)
-                {
-                    if (oi < li || oi > hiI)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                double t1 = (li - oi) / di, t2 = (hiI - oi) / di;
-                tMin = Math.Max(tMin, Math.Min(t1, t2));
-                tMax = Math.Min(tMax, Math.Max(t1, t2));
-            }
-            if (tMax < tMin || tMax < 0)
-            {
-                return false;
-            }
-            distance = (float)Math.Max(tMin, 0);
-            return true;
-        }
-
         public override string ToString()
         {
             return "Center: " + center + ", Extents: " + extents;
@@ -85,11 +53,6 @@ namespace UnityEngine
         {
             get { return m_Direction; }
             set { m_Direction = value.normalized; }
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + m_Direction * distance;
         }
 
         public override string ToString()

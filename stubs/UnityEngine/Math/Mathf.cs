@@ -7,9 +7,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
@@ -31,7 +29,6 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         public static float Clamp(float value, float min, float max)
@@ -57,27 +54,10 @@ namespace UnityEngine
             return a != b ? Clamp01((value - a) / (b - a)) : 0f;
         }
 
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
-
         // t wrapped into 0..length.
         public static float Repeat(float t, float length)
         {
             return Clamp(t - Floor(t / length) * length, 0f, length);
-        }
-
-        // Shortest signed difference between two angles in degrees, -180..180.
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
         }
     }
 }

@@ -79,14 +79,6 @@ namespace UnityEngine
             return (deg >= 360f ? deg - 360f : deg) + 0f;
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            double h = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-        }
-
         // Rotation whose forward (z) is along forward and whose up (y) is as close to upwards as possible.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -103,11 +95,6 @@ namespace UnityEngine
             }
             Vector3 u = Vector3.Cross(f, r);
             return FromAxes(r, u, f);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
         }
 
         // Rotation matrix with columns r, u, f converted to a quaternion.
@@ -153,35 +140,6 @@ namespace UnityEngine
         {
             float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
             return dot > 0.999999f ? 0f : (float)(Math.Acos(dot) * 2.0 * (180.0 / Math.PI));
-        }
-
-        // Shortest-path spherical interpolation, t clamped to 0..1.
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double dot = Dot(a, b);
-            if (dot < 0)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            double ka, kb;
-            if (dot > 0.9995)
-            {
-                ka = 1 - t;
-                kb = t;
-            }
-            else
-            {
-                double theta = Math.Acos(dot);
-                double sin = Math.Sin(theta);
-                ka = Math.Sin((1 - t) * theta) / sin;
-                kb = Math.Sin(t * theta) / sin;
-            }
-            Quaternion q = new Quaternion((float)(ka * a.x + kb * b.x), (float)(ka * a.y + kb * b.y),
-                (float)(ka * a.z + kb * b.z), (float)(ka * a.w + kb * b.w));
-            float n = (float)Math.Sqrt(Dot(q, q));
-            return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

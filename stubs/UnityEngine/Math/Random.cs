@@ -9,14 +9,6 @@ namespace UnityEngine
         private static readonly object Gate = new object();
         private static System.Random rng = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            lock (Gate)
-            {
-                rng = new System.Random(seed);
-            }
-        }
-
         public static int Range(int minInclusive, int maxExclusive)
         {
             lock (Gate)

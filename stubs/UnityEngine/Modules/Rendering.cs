@@ -110,32 +110,6 @@ namespace UnityEngine
         {
             properties[name] = value;
         }
-
-        public float GetFloat(string name)
-        {
-            return Get<float>(name);
-        }
-
-        public Color GetColor(string name)
-        {
-            return Get<Color>(name);
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            return Get<Vector4>(name);
-        }
-
-        public Texture GetTexture(string name)
-        {
-            return Get<Texture>(name);
-        }
-
-        T Get<T>(string name)
-        {
-            object value;
-            return properties.TryGetValue(name, out value) && value is T ? (T)value : default(T);
-        }
     }
 
     public class Texture : Object
