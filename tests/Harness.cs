@@ -84,6 +84,17 @@ namespace Tests
             Host.Game.Start();
         }
 
+        /// <summary>Runs frames, giving the local servers real time to answer, until the condition holds.</summary>
+        public static bool Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Run("wait 0.1");
+            }
+            return condition();
+        }
+
         /// <summary>Runs typed commands and returns what the last one printed.</summary>
         public static string Run(params string[] commands)
         {

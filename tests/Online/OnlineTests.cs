@@ -35,7 +35,7 @@ namespace Tests.Online
             Assert.Contains("UPDATING", Harness.Run("screen"));
 
             // The applied config restarts the game from scene 0.
-            Assert.True(Until(() => PlayerPrefs.GetString("OldConfHash") == "resume-hash" && Harness.Run("screen").StartsWith("scene MainLoader")));
+            Assert.True(Harness.Until(() => PlayerPrefs.GetString("OldConfHash") == "resume-hash" && Harness.Run("screen").StartsWith("scene MainLoader")));
             Harness.Run("wait 3");
             Assert.StartsWith("scene MenuNew", Harness.Run("screen"));
             Assert.Equal(4321, GarageController.GarageSlot1Price);
@@ -89,7 +89,7 @@ namespace Tests.Online
         public void AnalyticsReachTheStreamWithInstallConsentAndSessions()
         {
             Harness.StartInMenu();
-            Assert.True(Until(() => Events("EventGDPR").Any()));
+            Assert.True(Harness.Until(() => Events("EventGDPR").Any()));
             JObject install = Events("Install").First();
             Assert.Equal(CoreDataSync.service_DeviceID, (string)install["globals"]["user_id"]);
             Assert.Equal(1, (int)install["globals"]["session_index"]);
@@ -193,16 +193,6 @@ namespace Tests.Online
             List<string> log = new List<string>();
             Application.logMessageReceived += (text, stack, type) => log.Add(text);
             return log;
-        }
-
-        private static bool Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 300 && !condition(); i++)
-            {
-                System.Threading.Thread.Sleep(10);
-                Harness.Run("wait 0.1");
-            }
-            return condition();
         }
     }
 }

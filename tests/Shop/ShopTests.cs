@@ -128,16 +128,6 @@ namespace Tests.Shop
             Assert.InRange(GlobalTimeCounter.GetLeftTime("BlockAd"), 10700f, 10800f);
         }
 
-        /// <summary>Steps frames (the local servers answer on their own threads) until the condition holds.</summary>
-        private static void Until(System.Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-            {
-                Game.Wait(0.1f);
-                System.Threading.Thread.Sleep(20);
-            }
-        }
-
         [Fact]
         public void CouponDeepLinkGrantsItsRewardOnce()
         {
@@ -149,7 +139,7 @@ namespace Tests.Shop
             string link = typeof(DeepLinkingHandler).GetField("protocol", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + "coupon/GIFT50";
             int before = Crystals;
             links.DidGotUrl(link);
-            Until(() => Crystals != before);
+            Harness.Until(() => Crystals != before);
             Assert.Contains("rewardText: 50", Harness.Run("wait 1", "screen"));
             Assert.Equal(before + 50, Crystals);
 

@@ -45,7 +45,7 @@ namespace Tests.Start
             {
                 Harness.Start(() => LocalServers.Config = config.ToString());
 
-                Assert.True(Until(() => PlayerPrefs.GetString("OldConfHash") == "test-hash"));
+                Assert.True(Harness.Until(() => PlayerPrefs.GetString("OldConfHash") == "test-hash"));
                 Assert.Equal(1234, GarageController.GarageSlot1Price);
             }
             finally
@@ -76,7 +76,7 @@ namespace Tests.Start
         {
             Harness.Start();
 
-            Assert.True(Until(() => NTP.IsOk));
+            Assert.True(Harness.Until(() => NTP.IsOk));
             Assert.True(LocalServers.NtpRequests > 0);
             Assert.True(GlobalTimeCounter.AlarmIsActive("starterPackAlarm"));
             Assert.NotEqual(string.Empty, PlayerPrefs.GetString("FirstLaunchDate"));
@@ -89,17 +89,6 @@ namespace Tests.Start
 
             Assert.True(PlayerPrefs.HasKey(PrefsPresets.ExperienceCalculated));
             Assert.Equal(PlayerPrefs.GetInt(PrefsPresets.ExperienceCalculated), ExperienceManager.TotalExperience);
-        }
-
-        /// <summary>Runs frames, giving the local servers real time to answer, until the condition holds.</summary>
-        private static bool Until(System.Func<bool> condition)
-        {
-            for (int i = 0; i < 300 && !condition(); i++)
-            {
-                System.Threading.Thread.Sleep(10);
-                Harness.Run("wait 0.1");
-            }
-            return condition();
         }
     }
 }
