@@ -21,6 +21,14 @@ namespace RC.UI
 
 		private Tween rotateAnimation;
 
+		/// <summary>
+		/// The title's text key; the sync screen shows its own.
+		/// </summary>
+		protected virtual string TitleKey
+		{
+			get { return TextPresets.UPDATING; }
+		}
+
 		protected override void Awake()
 		{
 			base.Awake();
@@ -30,7 +38,7 @@ namespace RC.UI
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			titleMesh.setText(TextPresets.Get(TextPresets.UPDATING));
+			titleMesh.setText(TextPresets.Get(TitleKey));
 			subTitleMesh.setText(TextPresets.Get(TextPresets.PLEASE_WAIT));
 			if (syncRingIcon != null)
 			{
