@@ -12,7 +12,8 @@ namespace Host
     /// challenge modes count them by probing the names) and "Tourney_1". Each is the same plain
     /// track: flat static ground whose top is just under the build grid's lowest row (the rover is
     /// built where its grid cells are), a checkpoint, a battery with its indication region and the
-    /// finish flag; the level's LevelInitial and LevelConfig (altitude limits) on the root.
+    /// finish flag; the level's LevelInitial and LevelConfig (altitude limits) on the root. The
+    /// tournament's track has no flag: its result is the distance driven.
     /// </summary>
     public static class LevelScenes
     {
@@ -35,10 +36,10 @@ namespace Host
             bool known = name.StartsWith("Lvl_", StringComparison.Ordinal) && Enum.IsDefined(typeof(Level.LevelName), n) && n != (int)Level.LevelName.Tournament
                 || name.StartsWith("Day_", StringComparison.Ordinal) && n <= DayLevels
                 || name == "Tourney_1";
-            return known ? Track : (Action)null;
+            return known ? () => Track(name != "Tourney_1") : (Action)null;
         }
 
-        private static void Track()
+        private static void Track(bool finishFlag)
         {
             GameObject root = Build.Object("Level");
             LevelConfig config = root.AddComponent<LevelConfig>();
@@ -63,6 +64,10 @@ namespace Host
             region.GetComponent<BoxCollider2D>().size = new Vector2(60f, 40f);
             region.transform.position = new Vector3(BatteryX - 30f, GroundTop, 0f);
 
+            if (!finishFlag)
+            {
+                return;
+            }
             FinishFlag flag = Trigger<FinishFlag>("FinishFlag", root.transform, FinishX);
             PointerFinishAnimationController pointer = Build.Add<PointerFinishAnimationController>("FinishPointer", flag.transform);
             Build.Set(pointer, "screenAppSpriteAnimator", Build.Add<tk2dSpriteAnimator>("Screen", pointer.transform),

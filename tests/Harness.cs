@@ -23,6 +23,7 @@ namespace Tests
             Engine.Reset();
             NewProcess();
             LocalServers.Clear();
+            Social.SignOut();
             beforeStart?.Invoke();
             Host.Game.Start();
         }

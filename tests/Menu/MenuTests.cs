@@ -59,6 +59,24 @@ namespace Tests.Menu
             Assert.Contains("SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("tap Planets", "wait 1", "tap Earth/buttonLeaderboard", "wait 1", "screen"));
         }
 
+        [Fact]
+        public void PlanetLeaderboardShowsTheBoardServersRanking()
+        {
+            var board = new Stubs.Servers.Leaderboard();
+            board.Submit(new Stubs.Servers.BoardEntry { Id = "G:999", Name = "Rival", Result = 1234, Time = 40.5 });
+            board.Submit(new Stubs.Servers.BoardEntry { Id = "G:1234567", Name = "Tester", Result = 800, Time = 55 });
+            Harness.StartInMenu(() =>
+            {
+                Social.AllowSignIn("Tester", "g1234567");
+                Stubs.Servers.LocalServers.PlanetBoards[(int)RC.Level.Level.LevelName.Earth] = board;
+            });
+            Harness.Run("tap Planets", "wait 1", "tap Earth/buttonLeaderboard");
+            Assert.True(Harness.Until(() => Harness.Run("screen").Contains("firstPlaceNameText: Rival")));
+            string screen = Harness.Run("screen");
+            Assert.Matches(@"positionText: 1\.\n.*nameText: Rival\n.*valueText: 40\.5", screen);
+            Assert.Matches(@"positionText: 2\.\n.*nameText: Tester\n.*valueText: 55\.0", screen);
+        }
+
         /// <summary>
         /// The asset loader locks the tournament at rank 1000000 (the config names no tournament), so
         /// its card stays locked and neither the card nor the Tournaments tile opens its pages; the

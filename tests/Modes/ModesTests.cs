@@ -126,6 +126,34 @@ namespace Tests.Modes
         }
 
         /// <summary>
+        /// A signed-in player's tournament, entered from its launcher as the Tournaments tile opens
+        /// it: the board is loaded before the run, the run on the seeded track (no finish flag) ends
+        /// past its end, its distance goes to the tournament board and the next start reads it back.
+        /// </summary>
+        [Fact]
+        public void TournamentRunPostsItsDistanceAndTheBoardReadsItBack()
+        {
+            Harness.StartInMenu(() => Social.AllowSignIn("Tester", "g1234567"));
+            RC2.PageController.MoveToPageFunc(RC2.Pages.Instance.TournamentsType);
+            Harness.Run("wait 1", "tap Tournament");
+            Assert.True(Harness.Until(() => RC2.TournamentsLauncherMenu.Instance.Status == RC2.TournamentsLauncherMenu.TournamentsStatus.Available));
+            Harness.Run("tap playButton");
+            Assert.True(Harness.Until(() => Harness.Run("screen").StartsWith("scene Game")));
+            Assert.IsType<GameModeTournament>(CoreData.gameMode);
+
+            Harness.Run("wait 2", "tap BtnPlay", "wait 1", "hold BtnForward 40", "wait 8");
+            Assert.Contains("DistanceText: 99m", Harness.Run("screen"));
+            Assert.True(Harness.Until(() => LocalServers.Requests.Any(r => r.Path.EndsWith("tournament_result"))));
+            Assert.Equal(99, LocalServers.TournamentBoards.Values.Single().Best["G:1234567"].Result);
+
+            Harness.Restart();
+            RC2.PageController.MoveToPageFunc(RC2.Pages.Instance.TournamentsType);
+            Harness.Run("wait 1", "tap Tournament");
+            Assert.True(Harness.Until(() => Harness.Run("screen").Contains("nameText: Tester")));
+            Assert.Contains("valueText: 99M", Harness.Run("screen"));
+        }
+
+        /// <summary>
         /// A failed Xmas level ends as a planet failure (GameModeNormal.Self), which must be the
         /// Normal mode, not the tournament one that also runs GameModeNormal's init.
         /// </summary>

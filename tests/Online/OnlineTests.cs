@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using RC;
+using RC.Currency;
 using RC.SDK;
 using RC.UI;
 using Stubs.Servers;
@@ -44,8 +45,9 @@ namespace Tests.Online
         [Fact]
         public void ProfileSyncWaitsForSignInSoNothingIsSent()
         {
-            // Sync (check, send, merge, account switch) starts only for a signed-in player; off
-            // device no one is, so neither a forced sync nor a return to the app reaches the server.
+            // Sync (check, send, merge, account switch) starts only for a signed-in player; the
+            // sign-in stand-in answers not signed in, so neither a forced sync nor a return to the
+            // app reaches the server.
             Harness.StartInMenu(() =>
             {
                 PlayerPrefs.SetInt("splashTutorial_2", 1);
@@ -59,6 +61,103 @@ namespace Tests.Online
             Assert.Empty(LocalServers.Profiles);
             Assert.Equal("G:alice", CoreDataSync.service_OldGCUserID);
             Assert.False(SplashController.Instance.splashLockScreen.gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// A signed-in player's profile goes to the sync server; when another device has sent a
+        /// newer copy since, the return to the app (which signs in again) merges the two (the
+        /// larger coin balance kept) behind the lock screen and restarts from scene 0 on the merged
+        /// profile.
+        /// </summary>
+        [Fact]
+        public void ProfileIsSentAndAnotherDevicesNewerCopyIsMergedBack()
+        {
+            Harness.StartInMenu(() =>
+            {
+                Social.AllowSignIn("Tester", "g1234567");
+                PlayerPrefs.SetInt("splashTutorial_2", 1);
+            });
+            Assert.True(Harness.Until(() => CoreDataSync.service_lastSyncID == 1));
+            ProfileRecord record = LocalServers.Profiles["G:1234567"];
+            Assert.Equal(CoreDataSync.service_DeviceID, record.DeviceId);
+            lock (LocalServers.Gate)
+            {
+                JObject other = JObject.Parse(record.Profile);
+                other["Currency"]["acc_coins"] = 9999;
+                record.Profile = other.ToString();
+                record.DeviceId = "other-device";
+                record.SyncId++;
+            }
+
+            Engine.Pause(true);
+            Engine.Pause(false);
+            bool locked = false, reloaded = false;
+            Assert.True(Harness.Until(() =>
+            {
+                locked |= SplashController.Instance != null && SplashController.Instance.splashLockScreen.gameObject.activeSelf;
+                reloaded |= Harness.Run("screen").StartsWith("scene MainLoader");
+                return reloaded && Harness.Run("screen").StartsWith("scene MenuNew");
+            }));
+            Assert.True(locked);
+            Assert.Equal(9999, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
+            Assert.Equal(CoreDataSync.service_DeviceID, LocalServers.Profiles["G:1234567"].DeviceId);
+        }
+
+        /// <summary>
+        /// Signing in with another account keeps the first one's progress aside and starts the new
+        /// one from empty progress (tutorial included; it is marked done again, as the new player
+        /// would play it); signing back in brings the first one's progress back.
+        /// </summary>
+        [Fact]
+        public void SwitchingAccountKeepsEachPlayersProgress()
+        {
+            Harness.StartInMenu(() =>
+            {
+                Social.AllowSignIn("Alice", "galice");
+                PlayerPrefs.SetInt("splashTutorial_2", 1);
+            });
+            CurrencyManager.SetMoney(777, CurrencyType.COINS);
+            Assert.Equal("G:alice", CoreDataSync.service_OldGCUserID);
+
+            Social.SignOut();
+            Social.AllowSignIn("Bob", "gbob");
+            Harness.Restart();
+            Harness.Run("wait 3");
+            Assert.Equal("G:bob", CoreDataSync.service_OldGCUserID);
+            Assert.NotEqual(777, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
+            Assert.False(PlayerPrefs.HasKey("splashTutorial_2"));
+
+            PlayerPrefs.SetInt("splashTutorial_2", 1);
+            PlayerPrefs.Save();
+            Social.SignOut();
+            Social.AllowSignIn("Alice", "galice");
+            Harness.Restart();
+            Harness.Run("wait 3");
+            Assert.Equal(777, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
+        }
+
+        /// <summary>
+        /// The Bigfoot offer opens on the second menu start; buying it completes the Bigfoot trophy,
+        /// which reports the signed-in player to the sync server.
+        /// </summary>
+        [Fact]
+        public void BuyingTheBigfootPackReportsTheSignedInPlayer()
+        {
+            Harness.Start(() =>
+            {
+                Social.AllowSignIn("Tester", "g1234567");
+                PlayerPrefs.SetInt("totalCountOfRace", 3);
+                PlayerPrefs.SetInt("BigFootOfferIterator", 1);
+            });
+            CurrencyItem price = CoreDataShop.Purchases[CoreDataShop.PurchaseType.BIGFOOT_PACK].GameCurrency;
+            CurrencyManager.SetMoney(price.Money, price.CurrencyType);
+            Harness.Run("tap btnBuy", "wait 1");
+
+            Assert.Equal(RC2.Pages.Id.TrophyMenu, RC2.PageController.CurrentPage);
+            Assert.True(Harness.Until(() => LocalServers.Requests.Any(r => r.Path.EndsWith("bigfoot"))));
+            ServerRequest report = LocalServers.Requests.First(r => r.Path.EndsWith("bigfoot"));
+            Assert.Equal("Tester", report.Fields["name"]);
+            Assert.Equal("G:1234567", report.Fields["user_id"]);
         }
 
         [Fact]

@@ -179,7 +179,7 @@ namespace RC.SDK {
 		/// Authenticates the G.
 		/// </summary>
 		public void AuthenticateGC(bool force = false) {
-			if( tryOfAuthenticate < -2 ) {
+			if( tryOfAuthenticate < maxTryOfAuthenticate ) {
 
                     var config = new PlayGamesClientConfiguration.Builder().Build();
                     if ( SplashDevMenu.isLogDebugInfo ) {   Debug.Log("GameCenterManager.AuthenticateGC PlayGamesClientConfiguration"); }

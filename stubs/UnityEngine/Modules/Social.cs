@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: off-device no player is signed in.
 // Authenticate and the Report* calls answer false, LoadAchievements answers an empty list, all on the
-// next frame; the local user's name and id are empty.
+// next frame; the local user's name and id are empty. Only a test's own call (AllowSignIn) lets a
+// player sign in; from then on Authenticate answers true with that player's name and id.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -23,7 +24,20 @@ namespace UnityEngine
 {
     public static class Social
     {
-        static readonly ILocalUser user = new SignedOutUser();
+        static readonly LocalUser user = new LocalUser();
+
+        /// <summary>Lets the next sign-in succeed as this player (tests only).</summary>
+        public static void AllowSignIn(string userName, string id)
+        {
+            user.allowed = new[] { userName, id };
+        }
+
+        /// <summary>Signs the player out again (tests only).</summary>
+        public static void SignOut()
+        {
+            user.allowed = null;
+            user.signedIn = null;
+        }
 
         public static ILocalUser localUser
         {
@@ -47,29 +61,36 @@ namespace UnityEngine
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            NextFrame.Run(() => callback(false));
+            bool success = user.signedIn != null;
+            NextFrame.Run(() => callback(success));
         }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            NextFrame.Run(() => callback(false));
+            bool success = user.signedIn != null;
+            NextFrame.Run(() => callback(success));
         }
 
-        class SignedOutUser : ILocalUser
+        class LocalUser : ILocalUser
         {
+            internal string[] allowed;
+            internal string[] signedIn;
+
             public string userName
             {
-                get { return ""; }
+                get { return signedIn == null ? "" : signedIn[0]; }
             }
 
             public string id
             {
-                get { return ""; }
+                get { return signedIn == null ? "" : signedIn[1]; }
             }
 
             public void Authenticate(Action<bool> callback)
             {
-                NextFrame.Run(() => callback(false));
+                signedIn = signedIn ?? allowed;
+                bool success = signedIn != null;
+                NextFrame.Run(() => callback(success));
             }
         }
     }
