@@ -115,6 +115,8 @@ namespace Tests.Drive
             Assert.Contains("Header#178", screen);
             // Earth's first-finish award in the config: 500 coins.
             Assert.Contains("RewardText: +500", screen);
+            // Video recording is switched off in this build (CoreDataOptions), so no share button.
+            Assert.DoesNotContain("BtnShareVideo", screen);
             Assert.Equal(coins + 500, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
             Assert.Equal(1, CoreData.AllLevel[1].TotalFinishLevelCount);
             Assert.True(ExperienceManager.Experience > 0);
