@@ -74,6 +74,14 @@ namespace Host
                 case "wait":
                     Wait(Seconds(words[1]));
                     return null;
+                case "signin":
+                    // The player signs in to the game service in its own app and comes back: the
+                    // game signs in again on its return.
+                    Social.AllowSignIn(words[1], "g" + words[1]);
+                    Engine.Pause(true);
+                    Engine.Pause(false);
+                    Wait(Frame);
+                    return null;
                 case "screen":
                     return Screen();
                 default:

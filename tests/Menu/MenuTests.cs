@@ -64,13 +64,9 @@ namespace Tests.Menu
         {
             var board = new Stubs.Servers.Leaderboard();
             board.Submit(new Stubs.Servers.BoardEntry { Id = "G:999", Name = "Rival", Result = 1234, Time = 40.5 });
-            board.Submit(new Stubs.Servers.BoardEntry { Id = "G:1234567", Name = "Tester", Result = 800, Time = 55 });
-            Harness.StartInMenu(() =>
-            {
-                Social.AllowSignIn("Tester", "g1234567");
-                Stubs.Servers.LocalServers.PlanetBoards[(int)RC.Level.Level.LevelName.Earth] = board;
-            });
-            Harness.Run("tap Planets", "wait 1", "tap Earth/buttonLeaderboard");
+            board.Submit(new Stubs.Servers.BoardEntry { Id = "G:Tester", Name = "Tester", Result = 800, Time = 55 });
+            Harness.StartInMenu(() => Stubs.Servers.LocalServers.PlanetBoards[(int)RC.Level.Level.LevelName.Earth] = board);
+            Harness.Run("signin Tester", "tap Planets", "wait 1", "tap Earth/buttonLeaderboard");
             Assert.True(Harness.Until(() => Harness.Run("screen").Contains("firstPlaceNameText: Rival")));
             string screen = Harness.Run("screen");
             Assert.Matches(@"positionText: 1\.\n.*nameText: Rival\n.*valueText: 40\.5", screen);
