@@ -157,8 +157,8 @@ namespace RC
         //------------data reload------------
         private void AllAssetWasLoadedReaction()
         {
-            connectToAllTrophyTask();
-            connectToAllTrophy();
+            // Assets load again with every reload of scene 0; reloadData disconnects first.
+            reloadData();
             loadNotShowedTasks();
         }
         private void reloadData()

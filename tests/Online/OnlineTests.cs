@@ -138,7 +138,8 @@ namespace Tests.Online
 
         /// <summary>
         /// The Bigfoot offer opens on the second menu start; buying it completes the Bigfoot trophy,
-        /// which reports the signed-in player to the sync server.
+        /// which reports the signed-in player to the sync server once (the start reloads scene 0
+        /// after applying the config, and the trophies are connected again then).
         /// </summary>
         [Fact]
         public void BuyingTheBigfootPackReportsTheSignedInPlayer()
@@ -155,7 +156,7 @@ namespace Tests.Online
 
             Assert.Equal(RC2.Pages.Id.TrophyMenu, RC2.PageController.CurrentPage);
             Assert.True(Harness.Until(() => LocalServers.Requests.Any(r => r.Path.EndsWith("bigfoot"))));
-            ServerRequest report = LocalServers.Requests.First(r => r.Path.EndsWith("bigfoot"));
+            ServerRequest report = LocalServers.Requests.Single(r => r.Path.EndsWith("bigfoot"));
             Assert.Equal("Tester", report.Fields["name"]);
             Assert.Equal("G:1234567", report.Fields["user_id"]);
         }
