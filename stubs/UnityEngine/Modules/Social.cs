@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: off-device no player is signed in.
 // Authenticate and the Report* calls answer false, LoadAchievements answers an empty list, all on the
-// next frame; the local user's name and id are empty. Only a test's own call (AllowSignIn) lets a
-// player sign in; from then on Authenticate answers true with that player's name and id.
+// next frame; the local user's name and id are empty. AllowSignIn (the host's signin command or a
+// test) lets the player sign in; from then on Authenticate and the Report* calls answer true, with
+// that player's name and id.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -26,13 +27,13 @@ namespace UnityEngine
     {
         static readonly LocalUser user = new LocalUser();
 
-        /// <summary>Lets the next sign-in succeed as this player (tests only).</summary>
+        /// <summary>Lets the next sign-in succeed as this player (the host's signin command, tests).</summary>
         public static void AllowSignIn(string userName, string id)
         {
             user.allowed = new[] { userName, id };
         }
 
-        /// <summary>Signs the player out again (tests only).</summary>
+        /// <summary>Signs the player out again (a test's fresh device).</summary>
         public static void SignOut()
         {
             user.allowed = null;
