@@ -138,6 +138,7 @@ namespace Host
             shop.gameObject.SetActive(false);
             splashes.splashCategoryShop = shop;
             ShopScene.Game(splashes);
+            OnlineScene.Splashes(splashes);
             return splashes;
         }
 

@@ -5,9 +5,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// What the online services and SDK screens need in the menu scene (MenuNew): the splashes
-    /// the services open (update, lock and sync screens, help, consent withdrawal, developer
-    /// menu), the news ticker, and the scene's GameLoader, whose handlers reload the config on
+    /// What the online services and SDK screens need: in both scenes the splashes the services
+    /// open (update, lock and sync screens, help, consent withdrawal, developer menu); in the menu
+    /// scene (MenuNew) the news ticker, and the scene's GameLoader, whose handlers reload the config on
     /// resume, schedule the local notifications on pause and act on them in the menu.
     /// </summary>
     public static class OnlineScene

@@ -335,7 +335,7 @@ namespace RC
                 "TrophiesNotShowedYet", "PurchasedEquipment", "UseEquipment", "SpecialEvents",
                 "DailyTotalCountOfTry", "MoonChallengeLevelsStatus", "Xmas2016_LevelsStatus",
                 "GameStopwatch", "countOfStartingGame", "totalCountOfRace", "SeqiAP", "MoneyiAP",
-                "splashTutorial_1", "splashTutorial_2", "WereGivenSpin",
+                "splashTutorial_1", "splashTutorial_2", "WereGivenSpin", "FirstRover", "ConstructionZone",
                 SyncDataPacket.service_lastSyncId, SyncDataPacket.service_lastSyncData
             };
             foreach (string key in keys)

@@ -299,9 +299,10 @@ namespace RC
                         // если это кабина 
                         if (type == CoreDataShop.PartType.cabin)
                         {
-                            // The cabin is only placed through the model. It is not set on the
-                            // slot and not counted by UsePart.
+                            // The cabin is only placed through the model, which puts its own
+                            // slot in the grid; it is not counted by UsePart.
                             model.SetCabinPosition(i, j);
+                            continue;
                         }
                         else
                         {
@@ -316,8 +317,8 @@ namespace RC
                             model.UsePart(type);
                         }
                     }
-                    // In the non-clear path this stores the restored slot. In the clear path it
-                    // stores the empty new slot.
+                    // In the non-clear path this stores the restored part's slot. In the clear
+                    // path it stores the empty new slot.
                     constructionZoneGM[i, j] = partSlot;
 
                 }

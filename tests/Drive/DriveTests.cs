@@ -105,6 +105,20 @@ namespace Tests.Drive
         }
 
         [Fact]
+        public void TheSavedRoverIsBuiltAgainAtTheNextStartAndReachesTheFlag()
+        {
+            // A new profile starts in the tutorial's race (mission 19), which saves the rover.
+            Harness.Start();
+            Harness.Run("hold BtnForward 15", "wait 3");
+            Assert.Equal(CoreData.GameState.finish, CoreData.gameState);
+
+            Harness.Restart();
+            Harness.Run("key Escape", "wait 6", "tap PlayBtn", "wait 2", "tap BtnPlay", "wait 1", "hold BtnForward 15");
+            Assert.Equal(1, RoverImpact.GetCountOfActivePart(PT.cabin));
+            Assert.Equal(CoreData.GameState.finish, CoreData.gameState);
+        }
+
+        [Fact]
         public void TheFinishFlagEndsTheLevelWithItsRewardSaved()
         {
             Harness.StartInBuild();

@@ -115,6 +115,7 @@ namespace Tests.Online
             {
                 Social.AllowSignIn("Alice", "galice");
                 PlayerPrefs.SetInt("splashTutorial_2", 1);
+                PlayerPrefsX.SetStringArray("ConstructionZone", new[] { (int)CoreDataShop.PartType.jet + ":0" });
             });
             CurrencyManager.SetMoney(777, CurrencyType.COINS);
             Assert.Equal("G:alice", CoreDataSync.service_OldGCUserID);
@@ -126,6 +127,8 @@ namespace Tests.Online
             Assert.Equal("G:bob", CoreDataSync.service_OldGCUserID);
             Assert.NotEqual(777, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
             Assert.False(PlayerPrefs.HasKey("splashTutorial_2"));
+            // The new account starts from the first-launch rover, not the old account's.
+            Assert.Null(CoreData.CarConstructor.ConstructionZone[0, 0]);
 
             PlayerPrefs.SetInt("splashTutorial_2", 1);
             PlayerPrefs.Save();

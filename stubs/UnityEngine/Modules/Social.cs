@@ -27,7 +27,7 @@ namespace UnityEngine
     {
         static readonly LocalUser user = new LocalUser();
 
-        /// <summary>Lets the next sign-in succeed as this player (the host's signin command, tests).</summary>
+        /// <summary>Lets the next sign-in succeed as this player, in place of any other (the host's signin command, tests).</summary>
         public static void AllowSignIn(string userName, string id)
         {
             user.allowed = new[] { userName, id };
@@ -89,7 +89,7 @@ namespace UnityEngine
 
             public void Authenticate(Action<bool> callback)
             {
-                signedIn = signedIn ?? allowed;
+                signedIn = allowed;
                 bool success = signedIn != null;
                 NextFrame.Run(() => callback(success));
             }
