@@ -54,6 +54,11 @@ namespace RC
         #region saved data
         public static void LoadAllData()
         {
+            // Until this process has downloaded the config, the one saved by the last download is
+            // applied again: a download of the same config is skipped as unchanged.
+            string savedConfig = PlayerPrefs.GetString("torralioJsonParam", string.Empty);
+            if (savedConfig.Length > 0 && !CoreDataConfigLoader.ConfigWasLoaded) CoreDataConfigLoader.StartParsingConfig(savedConfig, true);
+
             CoreDataOptions.soundEffectActive = PlayerPrefs.GetInt("SoundEffect", 1) != 0;
             CoreDataOptions.soundMusicActive = PlayerPrefs.GetInt("SoundMusic", 1) != 0;
 

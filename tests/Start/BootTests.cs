@@ -55,6 +55,17 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void TheSavedConfigIsAppliedAgainAtALaterStart()
+        {
+            Harness.Start();
+            // A new process starts from the code's values: the Moon's first tier pays 100.
+            CoreData.GameModes.Moon.ChallengeData.SetRewardOfTier(1, 100);
+
+            Harness.Restart();
+            Assert.Equal(5, CoreData.GameModes.Moon.ChallengeData.GetRewardOfTier(1));
+        }
+
+        [Fact]
         public void SavesAreLoadedAgainAtTheNextStartAndATamperedBalanceResets()
         {
             Harness.Start();
