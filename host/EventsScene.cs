@@ -9,8 +9,7 @@ namespace Host
     /// (AlarmListner) in each scene, so an alarm that goes off while the scene runs reaches its
     /// listeners; on the Game scene the level-up splash's open/close tween (its close click reads
     /// it) and the game-event info popup that the countdown button opens; in the menu the daily
-    /// schedule grid on the daily challenge offer (nothing in the scripts fills it: a caller
-    /// calls UpdateShedule).
+    /// schedule grid on the daily challenge offer, which fills it.
     /// </summary>
     public static class EventsScene
     {
@@ -50,6 +49,7 @@ namespace Host
             Build.Set(schedule, "rowCount", ScheduleRows, "columnCount", ScheduleColumns, "scheduleCellPref", cell,
                 "contentObj", Build.Object("ScheduleCells", schedule.transform).transform,
                 "materialContentObj", Build.Object("ScheduleMaterial", schedule.transform).transform, "textMeshRoot", labels);
+            Build.Set(splashes.dailyChallengeOffer, "schedule", schedule);
         }
     }
 }

@@ -318,6 +318,18 @@ public class NativeStoreAndroidGPlay : BaseSDKManager, IStoreListener
                 CoreDataShop.TrophyProvide(CoreDataShop.TrophyIDs.Bigfoot);
                 break;
 
+            case CoreDataShop.PurchaseType.STARTER_PACK:
+            case CoreDataShop.PurchaseType.STARTER_PACK_UP:
+                CoreDataShop.PackProvide(CoreDataShop.PartsForStarterPack, CoreDataShop.EquipmentsForStarterPack);
+                break;
+
+            case CoreDataShop.PurchaseType.CARBONPACK1:
+            case CoreDataShop.PurchaseType.CARBONPACK2:
+            case CoreDataShop.PurchaseType.CARBONPACK3:
+            case CoreDataShop.PurchaseType.CARBONPACK4:
+                CoreDataShop.PackProvide(CoreDataShop.PartsForCarbonPack, CoreDataShop.EquipmentsForCarbonPack);
+                break;
+
             // Every ticket purchase grants the fixed LOTTERY_TICKET_COUNT, whatever the product.
             case CoreDataShop.PurchaseType.LOTTERY_TICKET:
                 CoreDataShop.provideTickets(CoreDataShop.LOTTERY_TICKET_COUNT);

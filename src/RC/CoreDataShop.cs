@@ -1111,6 +1111,21 @@ namespace RC
             }  
         }
 
+        /// <summary>
+        /// A store pack's content: each listed part (a repeat is one more copy) and equipment.
+        /// </summary>
+        public static void PackProvide(List<PartType> parts, List<int> equipments)
+        {
+            foreach (PartType part in parts)
+            {
+                RC.RoverPart.GamePartData.AddNewPart(part);
+            }
+            foreach (int equipmentID in equipments)
+            {
+                PurchaseEquipment(equipmentID);
+            }
+        }
+
         public static void provideTickets(int delta)
         {
             Currency.Currency ct = CurrencyManager.GetCurrency(CurrencyType.TICKET);

@@ -117,21 +117,19 @@ namespace Tests.Events
         }
 
         [Fact]
-        public void TheScheduleGridMarksPastDaysAndReportsTheTappedDay()
+        public void TheScheduleGridShowsTheDailyChallengeDaysAndTodaysCellPlaysIt()
         {
-            Harness.StartInMenu();
-            Harness.Run("tap ChallengesBtn", "wait 2");
-            ScheduleViewController schedule = Host.Game.Find("Schedule").GetComponent<ScheduleViewController>();
-            int tapped = 0;
-            schedule.ClickOnShedule += day => tapped = day;
-            // The caller (not in the scripts) shows day 12 of a 30-day run.
-            schedule.UpdateShedule(12, ScheduleViewController.DailyState.Normal);
-            string screen = Harness.Run("screen");
+            // Eleven daily challenges finished: today is day 12 of the 30-day grid.
+            Harness.StartInMenu(() => CoreData.GameModes.DailyChallenges.countOfFinish = 11);
+            string screen = Harness.Run("tap ChallengesBtn", "wait 2", "screen");
             Assert.Equal(11, Regex.Matches(screen, "Mark#29").Count);
             Assert.Equal(1, Regex.Matches(screen, "Mark#28").Count);
             Assert.Contains("Index: 30", screen);
-            Host.Game.Tap(schedule.ScheduleCells[1][4].gameObject);
-            Assert.Equal(15, tapped);
+            ScheduleViewController schedule = Host.Game.Find("Schedule").GetComponent<ScheduleViewController>();
+            Host.Game.Tap(schedule.ScheduleCells[1][0].gameObject);
+            Assert.Contains("scene MenuNew", Harness.Run("screen"));
+            Host.Game.Tap(schedule.ScheduleCells[1][1].gameObject);
+            Assert.Contains("scene Game", Harness.Run("wait 3", "screen"));
         }
 
         [Fact]

@@ -113,6 +113,18 @@ namespace Tests.Shop
         }
 
         [Fact]
+        public void APaidCarbonPackGrantsItsPartsAndEquipmentNotCrystals()
+        {
+            Enter(0, 0);
+            StandInStore.NextPurchaseSucceeds = true;
+            Harness.Run("tap BtnShop", "wait 1", "tap Category_cockpits", "wait 1", "tap Equipment_242", "wait 1", "tap buyButtonWithoutUpgrade", "wait 1");
+            Assert.Equal(0, Crystals);
+            Assert.Equal(2, GamePartData.GetCountOfPart(CoreDataShop.PartType.box_carbon));
+            Assert.Contains(248, CoreDataShop.ListPurchasedEquipmentId);
+            Assert.Contains("BtnPart_box_carbon", Harness.Run("tap btnClose", "wait 1", "tap btnReturn", "wait 1", "screen"));
+        }
+
+        [Fact]
         public void RewardedVideoGivesCrystalsAndStopAdsBlocksAdsForThreeHours()
         {
             Enter(0, 0);

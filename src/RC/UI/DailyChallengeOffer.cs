@@ -8,6 +8,7 @@ namespace RC.UI
 	/// The daily challenge: its reward and a Play button that starts it (as the daily
 	/// notification does); while the next challenge is not due the button shows the time left.
 	/// Opened from the menu's Challenges button too, so it also leads to the challenge tiers.
+	/// Its schedule grid shows the days of daily challenges: today's cell plays it too.
 	/// </summary>
 	public class DailyChallengeOffer : SplashBase
 	{
@@ -23,6 +24,8 @@ namespace RC.UI
 		private SimpleBtn btnChallenges;
 		[SerializeField]
 		private SimpleBtn btnClose;
+		[SerializeField]
+		private ScheduleViewController schedule;
 
 		private float updateTimer;
 
@@ -38,6 +41,9 @@ namespace RC.UI
 			btnPlay.OnButtonClick += btnPlayClick;
 			btnChallenges.OnButtonClick += btnChallengesClick;
 			btnClose.OnButtonClick += btnCloseClick;
+			schedule.ClickOnShedule += scheduleClick;
+			// The grid builds its cells in its own Awake, after this: the first Update fills it.
+			updateTimer = 1f;
 
 			titleText.setText(TextPresets.Get(TextPresets.Daily_challenge));
 			messageText.text = TextPresets.Get(TextPresets.Complete_daily_challenge_and_get_rewards);
@@ -54,6 +60,7 @@ namespace RC.UI
 			btnPlay.OnButtonClick -= btnPlayClick;
 			btnChallenges.OnButtonClick -= btnChallengesClick;
 			btnClose.OnButtonClick -= btnCloseClick;
+			schedule.ClickOnShedule -= scheduleClick;
 		}
 
 		protected override void Update()
@@ -64,6 +71,27 @@ namespace RC.UI
 			{
 				updateTimer = 0f;
 				updatePlayButton();
+				updateSchedule();
+			}
+		}
+
+		/// <summary>
+		/// Today is the day after the finished daily challenges: earlier days are complete, today
+		/// is selected while its challenge is due. The grid shows the page of days holding today.
+		/// </summary>
+		private void updateSchedule()
+		{
+			int today = CoreData.GameModes.DailyChallenges.countOfFinish + 1;
+			int days = schedule.RowCount * schedule.ColumnCount;
+			schedule.UpdateShedule(today, GameModeDailyChallenges.Timer.IsActive ? ScheduleViewController.DailyState.NotAwalible : ScheduleViewController.DailyState.Normal,
+				(today - 1) / days * days + 1);
+		}
+
+		private void scheduleClick(int day)
+		{
+			if (day == CoreData.GameModes.DailyChallenges.countOfFinish + 1)
+			{
+				btnPlayClick(this);
 			}
 		}
 

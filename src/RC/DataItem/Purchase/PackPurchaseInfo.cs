@@ -17,6 +17,14 @@ namespace RC.DataItem.Purchase
 		}
 
 		/// <summary>
+		/// Buys the pack's own product in the store; a validated purchase grants its content.
+		/// </summary>
+		public override void PurchaseAction()
+		{
+			NativeSDK.MakeTransaction(ProductID);
+		}
+
+		/// <summary>
 		/// Localized store price of the pack; the buy caption while prices are not loaded or the
 		/// type is not an in-app entry.
 		/// </summary>
