@@ -144,9 +144,23 @@ namespace Host
             GameObject tyre = Host.Build.Object("Wheel", go.transform);
             tyre.AddComponent<Rigidbody2D>().mass = 1f;
             tyre.AddComponent<CircleCollider2D>().radius = TyreRadius;
+            tyre.AddComponent<TyreContacts>();
             spring = go.AddComponent<WheelJoint2D>();
             spring.connectedBody = tyre.GetComponent<Rigidbody2D>();
             return tyre.transform;
+        }
+
+        /// <summary>
+        /// Hands the tyre's contacts on to its wheel part, as one prefab would, so the part's
+        /// PartPhysics (and the black box) sees the wheel on the ground.
+        /// </summary>
+        public class TyreContacts : MonoBehaviour
+        {
+            private void OnCollisionEnter2D(Collision2D collision) => transform.parent.gameObject.SendMessage("OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
+
+            private void OnCollisionStay2D(Collision2D collision) => transform.parent.gameObject.SendMessage("OnCollisionStay2D", collision, SendMessageOptions.DontRequireReceiver);
+
+            private void OnCollisionExit2D(Collision2D collision) => transform.parent.gameObject.SendMessage("OnCollisionExit2D", collision, SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>

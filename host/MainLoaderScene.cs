@@ -75,7 +75,7 @@ namespace Host
             return component;
         }
 
-        /// <summary>The audio prefab: its two sources and one blank clip for each music category.</summary>
+        /// <summary>The audio prefab: its two sources, one blank clip for each music category and one for each effect id.</summary>
         private static AudioManager Audio()
         {
             AudioManager audio = Build.Prefab<AudioManager>("AudioManager");
@@ -86,6 +86,14 @@ namespace Host
             {
                 AudioClipExt clip = new AudioClipExt { Clip = AudioClip.Create(list, 44100 * 60, 1, 44100, false) };
                 ((System.Collections.Generic.List<AudioClipExt>)Build.Get(audio, list)).Add(clip);
+            }
+            foreach (AudioManager.ClipNameID id in Enum.GetValues(typeof(AudioManager.ClipNameID)))
+            {
+                if (id >= AudioManager.ClipNameID.Click_base)
+                {
+                    AudioClipExt clip = new AudioClipExt { Clip = AudioClip.Create(id.ToString(), 44100, 1, 44100, false), ClipName = id };
+                    ((System.Collections.Generic.List<AudioClipExt>)Build.Get(audio, "FXClips")).Add(clip);
+                }
             }
             return audio;
         }

@@ -1,9 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using RC;
 using RC.Currency;
 using Newtonsoft.Json.Linq;
 using RC.RoverPart;
 using Stubs.Servers;
+using UnityEngine;
 using Xunit;
 using PT = RC.CoreDataShop.PartType;
 
@@ -102,6 +105,37 @@ namespace Tests.Drive
             Assert.Equal("CarContainer", Host.Game.Find("Broken").transform.parent.name);
             Assert.DoesNotContain("BtnJet", Harness.Run("screen"));
             Assert.True(CoreData.CurrentLevel.anyPartWasBroken);
+        }
+
+        [Fact]
+        public void TheClickLootAndFinishPlayTheirEffectsAndTheDriveLogsNoException()
+        {
+            Harness.StartInBuild();
+            List<LogType> log = new List<LogType>();
+            Application.logMessageReceived += (text, stack, type) => log.Add(type);
+            Func<string> clips = () => string.Join(",", Engine.Components<AudioSource>(true).Where(s => s.clip != null).Select(s => s.clip.name));
+            Harness.Run("tap BtnPlay", "wait 0.1");
+            Assert.Contains("Click_base", clips());
+            Harness.Run("hold BtnForward 10");
+            Assert.Contains("Loot_battary", clips());
+            Harness.Run("hold BtnForward 4");
+            Assert.Contains("UI_LevelEndFinish", clips());
+            Assert.DoesNotContain(LogType.Exception, log);
+        }
+
+        [Fact]
+        public void TheWheelsOnTheGroundCountNoFlightTimeAndAJumpCountsItsAirTime()
+        {
+            Harness.StartInBuild();
+            Harness.Run("tap BtnPlay", "wait 1", "hold BtnForward 4");
+            // Only the drop of the rover's start is in the air.
+            Assert.InRange(CoreData.CurrentLevel.flightTime, 0f, 0.6f);
+            foreach (Rigidbody2D body in Engine.Components<Rigidbody2D>(false).Where(b => b.GetComponentInParent<RC.CarElement.Part>() != null))
+            {
+                body.transform.position += new Vector3(0f, 6f, 0f);
+            }
+            Harness.Run("wait 2");
+            Assert.InRange(CoreData.CurrentLevel.flightTime, 0.9f, 1.5f);
         }
 
         [Fact]
