@@ -11,7 +11,8 @@ namespace Host
     /// buy/ad button, free-spin timer and the switch to the lottery), the lottery (box with the
     /// ticket button, twelve cells, the prize splash) and the lottery collection. Each page's own
     /// script sits on the page and hides it in Awake, so these pages start active; the lottery box
-    /// sits on the page before the menu, as the menu reads the box's tickets when it opens.
+    /// sits on the page after the menu, as the box restores a pending prize into the pool that the
+    /// menu loads when it opens.
     /// Names a person taps: lever, takeBtn, buyButton, goToLotteryBtn, backButton; buyBtn,
     /// infoBtn, Cell1..Cell12, btnTake (the prize splash).
     /// </summary>
@@ -47,6 +48,7 @@ namespace Host
         public static Page Lottery(Page page)
         {
             Transform t = page.transform;
+            LotteryMenu menu = page.gameObject.AddComponent<LotteryMenu>();
             LotteryBox box = page.gameObject.AddComponent<LotteryBox>();
             Transform switcher = Build.Object("switcher", t).transform;
             Transform buy = Build.Object("buyBtnContainer", switcher).transform;
@@ -56,7 +58,6 @@ namespace Host
                 "buyBtnTitleText", Build.Part(typeof(ShadowTextMesh), "buyBtnTitleText", buy));
             Build.Fill(box);
 
-            LotteryMenu menu = page.gameObject.AddComponent<LotteryMenu>();
             System.Collections.Generic.List<LotteryCell> cells = new System.Collections.Generic.List<LotteryCell>();
             for (int i = 0; i < LotteryMenu.LotteryCellsCount; i++)
             {

@@ -140,8 +140,10 @@ public class LotteryBox : MonoBehaviour
 
     public int TicketBalance
     { 
+		// Read from the currency itself: the menu asks when the lottery first opens, before this
+		// box's Awake.
 		get
-        { return tickets.GetBalance(); }
+        { return CurrencyManager.GetCurrency(CurrencyType.TICKET).GetBalance(); }
     }
 
     void OnTicketBalanceChangedAction()

@@ -31,7 +31,7 @@ namespace Tests
         /// <summary>
         /// The start's static state as a new process has it (statics outlive Engine.Reset): no game
         /// state, no config loaded, the loader's two flags down; no page, back stack, spin count,
-        /// balances or store controller.
+        /// balances, store controller or lottery pool.
         /// </summary>
         public static void NewProcess()
         {
@@ -45,6 +45,7 @@ namespace Tests
             Static(typeof(NativeStoreAndroidGPlay), "m_StoreController", null);
             Static(typeof(NativeStoreAndroidGPlay), "m_StoreExtensionProvider", null);
             RC.Currency.CurrencyManager.ClearAllCurrency();
+            RC.MiniGame.LotteryPoolData.CurrentPoolValue = null;
         }
 
         private static void Static(Type type, string field, object value)

@@ -30,7 +30,7 @@ namespace Tests.MiniGames
         private static string Roulette() => Harness.Run("tap MinigamesBtn", "wait 1", "screen");
 
         [Fact]
-        public void LotteryTicketBoardAndPrizeOfferedAgainAfterRestart()
+        public void LotteryTicketBoardAndPrizeOfferedAgainAndPaidOnceAfterRestart()
         {
             Harness.StartInMenu(() => CurrencyManager.SetMoney(100, CurrencyType.CRYSTALS));
             Roulette();
@@ -48,8 +48,11 @@ namespace Tests.MiniGames
             Assert.InRange(opened, 3, 9);
             Assert.Contains("btnTextMesh: Claim", Harness.Run("wait 2", "screen"));
 
+            // A new process offers the pending prize when the lottery opens, after its pool is loaded.
             Harness.Restart();
-            Assert.Contains("btnTextMesh: Claim", Harness.Run("wait 1", "screen"));
+            Assert.DoesNotContain("btnTextMesh: Claim", Harness.Run("wait 1", "screen"));
+            Roulette();
+            Assert.Contains("btnTextMesh: Claim", Harness.Run("tap goToLotteryBtn", "wait 2", "screen"));
             LotteryPrize prize = LotteryPoolData.QuaternionToLotteryPrize(PlayerPrefsX2.GetQuaternion("LotteryGift"));
             int coins = Balance(CurrencyType.COINS);
             Harness.Run("tap btnTake", "wait 1");
