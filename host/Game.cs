@@ -82,6 +82,18 @@ namespace Host
                     Engine.Pause(false);
                     Wait(Frame);
                     return null;
+                case "link":
+                    // The platform hands an opened link to the scene's handler object.
+                    GameObject.Find("DeepLinkingHandler").SendMessage("DidGotUrl", words[1]);
+                    Wait(Frame);
+                    return null;
+                case "away":
+                    // The player leaves the app for that long (real time) and comes back.
+                    Engine.Pause(true);
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Seconds(words[1])));
+                    Engine.Pause(false);
+                    Wait(Frame);
+                    return null;
                 case "screen":
                     return Screen();
                 default:

@@ -10,7 +10,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Game.Start();
-            Console.WriteLine("Ready. Commands: tap NAME, drag NAME NAME, hold NAME SECONDS, key NAME, wait SECONDS, signin NAME, screen, quit");
+            Console.WriteLine("Ready. Commands: tap NAME, drag NAME NAME, hold NAME SECONDS, key NAME, wait SECONDS, signin NAME, link URL, away SECONDS, screen, quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {

@@ -21,18 +21,27 @@ namespace Host
         {
             MainLoaderScene.Create();
             EventsScene.Alarms();
+            Links();
         }
 
         private static void GameScene()
         {
             Host.GameScene.Build();
             EventsScene.Alarms();
+            Links();
         }
 
         private static void MenuNew()
         {
             MenuNewScene.Build();
             EventsScene.Alarms();
+            Links();
+        }
+
+        /// <summary>The object the platform hands a link to (the host's link command), in each scene.</summary>
+        private static void Links()
+        {
+            Build.Add<RC.DeepLinkingHandler>("DeepLinkingHandler");
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Tests
 
         /// <summary>
         /// The start's static state as a new process has it (statics outlive Engine.Reset): no game
-        /// state, no config loaded, the loader's two flags down; no page, back stack, spin count,
-        /// balances, store controller or lottery pool.
+        /// state, no config loaded or session counted, the loader's two flags down; no page, back stack, spin count,
+        /// balances, store controller, lottery pool, requests in flight or menu scroll positions.
         /// </summary>
         public static void NewProcess()
         {
@@ -39,6 +39,7 @@ namespace Tests
             RC.GameLoaderController.LoadingConfigWasCompleteState = false;
             RC.CoreData.gameState = RC.CoreData.GameState.none;
             RC.CoreDataConfigLoader.SetConfigNotLoaded();
+            Static(typeof(RC.CoreDataConfigLoader), "currentSessionCounter", 0);
             Static(typeof(RC2.PageController), "currentPageCache", RC2.Pages.Id.None);
             RC2.PageController.ClearStack();
             Static(typeof(RC.CoreData), "spinsAvailableCache", int.MinValue);
@@ -46,6 +47,11 @@ namespace Tests
             Static(typeof(NativeStoreAndroidGPlay), "m_StoreExtensionProvider", null);
             RC.Currency.CurrencyManager.ClearAllCurrency();
             RC.MiniGame.LotteryPoolData.CurrentPoolValue = null;
+            RC.WWWManager.SessionCounter = 0;
+            foreach (Type menu in new[] { typeof(RC2.MainMenuPlaneGenerator), typeof(RC2.NewMainMenuPlaneGenerator), typeof(RC2.PlanetsPlaneGenerator), typeof(RC2.TrophiesPlaneGenerator) })
+            {
+                Static(menu, "oldScollPosition", 0f);
+            }
         }
 
         private static void Static(Type type, string field, object value)
@@ -55,17 +61,27 @@ namespace Tests
 
         /// <summary>
         /// Starts a profile that has raced, so the start goes to MenuNew; closes the boot offer
-        /// (Escape) and waits out the planet-unlock animation, as a player would. The seed writes
-        /// saved data before the start.
+        /// (Escape) and waits out the planet-unlock animation, as a player would. The tournament
+        /// (open from rank 1 in the shipped config) was unlocked before, so the carousel stops on
+        /// Earth. The seed writes saved data before the start.
         /// </summary>
         public static void StartInMenu(Action seed = null)
         {
             Start(() =>
             {
                 PlayerPrefs.SetInt("totalCountOfRace", 3);
+                TournamentSeen();
                 seed?.Invoke();
             });
             Run("key Escape", "wait 6");
+        }
+
+        /// <summary>Saved data: the tournament card was unlocked (and its unlock shown) before.</summary>
+        public static void TournamentSeen()
+        {
+            int tournament = (int)RC.Level.Level.LevelName.Tournament;
+            RC.CoreData.AllLevel[tournament] = new RC.LevelData(tournament, true, true);
+            RC.CoreDataSaver.SaveLevelByID(tournament);
         }
 
         /// <summary>

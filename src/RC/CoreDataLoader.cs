@@ -54,10 +54,11 @@ namespace RC
         #region saved data
         public static void LoadAllData()
         {
-            // Until this process has downloaded the config, the one saved by the last download is
-            // applied again: a download of the same config is skipped as unchanged.
+            // The config saved by the last download is applied again over the assets just loaded
+            // (a download of the same config is skipped as unchanged); the IAP bonus, added on top
+            // of the config's packs, is asked for again.
             string savedConfig = PlayerPrefs.GetString("torralioJsonParam", string.Empty);
-            if (savedConfig.Length > 0 && !CoreDataConfigLoader.ConfigWasLoaded) CoreDataConfigLoader.StartParsingConfig(savedConfig, true);
+            if (savedConfig.Length > 0 && CoreDataConfigLoader.StartParsingConfig(savedConfig, true)) SyncManager.GetIapData();
 
             CoreDataOptions.soundEffectActive = PlayerPrefs.GetInt("SoundEffect", 1) != 0;
             CoreDataOptions.soundMusicActive = PlayerPrefs.GetInt("SoundMusic", 1) != 0;

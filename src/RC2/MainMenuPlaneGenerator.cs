@@ -174,8 +174,10 @@ namespace RC2
                 int level = ExperienceManager.Level;
                 int tournamentLevelUnlock = CoreDataShop.AllLevelsInfo[Level.LevelName.Tournament].UserLevelUnlocked;
 
+                // Runs before generation (no planes yet), so the tile joins the list directly,
+                // without the slide animation.
                 if (level >= tournamentLevelUnlock)
-                    addInfoOfPlane(tournamentPlane);
+                    infoOfButtos.Add(tournamentPlane);
             }
 
             updateSpecialEvent();

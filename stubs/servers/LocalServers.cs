@@ -22,16 +22,20 @@ namespace Stubs.Servers
         // Lock this while reading or seeding the stores; requests are handled under it.
         public static readonly object Gate = new object();
 
-        // Served encrypted: the game config (by default the shipped servers/config.json) and the IAP bonus config.
+        // Served encrypted: the game config and the IAP bonus config (by default the shipped
+        // servers/config.json and servers/iap_config.json).
         public static string Config = DefaultConfig();
-        public static string IapConfig = "{}";
-        // Coupon id -> reply text; a missing id answers 404.
+        public static string IapConfig = Shipped("iap_config.json");
+        // Coupon id -> reply text; a missing id answers 404. Seeded from servers/coupons.json.
         public static readonly Dictionary<string, string> Coupons = new Dictionary<string, string>();
-        // Ticker text by locale, else by country, else under "".
+        // Ticker text by locale, else by country, else under "". Seeded from servers/tickers.json.
         public static readonly Dictionary<string, string> Tickers = new Dictionary<string, string>();
         public static readonly Dictionary<string, ProfileRecord> Profiles = new Dictionary<string, ProfileRecord>();
         // device id -> user id, from profile checks.
         public static readonly Dictionary<string, string> DeviceUsers = new Dictionary<string, string>();
+        // Both profile stores are kept in this file, which runs share (STUBS_PROFILES, else
+        // profiles.json next to the program): two data folders act as two devices of one player.
+        public static readonly string ProfilesFile = Environment.GetEnvironmentVariable("STUBS_PROFILES") ?? Path.Combine(AppContext.BaseDirectory, "profiles.json");
         // Tournament boards by seed; the current seed is TournamentSeed, or the UTC day number when null.
         public static int? TournamentSeed;
         public static readonly Dictionary<int, Leaderboard> TournamentBoards = new Dictionary<int, Leaderboard>();
@@ -79,6 +83,13 @@ namespace Stubs.Servers
                 {
                     ServerSettings.Set(host, BaseUrl + "/" + host);
                 }
+                // A run may set the time server's clock: STUBS_CLOCK, a UTC date and time.
+                string clock = Environment.GetEnvironmentVariable("STUBS_CLOCK");
+                if (!string.IsNullOrEmpty(clock))
+                {
+                    SetClock(DateTime.Parse(clock, System.Globalization.CultureInfo.InvariantCulture,
+                        System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal));
+                }
             }
         }
 
@@ -107,7 +118,7 @@ namespace Stubs.Servers
             lock (Gate)
             {
                 Config = DefaultConfig();
-                IapConfig = "{}";
+                IapConfig = Shipped("iap_config.json");
                 TournamentSeed = null;
                 NtpRequests = 0;
                 Clock = null;
@@ -120,13 +131,50 @@ namespace Stubs.Servers
                 HalloweenBoard.Best.Clear();
                 AnalyticsRecords.Clear();
                 Requests.Clear();
+                Seed();
+            }
+        }
+
+        static LocalServers()
+        {
+            Seed();
+            if (File.Exists(ProfilesFile))
+            {
+                JObject stores = JObject.Parse(File.ReadAllText(ProfilesFile));
+                foreach (var profile in stores["Profiles"].ToObject<Dictionary<string, ProfileRecord>>())
+                {
+                    Profiles[profile.Key] = profile.Value;
+                }
+                foreach (var device in stores["DeviceUsers"].ToObject<Dictionary<string, string>>())
+                {
+                    DeviceUsers[device.Key] = device.Value;
+                }
+            }
+        }
+
+        // The shipped coupons and tickers.
+        static void Seed()
+        {
+            foreach (var coupon in JObject.Parse(Shipped("coupons.json")))
+            {
+                Coupons[coupon.Key] = coupon.Value.ToString(Formatting.None);
+            }
+            foreach (var ticker in JObject.Parse(Shipped("tickers.json")))
+            {
+                Tickers[ticker.Key] = (string)ticker.Value;
             }
         }
 
         // The game config shipped next to the program (stubs/servers/config.json), else an empty one.
         public static string DefaultConfig()
         {
-            string path = Path.Combine(AppContext.BaseDirectory, "config.json");
+            return Shipped("config.json");
+        }
+
+        // A data file shipped next to the program (from stubs/servers/), else an empty object.
+        static string Shipped(string name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name);
             return File.Exists(path) ? File.ReadAllText(path) : "{}";
         }
 
@@ -301,6 +349,7 @@ namespace Stubs.Servers
                         return;
                     case "rc-sync.example":
                         SyncRoute(context, route, received);
+                        File.WriteAllText(ProfilesFile, new JObject { ["Profiles"] = JObject.FromObject(Profiles), ["DeviceUsers"] = JObject.FromObject(DeviceUsers) }.ToString());
                         return;
                     case "sync.game.example":
                         HalloweenRoute(context, route, received.Fields);

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using RC;
 using RC.Currency;
 using RC2;
+using Stubs.Servers;
 using UnityEngine;
 using Xunit;
 
@@ -74,26 +75,21 @@ namespace Tests.Menu
         }
 
         /// <summary>
-        /// The asset loader locks the tournament at rank 1000000 (the config names no tournament), so
-        /// its card stays locked and neither the card nor the Tournaments tile opens its pages; the
-        /// test goes there as the tile does. Not signed in, the launcher is unavailable.
+        /// The shipped config opens the tournament from rank 1: its card opens the launcher, which
+        /// is unavailable to a player who is not signed in and asks the board server nothing.
         /// </summary>
         [Fact]
-        public void TournamentCardIsLockedAndItsLauncherNeedsSignIn()
+        public void TheTournamentCardOpensItsLauncherWhichNeedsSignIn()
         {
             Harness.StartInMenu();
             for (int i = 0; i < 15; i++)
             {
                 Harness.Run("tap ScrollRightBtn", "wait 0.6");
             }
-            string screen = Harness.Run("tap PlayBtn", "wait 1", "screen");
-            Assert.Contains("planetTitleText: Tournament", screen);
-            Assert.Contains("PlanetInfoTextMesh: 暂未开放，敬请期待", screen);
-            Assert.Equal(Pages.Id.MainMenu, PageController.CurrentPage);
-
-            PageController.MoveToPageFunc(Pages.Instance.TournamentsType);
-            Assert.Contains("UnavailableTitle: SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("wait 1", "tap Tournament", "wait 1", "screen"));
+            Assert.Contains("planetTitleText: Tournament", Harness.Run("screen"));
+            Assert.Contains("UnavailableTitle: SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("tap PlayBtn", "wait 1", "screen"));
             Assert.Equal(Pages.Id.TournamentsLauncher, PageController.CurrentPage);
+            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.Contains("tournament"));
         }
 
         [Fact]

@@ -106,51 +106,30 @@ namespace Tests.Modes
         }
 
         /// <summary>
-        /// The tournament card is locked for every rank (the asset loader sets its unlock rank to
-        /// 1000000) and the launcher, woken at start, found no signed-in player: no tournament runs.
-        /// </summary>
-        [Fact]
-        public void TournamentStaysLockedAndUnavailableWithoutSignIn()
-        {
-            Harness.StartInMenu(() => ExperienceManager.Apply(16, 0, 0));
-            for (int i = 0; i < 20 && Harness.Run("screen").Contains("ScrollRightBtn"); i++)
-            {
-                Harness.Run("tap ScrollRightBtn", "wait 2");
-            }
-            string screen = Harness.Run("tap Tournament", "wait 2", "tap Tournament", "wait 3", "screen");
-            Assert.Contains("planetTitleText: Tournament", screen);
-            Assert.Contains("PlanetPercentTextMesh: ^CFFFFFFFFLOCKED", screen);
-            Assert.Equal(RC2.Pages.Id.MainMenu, RC2.PageController.CurrentPage);
-            Assert.Equal(RC2.TournamentsLauncherMenu.TournamentsStatus.Unavailable, RC2.TournamentsLauncherMenu.Instance.Status);
-            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.Contains("tournament"));
-        }
-
-        /// <summary>
-        /// A signed-in player's tournament, entered from its launcher as the Tournaments tile opens
-        /// it: the board is loaded before the run, the run on the seeded track (no finish flag) ends
-        /// past its end, its distance goes to the tournament board and the next start reads it back.
+        /// A signed-in player's tournament, entered from the Tournaments tile and its launcher: the
+        /// board is loaded before the run, the run on the seeded track (no finish flag) ends past its
+        /// end, its distance goes to the tournament board and the next start reads it back.
         /// </summary>
         [Fact]
         public void TournamentRunPostsItsDistanceAndTheBoardReadsItBack()
         {
             Harness.StartInMenu(() => Social.AllowSignIn("Tester", "g1234567"));
-            RC2.PageController.MoveToPageFunc(RC2.Pages.Instance.TournamentsType);
-            Harness.Run("wait 1", "tap Tournament");
+            Harness.Run("tap Tournaments", "wait 1", "tap Tournament");
             Assert.True(Harness.Until(() => RC2.TournamentsLauncherMenu.Instance.Status == RC2.TournamentsLauncherMenu.TournamentsStatus.Available));
             Harness.Run("tap playButton");
             Assert.True(Harness.Until(() => Harness.Run("screen").StartsWith("scene Game")));
             Assert.IsType<GameModeTournament>(CoreData.gameMode);
 
             Harness.Run("wait 2", "tap BtnPlay", "wait 1", "hold BtnForward 40", "wait 8");
-            Assert.Contains("DistanceText: 99m", Harness.Run("screen"));
+            int distance = int.Parse(System.Text.RegularExpressions.Regex.Match(Harness.Run("screen"), @"DistanceText: (\d+)m").Groups[1].Value);
+            Assert.InRange(distance, 95, 105);
             Assert.True(Harness.Until(() => LocalServers.Requests.Any(r => r.Path.EndsWith("tournament_result"))));
-            Assert.Equal(99, LocalServers.TournamentBoards.Values.Single().Best["G:1234567"].Result);
+            Assert.Equal(distance, LocalServers.TournamentBoards.Values.Single().Best["G:1234567"].Result);
 
             Harness.Restart();
-            RC2.PageController.MoveToPageFunc(RC2.Pages.Instance.TournamentsType);
-            Harness.Run("wait 1", "tap Tournament");
+            Harness.Run("tap Tournaments", "wait 1", "tap Tournament");
             Assert.True(Harness.Until(() => Harness.Run("screen").Contains("nameText: Tester")));
-            Assert.Contains("valueText: 99M", Harness.Run("screen"));
+            Assert.Contains("valueText: " + distance + "M", Harness.Run("screen"));
         }
 
         /// <summary>

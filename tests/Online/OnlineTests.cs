@@ -167,25 +167,18 @@ namespace Tests.Online
         [Fact]
         public void TickerAndIapBonusComeFromTheSyncReplacement()
         {
-            var pack = CoreDataShop.Purchases[CoreDataShop.PurchaseType.CRYSTAL_PACK];
-            var before = pack.GameCurrency;
-            try
+            Harness.StartInMenu(() =>
             {
-                Harness.StartInMenu(() =>
-                {
-                    LocalServers.Tickers[""] = "Rovers wanted on Mars";
-                    LocalServers.IapConfig = new JObject { ["iap_config"] = new JArray(new JObject { ["country"] = CoreDataSync.service_Country, ["crystals1"] = 7 }) }.ToString();
-                });
+                LocalServers.Tickers[""] = "Rovers wanted on Mars";
+                LocalServers.IapConfig = new JObject { ["iap_config"] = new JArray(new JObject { ["country"] = CoreDataSync.service_Country, ["crystals1"] = 7 }) }.ToString();
+            });
 
-                Assert.Contains("TickerText: Rovers wanted on Mars", Harness.Run("screen"));
-                Assert.Equal(before.Money + 7, pack.GameCurrency.Money);
-                // The jackpot and bigfoot reports need a signed-in player.
-                Assert.DoesNotContain(LocalServers.Requests, r => r.Path.EndsWith("jackpot") || r.Path.EndsWith("bigfoot"));
-            }
-            finally
-            {
-                pack.GameCurrency = before;
-            }
+            Assert.Contains("TickerText: Rovers wanted on Mars", Harness.Run("screen"));
+            // The bonus is added to the config's pack, once.
+            int configured = (int)JObject.Parse(LocalServers.Config)["MoneyIAP"]["crystals1"]["count"];
+            Assert.Equal(configured + 7, CoreDataShop.Purchases[CoreDataShop.PurchaseType.CRYSTAL_PACK].GameCurrency.Money);
+            // The jackpot and bigfoot reports need a signed-in player.
+            Assert.DoesNotContain(LocalServers.Requests, r => r.Path.EndsWith("jackpot") || r.Path.EndsWith("bigfoot"));
         }
 
         [Fact]

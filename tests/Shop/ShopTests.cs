@@ -144,19 +144,16 @@ namespace Tests.Shop
         public void CouponDeepLinkGrantsItsRewardOnce()
         {
             Harness.StartInMenu();
-            LocalServers.Coupons["GIFT50"] = "{\"reward\":{\"count\":50,\"type\":\"CRYSTALS\"}}";
-            // The native side hands the link to this handler.
-            DeepLinkingHandler links = new GameObject("DeepLinkingHandler").AddComponent<DeepLinkingHandler>();
-            // The link in the app's own scheme, as the handler reads it.
-            string link = typeof(DeepLinkingHandler).GetField("protocol", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + "coupon/GIFT50";
+            // A shipped coupon (stubs/servers/coupons.json), in the app's own link scheme, as the
+            // handler reads it.
+            string link = "link " + typeof(DeepLinkingHandler).GetField("protocol", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + "coupon/GIFT50";
             int before = Crystals;
-            links.DidGotUrl(link);
+            Harness.Run(link);
             Harness.Until(() => Crystals != before);
             Assert.Contains("rewardText: 50", Harness.Run("wait 1", "screen"));
             Assert.Equal(before + 50, Crystals);
 
-            Harness.Run("tap btnOk", "wait 1");
-            links.DidGotUrl(link);
+            Harness.Run("tap btnOk", "wait 1", link);
             Assert.Contains("messageText: Already_used_this_coupon", Harness.Run("wait 1", "screen"));
             Assert.Equal(before + 50, Crystals);
             Assert.Single(LocalServers.Requests.FindAll(r => r.Host == "coupons.example"));
