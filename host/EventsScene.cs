@@ -8,8 +8,9 @@ namespace Host
     /// What the trophy, timer and game-event scripts need in the scenes: the alarm relay
     /// (AlarmListner) in each scene, so an alarm that goes off while the scene runs reaches its
     /// listeners; on the Game scene the level-up splash's open/close tween (its close click reads
-    /// it) and the game-event info popup that the countdown button opens; in the menu the daily
-    /// schedule grid on the daily challenge offer, which fills it.
+    /// it) and the game-event info popup that the countdown button opens; the Xmas event's offers
+    /// (its start, in both scenes; in the menu its end, the tokens offer and the gift splash); in the
+    /// menu the daily schedule grid on the daily challenge offer, which fills it.
     /// </summary>
     public static class EventsScene
     {
@@ -28,6 +29,7 @@ namespace Host
                 splashes.splashLevelUp.gameObject.AddComponent<DOEOpeningClosing>();
             }
             splashes.splashGameEventInfo = MenuNewScene.Splash<SplashSpecialEventInfo>(splashes);
+            splashes.xmasEventOffer = MenuNewScene.Splash<XmasEventOffer>(splashes);
         }
 
         /// <summary>
@@ -36,6 +38,10 @@ namespace Host
         /// </summary>
         public static void Menu(SplashController splashes)
         {
+            splashes.xmasEventOffer = MenuNewScene.Splash<XmasEventOffer>(splashes);
+            splashes.xmasIsOverOffer = MenuNewScene.Splash<XmasIsOverOffer>(splashes);
+            splashes.getTokensOffer = MenuNewScene.Splash<GetTokensOffer>(splashes);
+            splashes.splashGift = MenuNewScene.Splash<SplashGift>(splashes);
             ScheduleViewController schedule = Build.Add<ScheduleViewController>("Schedule", splashes.dailyChallengeOffer.transform);
             Transform labels = Build.Object("ScheduleLabels", schedule.transform).transform;
             labels.gameObject.AddComponent<tk2dStaticSpriteBatcher>();

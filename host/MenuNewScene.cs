@@ -48,7 +48,7 @@ namespace Host
             pages.Lottery = MiniGamesScene.Lottery(Page("MiniGamesLottery", root, 6, 0, true));
             pages.LotteryCollection = MiniGamesScene.LotteryCollection(Page("MiniGamesLotteryCollection", root, 6, 1, true));
             pages.XmasEvent = ModesScene.Xmas(Page("XmasEvent", root, 7, 0, true));
-            pages.XmasCollection = Page("XmasCollection", root, 7, 1, false);
+            pages.XmasCollection = ModesScene.XmasCollection(Page("XmasCollection", root, 7, 1, true));
         }
 
         private static Page Page(string name, Transform root, float x, float y, bool active)

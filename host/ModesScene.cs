@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using RC;
 using RC.UI;
 using UnityEngine;
@@ -42,7 +44,8 @@ namespace Host
 
         /// <summary>
         /// The Xmas event page (its script is on the page, awake early, and hides it): six level
-        /// buttons: the first in the scene, the others its copies (the pool), named Level1..Level6 by the script.
+        /// buttons: the first in the scene, the others its copies (the pool), named Level1..Level6 by the script;
+        /// and the gift box, which leads to the collection page.
         /// </summary>
         public static RC2.Page Xmas(RC2.Page page)
         {
@@ -51,7 +54,52 @@ namespace Host
             level.gameObject.AddComponent<BoxCollider>();
             Build.Fill(level);
             Build.Fill(Build.Set(page.gameObject.AddComponent<XmasEvenetMenu>(), "page", page, "prefab", level));
+            Box(page, RC2.Pages.Id.XmasCollection);
             return page;
+        }
+
+        /// <summary>
+        /// The gift collection page (its script is on the page, awake at load so the boxes find
+        /// it, and hides it): a slot for each of the event's parts (as many as can be owned) and
+        /// cockpits, marked useful and rare as the collection's own lists say, five to a row; and
+        /// the gift box, which opens the gift splash here.
+        /// </summary>
+        public static RC2.Page XmasCollection(RC2.Page page)
+        {
+            Transform container = Build.Object("container", page.transform).transform;
+            global::XmasCollection collection = page.gameObject.AddComponent<global::XmasCollection>();
+            int[] useful = (int[])Build.Get(collection, "usefulPartsWithRare");
+            int[] common = (int[])Build.Get(collection, "usefulPartsWithoutRare");
+            List<int> ids = CoreDataShop.Xmas2016Parts.Select(type => (int)type).Concat(CoreDataShop.Xmas2016Equipments).ToList();
+            Transform row = null;
+            for (int i = 0; i < ids.Count; i++)
+            {
+                row = i % 5 == 0 ? Build.Object("row", container).transform : row;
+                XmasPartSlot slot = Build.Fill(Build.Add<XmasPartSlot>("Slot_" + ids[i], row));
+                slot.id = ids[i];
+                slot.type = i < CoreDataShop.Xmas2016Parts.Length ? XmasPartSlot.SlotType.Part : XmasPartSlot.SlotType.Equipments;
+                slot.count = i < CoreDataShop.Xmas2016Parts.Length ? CoreDataShop.AllParts[(CoreDataShop.PartType)ids[i]].CountOfParts : 1;
+                slot.isUseful = useful.Contains(ids[i]);
+                slot.isRare = slot.isUseful && !common.Contains(ids[i]);
+            }
+            Build.Fill(Build.Set(collection, "page", page, "container", container));
+            Box(page, RC2.Pages.Id.None);
+            return page;
+        }
+
+        /// <summary>
+        /// A gift box: its buy button, whose get and cost labels switch, the progress and info texts.
+        /// </summary>
+        private static XmasBox Box(RC2.Page page, RC2.Pages.Id target)
+        {
+            XmasBox box = Build.Add<XmasBox>("XmasBox", page.transform);
+            GameObject container = Build.Object("buyBtnContainer", box.transform);
+            tk2dUIItem button = Build.Item("buyBtn", container.transform);
+            Transform switcher = Build.Object("switcher", button.transform).transform;
+            Build.Set((RC2.ObjectSwitcher)Build.Get(box, "switcher"), "container", switcher);
+            Build.Set(box, "buyBtnContainer", container, "buyBtn", button, "buyBtnGet", Shadow("buyBtnGet", switcher),
+                "buyBtnConst", Build.Text("buyBtnConst", switcher, CoreDataShop.XMAS2016_TOKENS_BOX_PRICE.ToString()).transform, "targetPageId", target, "page", page);
+            return Build.Fill(box);
         }
 
         private static ShadowTextMesh Shadow(string name, Transform parent)

@@ -95,6 +95,34 @@ namespace Tests.Modes
             Assert.Equal(2, PlayerPrefsX.GetIntArray("Xmas2016_LevelsStatus")[12]);
         }
 
+        /// <summary>
+        /// The event's gift box: from the event page it leads to the collection, whose splash
+        /// gives the Santa cabin free; the next gift, drawn from the collection, costs 40 tokens.
+        /// </summary>
+        [Fact]
+        public void XmasGiftBoxGivesTheCabinFreeThenAGiftForFortyTokens()
+        {
+            Harness.StartInMenu(() =>
+            {
+                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
+                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                CurrencyManager.SetMoney(45, CurrencyType.TOKENS);
+            });
+            Harness.Run("tap Christmas event", "wait 2", "tap buyBtn", "wait 2");
+            Assert.Equal(RC2.Pages.Id.XmasCollection, RC2.PageController.CurrentPage);
+            // The daily free tokens come first when due, then the gift.
+            while (Harness.Run("screen").Contains("btnTake"))
+            {
+                Harness.Run("tap btnTake", "wait 1");
+            }
+            Assert.True(CoreDataShop.EquipmentWasPurchased(CoreDataShop.XMAS2015_XMAS1_CABIN));
+            int tokens = Balance(CurrencyType.TOKENS);
+
+            Harness.Run("tap buyBtn", "wait 1", "tap btnTake", "wait 1");
+            Assert.Equal(tokens - CoreDataShop.XMAS2016_TOKENS_BOX_PRICE, Balance(CurrencyType.TOKENS));
+            Assert.Contains("buyBtnTitleText: 1/", Harness.Run("screen"));
+        }
+
         /// <summary>With the network clock (today) the 2016 event is over: its tile opens nothing.</summary>
         [Fact]
         public void XmasEventIsRefusedOutsideItsWindow()
@@ -103,6 +131,29 @@ namespace Tests.Modes
             Assert.True(NTP.IsOk);
             Assert.False(CoreData.EventActive("Xmas2016"));
             Assert.DoesNotContain("Level1", Harness.Run("tap Christmas event", "wait 2", "screen"));
+        }
+
+        /// <summary>
+        /// A player who saw the event running is told once that it is over: by the menu's offers
+        /// once the network time shows the end (at this start, or the next when the time comes
+        /// after them).
+        /// </summary>
+        [Fact]
+        public void XmasIsOverIsToldOnceAfterTheWindow()
+        {
+            Func<bool> told = () => Harness.Run("screen").Contains("messageText: XMAS2016_SANTA_FLEW_AWAY");
+            Harness.Start(() =>
+            {
+                PlayerPrefs.SetInt("totalCountOfRace", 3);
+                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+            });
+            if (!Harness.Until(told))
+            {
+                Harness.Restart();
+                Assert.True(Harness.Until(told));
+            }
+            Harness.Restart();
+            Assert.False(Harness.Until(told));
         }
 
         /// <summary>
