@@ -26,6 +26,17 @@ namespace Tests.Modes
             return CurrencyManager.GetCurrency(type).Balance;
         }
 
+        /// <summary>
+        /// Saved data: the Xmas event was running at the last start. The local NTP server reports
+        /// 20 Dec 2016, which the game refuses (over a year from the device clock), so it stays
+        /// offline and keeps the event running.
+        /// </summary>
+        private static void XmasWasRunning()
+        {
+            LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
+            PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+        }
+
         [Fact]
         public void PlanetFinishKeepsTheRecordAndTheRankItBringsUnlocksTheNextPlanet()
         {
@@ -73,17 +84,14 @@ namespace Tests.Modes
         }
 
         /// <summary>
-        /// The local NTP server reports 20 Dec 2016, which the NTP client rejects (over a year from
-        /// the device clock), so the game is offline and keeps the event that the saved data says
-        /// was active, with the saved block of levels (12..17).
+        /// The event runs offline (XmasWasRunning) with the saved block of levels (12..17).
         /// </summary>
         [Fact]
         public void XmasLevelFromTheEventMenuTakesALifeAndPaysTokens()
         {
             Harness.StartInMenu(() =>
             {
-                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
-                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                XmasWasRunning();
                 PlayerPrefs.SetInt("Xmas2016LastLevels", 12);
             });
             Assert.Contains("timerText: SPLASH_TOURNAMENT_NETWORK_UNAVAILABLE", Harness.Run("tap Christmas event", "wait 2", "screen"));
@@ -104,8 +112,7 @@ namespace Tests.Modes
         {
             Harness.StartInMenu(() =>
             {
-                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
-                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                XmasWasRunning();
                 CurrencyManager.SetMoney(45, CurrencyType.TOKENS);
             });
             Harness.Run("tap Christmas event", "wait 2", "tap buyBtn", "wait 2");
@@ -192,8 +199,7 @@ namespace Tests.Modes
         {
             Harness.StartInMenu(() =>
             {
-                LocalServers.SetClock(new DateTime(2016, 12, 20, 10, 0, 0, DateTimeKind.Utc));
-                PlayerPrefsX.SetStringArray("ActiveSpecialEventNames", new[] { "Xmas2016" });
+                XmasWasRunning();
                 PlayerPrefs.SetInt("Xmas2016LastLevels", 12);
             });
             Harness.Run("tap Christmas event", "wait 2", "tap Level1", "wait 3", "tap BtnPlay", "wait 1", "hold BtnForward 2");
