@@ -140,15 +140,28 @@ namespace Host
             return camera == null ? go.transform.position : camera.WorldToScreenPoint(go.transform.position);
         }
 
+        /// <summary>
+        /// Steps one frame that delivers the input after the scripts' Update, as Unity's input
+        /// does: what the press starts runs inside that frame, and what it destroys is gone at
+        /// its end.
+        /// </summary>
+        private static void InFrame(Action input)
+        {
+            Action once = null;
+            once = () =>
+            {
+                Engine.Updated -= once;
+                input();
+            };
+            Engine.Updated += once;
+            Engine.Step(Frame);
+        }
+
         public static void Tap(GameObject go)
         {
             Input.SetMouse(ScreenPoint(go), true);
             tk2dUIItem item = go.GetComponent<tk2dUIItem>();
-            if (item != null)
-            {
-                item.Tap();
-            }
-            Wait(Frame);
+            InFrame(() => item?.Tap());
             Input.SetMouse(ScreenPoint(go), false);
             Wait(0.1f);
         }
@@ -157,17 +170,10 @@ namespace Host
         {
             tk2dUIItem item = go.GetComponent<tk2dUIItem>();
             Input.SetMouse(ScreenPoint(go), true);
-            if (item != null)
-            {
-                item.Press();
-            }
-            Wait(seconds);
+            InFrame(() => item?.Press());
+            Wait(seconds - Frame);
             Input.SetMouse(ScreenPoint(go), false);
-            if (item != null)
-            {
-                item.Release();
-            }
-            Wait(Frame);
+            InFrame(() => item?.Release());
         }
 
         public static void Drag(GameObject from, GameObject to)
@@ -175,11 +181,7 @@ namespace Host
             tk2dUIItem item = from.GetComponent<tk2dUIItem>();
             Vector3 start = ScreenPoint(from);
             Input.SetMouse(start, true);
-            if (item != null)
-            {
-                item.Press();
-            }
-            Wait(Frame);
+            InFrame(() => item?.Press());
             Vector3 end = ScreenPoint(to);
             for (int i = 1; i <= 10; i++)
             {
@@ -187,11 +189,8 @@ namespace Host
                 Wait(Frame);
             }
             Input.SetMouse(end, false);
-            if (item != null)
-            {
-                item.Release();
-            }
-            Wait(0.1f);
+            InFrame(() => item?.Release());
+            Wait(0.1f - Frame);
         }
 
         /// <summary>The visible texts, the sprites shown and the tappable names of the active scene objects.</summary>

@@ -209,7 +209,10 @@ namespace Tests.Drive
             Assert.InRange(CarBlackBox.cabinTransformPosition.y, -1f, 1f);
             Assert.InRange(CoreData.CurrentLevel.energy, saved - 2f, saved);
             Assert.Equal(2, RoverImpact.GetCountOfActivePart(PT.wheel_base));
-            Assert.DoesNotContain("CountdownText", Harness.Run("screen"));
+            screen = Harness.Run("screen");
+            Assert.DoesNotContain("CountdownText", screen);
+            // The rebuilt rover is in the battery's zone: the gauge counts down from the checkpoint.
+            Assert.Contains("BatteryDistance: 15M", screen);
 
             // The second restart costs 5 crystals; the third is paid by a rewarded ad.
             Assert.Contains("BtnCheckpointCrystalsText: 5Œ", RunDry());
