@@ -11,7 +11,7 @@ namespace Host
     /// <summary>
     /// The Game scene (1): the build screen (grid of slots, part tray, upgrade popup, centre of mass
     /// rulers), the rover model and builder, the part prefabs, the car controls, the garage and the
-    /// splashes the construction opens, and the level manager that loads the level scene.
+    /// splashes the construction opens (the hints after the tutorial and the rate-me question too), and the level manager that loads the level scene.
     /// Layout: camera at the origin looking along +z; grid slots on layer 15 (the build area's
     /// picking mask); cells are blank sprites of one world unit.
     /// </summary>
@@ -87,7 +87,8 @@ namespace Host
                 "btnWatchDailyReplays", Button("BtnWatchReplays", buttons), "btnSpecialEventTimer", Host.Build.Button<BtnSpecialEventTimer>("BtnSpecialEvent", buttons),
                 "btnGameEventTimer", Host.Build.Button<BtnGameEventTimer>("BtnGameEvent", buttons), "ShopAvalibleFlag", shopFlag,
                 "criticalAltitudeBooble", altitude, "messageBooble", Booble("MessageBooble", ui.transform),
-                "roverDataModel", model, "buildAreaUIView", view, "partManager", partManager, "cameraPlanet", planet, "cameraBG", background);
+                "roverDataModel", model, "buildAreaUIView", view, "partManager", partManager, "cameraPlanet", planet, "cameraBG", background,
+                "rateMeSplash", splashes.splashRateMe);
             game.btnWatchDailyReplays.gameObject.SetActive(false);
             foreach (BaseButton timer in new BaseButton[] { game.btnSpecialEventTimer, game.btnGameEventTimer })
             {
@@ -137,6 +138,14 @@ namespace Host
             RC.UI.SplashCategoryShop shop = Host.Build.Add<RC.UI.SplashCategoryShop>("SplashCategoryShop", root);
             shop.gameObject.SetActive(false);
             splashes.splashCategoryShop = shop;
+            // GameController opens these on the build screen: the hints after the tutorial and, from
+            // the race counts the config names, the support info and the rate-me question.
+            splashes.splashTutorial_1 = ShopScene.Tutorial("SplashTutorial_1", root);
+            splashes.splashTutorial_2 = ShopScene.Tutorial("SplashTutorial_2", root);
+            splashes.splashRateMe = MenuNewScene.Splash<RateMe>(splashes);
+            splashes.splashRateMe.gameObject.SetActive(false);
+            splashes.splashHelpShiftInfo = MenuNewScene.Splash<SplashHelpshiftInfo>(splashes);
+            splashes.splashHelpShiftInfo.gameObject.SetActive(false);
             ShopScene.Game(splashes);
             OnlineScene.Splashes(splashes);
             return splashes;

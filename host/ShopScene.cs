@@ -19,11 +19,7 @@ namespace Host
         public static void Game(SplashController splashes)
         {
             Transform root = splashes.transform;
-            TutorialMenuSplash tutorial = Build.Fill(Build.Add<TutorialMenuSplash>("ShopTutorial", root));
-            // The overlay opens itself again in OnEnable, so it must not hide the stack (itself included).
-            tutorial.hidePrevious = false;
-            Build.Set(tutorial, "tutorialObject", new GameObject[0]);
-            tutorial.gameObject.SetActive(false);
+            TutorialMenuSplash tutorial = Tutorial("ShopTutorial", root);
 
             // The build screen's shop object (made by the Game builder) is wired here.
             SplashCategoryShop hub = splashes.splashCategoryShop ?? Build.Add<SplashCategoryShop>("SplashCategoryShop", root);
@@ -41,6 +37,17 @@ namespace Host
             splashes.stopADSOffer = MenuNewScene.Splash<StopADSOffer>(splashes);
             splashes.splashADSMessage = MenuNewScene.Splash<SplashADSMessage>(splashes);
             root.gameObject.AddComponent<CardNames>();
+        }
+
+        /// <summary>A closed tutorial overlay: placeholder art and its close item (menuUIItem).</summary>
+        internal static TutorialMenuSplash Tutorial(string name, Transform root)
+        {
+            TutorialMenuSplash tutorial = Build.Fill(Build.Add<TutorialMenuSplash>(name, root));
+            // The overlay opens itself again in OnEnable, so it must not hide the stack (itself included).
+            tutorial.hidePrevious = false;
+            Build.Set(tutorial, "tutorialObject", new GameObject[0]);
+            tutorial.gameObject.SetActive(false);
+            return tutorial;
         }
 
         public static void Menu(SplashController splashes)

@@ -140,6 +140,11 @@ public class SplashController : MonoBehaviour
 		add(SplashNames.SplashPrivacy, splashPrivacy);
 		add(SplashNames.SplashWithdrawConsent, splashWithdrawConsent);
 		add(SplashNames.SplashTrophies, splashTrophies);
+		add(SplashNames.SplashTutorial_1, splashTutorial_1);
+		add(SplashNames.SplashTutorial_2, splashTutorial_2);
+		add(SplashNames.SplashTutorial_3, splashTutorial_3);
+		add(SplashNames.SplashTutorial_4, splashTutorial_4);
+		add(SplashNames.SplashTutorial_5, splashTutorial_5);
 	}
 
 	public void RegisterOpenedSplash(SplashNames splashName)

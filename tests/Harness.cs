@@ -63,13 +63,16 @@ namespace Tests
         /// Starts a profile that has raced, so the start goes to MenuNew; closes the boot offer
         /// (Escape) and waits out the planet-unlock animation, as a player would. The tournament
         /// (open from rank 1 in the shipped config) was unlocked before, so the carousel stops on
-        /// Earth. The seed writes saved data before the start.
+        /// Earth, and the hints after the tutorial were shown. The seed writes saved data before
+        /// the start.
         /// </summary>
         public static void StartInMenu(Action seed = null)
         {
             Start(() =>
             {
                 PlayerPrefs.SetInt("totalCountOfRace", 3);
+                PlayerPrefs.SetInt("splashTutorial_1", 1);
+                PlayerPrefs.SetInt("splashTutorial_2", 1);
                 TournamentSeen();
                 seed?.Invoke();
             });

@@ -151,5 +151,45 @@ namespace Tests.Construction
             Assert.Equal(PT.box_base, Slot(2, 6).CurrentPartType);
             Assert.Equal(0, Count(PT.box_base));
         }
+
+        /// <summary>
+        /// After the tutorial race the build screen shows its two hints once, the first on top;
+        /// closing the second starts the forced profile sync.
+        /// </summary>
+        [Fact]
+        public void TheHintsAfterTheTutorialShowOnceAndClosingTheSecondSyncsTheProfile()
+        {
+            Harness.StartInBuild(() =>
+            {
+                Social.AllowSignIn("Tester", "g1234567");
+                PlayerPrefs.DeleteKey("splashTutorial_1");
+                PlayerPrefs.DeleteKey("splashTutorial_2");
+            });
+            Assert.True(Host.Game.Find("SplashTutorial_2").activeSelf);
+            Harness.Run("tap SplashTutorial_1/menuUIItem", "wait 0.5");
+            Assert.Empty(LocalServers.Profiles);
+            Harness.Run("tap SplashTutorial_2/menuUIItem");
+            Assert.True(Harness.Until(() => LocalServers.Profiles.ContainsKey("G:1234567")));
+            Assert.DoesNotContain("menuUIItem", Harness.Run("tap BtnMainMenu", "wait 3", "tap PlayBtn", "wait 2", "screen"));
+        }
+
+        /// <summary>
+        /// From the config's race count (8) the build screen asks for a rating; each refusal is
+        /// counted and at the third the question stops.
+        /// </summary>
+        [Fact]
+        public void TheRateMeQuestionLeadsToAReviewAndStopsAtTheThirdRefusal()
+        {
+            Harness.StartInBuild(() =>
+            {
+                PlayerPrefs.SetInt("countOfRacing", 8);
+                PlayerPrefs.SetInt("countOfClosingRateMeSplash", 2);
+            });
+            Assert.Contains("titleText: Like_the_game", Harness.Run("screen"));
+            Assert.Contains("titleText: Review", Harness.Run("tap firstBtn", "screen"));
+            Harness.Run("tap secondBtn", "wait 0.5");
+            Assert.Equal(3, CoreData.MainData.CountOfClosingRateMeSplash);
+            Assert.DoesNotContain("Like_the_game", Harness.Run("tap BtnMainMenu", "wait 3", "tap PlayBtn", "wait 2", "screen"));
+        }
     }
 }
