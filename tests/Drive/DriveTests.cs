@@ -216,7 +216,7 @@ namespace Tests.Drive
 
             // The second restart costs 5 crystals; the third is paid by a rewarded ad.
             Assert.Contains("BtnCheckpointCrystalsText: 5Œ", RunDry());
-            Harness.Run("tap BtnCheckpointCrystals", "wait 1");
+            Assert.Contains("BatteryDistance: 15M", Harness.Run("tap BtnCheckpointCrystals", "wait 1", "screen"));
             Assert.Equal(2, CurrencyManager.GetCurrency(CurrencyType.CRYSTALS).Balance);
             Assert.Equal(CoreData.GameState.gameRuning, CoreData.gameState);
             RunDry();
