@@ -30,7 +30,7 @@ namespace Tests
 
         /// <summary>
         /// The start's static state as a new process has it (statics outlive Engine.Reset): no game
-        /// state, no config loaded or session counted, the loader's two flags down; no page, back stack, spin count,
+        /// state, no config loaded or session counted, no special event found, the loader's two flags down; no page, back stack, spin count,
         /// balances, store controller, lottery pool, requests in flight or menu scroll positions.
         /// </summary>
         public static void NewProcess()
@@ -40,6 +40,7 @@ namespace Tests
             RC.CoreData.gameState = RC.CoreData.GameState.none;
             RC.CoreDataConfigLoader.SetConfigNotLoaded();
             Static(typeof(RC.CoreDataConfigLoader), "currentSessionCounter", 0);
+            Static(typeof(RC.CoreData), "activeSpecialEventsCache", null);
             Static(typeof(RC2.PageController), "currentPageCache", RC2.Pages.Id.None);
             RC2.PageController.ClearStack();
             Static(typeof(RC.CoreData), "spinsAvailableCache", int.MinValue);

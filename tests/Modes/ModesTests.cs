@@ -130,6 +130,20 @@ namespace Tests.Modes
             Assert.Contains("buyBtnTitleText: 1/", Harness.Run("screen"));
         }
 
+        /// <summary>A later start while the event runs opens its offer first, under the menu's Xmas logo.</summary>
+        [Fact]
+        public void ALaterStartInTheXmasWindowOpensTheEventOfferFirst()
+        {
+            Harness.Start(() =>
+            {
+                PlayerPrefs.SetInt("totalCountOfRace", 3);
+                Harness.TournamentSeen();
+                XmasWasRunning();
+            });
+            Assert.Contains("titleText: XMAS_INFO4", Harness.Run("screen"));
+            Assert.True(Host.Game.Find("xmasLogo").activeSelf);
+        }
+
         /// <summary>With the network clock (today) the 2016 event is over: its tile opens nothing.</summary>
         [Fact]
         public void XmasEventIsRefusedOutsideItsWindow()

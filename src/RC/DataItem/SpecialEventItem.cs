@@ -3,7 +3,7 @@ using System;
 namespace RC.DataItem
 {
     /// <summary>
-    /// A dated special event (Halloween, Xmas). CoreData.FindSpecialEvent drives its state from
+    /// A dated special event (Halloween, Xmas). CoreData.FindSpecialEvent finds its state from
     /// the network time and raises the callbacks; wasActive tells whether the last run saw it
     /// active.
     /// </summary>
@@ -37,7 +37,14 @@ namespace RC.DataItem
         /// </summary>
         public SpecialEventGift EventGift { get; set; } = new SpecialEventGift();
 
-        public bool IsActive { get; private set; }
+        /// <summary>
+        /// Running now, as CoreData found it; the first read of a session finds it, so the menu
+        /// knows it when it first opens.
+        /// </summary>
+        public bool IsActive
+        {
+            get { return CoreData.EventActive(EventName); }
+        }
 
         public Action<SpecialEventItem, bool> OnEventIsActive = (specialEventItem, wasActive) => { };
         public Action<SpecialEventItem, bool> OnEventJustEnded = (specialEventItem, wasActive) => { };
@@ -48,7 +55,6 @@ namespace RC.DataItem
 
         public void EventIsActive(bool wasActive)
         {
-            IsActive = true;
             if (OnEventIsActive != null)
             {
                 OnEventIsActive(this, wasActive);
@@ -57,21 +63,19 @@ namespace RC.DataItem
 
         public void EventJustEnded(bool wasActive)
         {
-            IsActive = false;
             if (OnEventJustEnded != null)
             {
                 OnEventJustEnded(this, wasActive);
             }
         }
 
+        // Nothing to raise: CoreData's active list, which IsActive reads, leaves the event out.
         public void EventHasAlreadyPassed()
         {
-            IsActive = false;
         }
 
         public void EventIsNotEvenStarted()
         {
-            IsActive = false;
         }
     }
 }
