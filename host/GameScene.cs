@@ -10,8 +10,9 @@ namespace Host
 {
     /// <summary>
     /// The Game scene (1): the build screen (grid of slots, part tray, upgrade popup, centre of mass
-    /// rulers), the rover model and builder, the part prefabs, the car controls, the garage and the
-    /// splashes the construction opens (the hints after the tutorial and the rate-me question too), and the level manager that loads the level scene.
+    /// rulers), the rover model and builder, the part prefabs, the car controls, the garage, the
+    /// splashes the construction opens (the hints after the tutorial, the support info and the
+    /// rate-me question too), and the level manager that loads the level scene.
     /// Layout: camera at the origin looking along +z; grid slots on layer 15 (the build area's
     /// picking mask); cells are blank sprites of one world unit.
     /// </summary>

@@ -30,8 +30,9 @@ namespace Tests
 
         /// <summary>
         /// The start's static state as a new process has it (statics outlive Engine.Reset): no game
-        /// state, no config loaded or session counted, no special event found, the loader's two flags down; no page, back stack, spin count,
-        /// balances, store controller, lottery pool, requests in flight or menu scroll positions.
+        /// state, no config loaded or session counted, no special event found, the loader's two flags
+        /// down; no page, back stack, spin count, balances, store controller, lottery pool, requests
+        /// in flight or menu scroll positions.
         /// </summary>
         public static void NewProcess()
         {

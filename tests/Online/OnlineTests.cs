@@ -50,7 +50,6 @@ namespace Tests.Online
             // app reaches the server.
             Harness.StartInMenu(() =>
             {
-                PlayerPrefs.SetInt("splashTutorial_2", 1);
                 PlayerPrefs.SetString("service_OldGCUserID", "G:alice");
             });
             SyncManager.StartForceSync();
@@ -75,7 +74,6 @@ namespace Tests.Online
             Harness.StartInMenu(() =>
             {
                 Social.AllowSignIn("Tester", "g1234567");
-                PlayerPrefs.SetInt("splashTutorial_2", 1);
             });
             Assert.True(Harness.Until(() => CoreDataSync.service_lastSyncID == 1));
             ProfileRecord record = LocalServers.Profiles["G:1234567"];
@@ -114,7 +112,6 @@ namespace Tests.Online
             Harness.StartInMenu(() =>
             {
                 Social.AllowSignIn("Alice", "galice");
-                PlayerPrefs.SetInt("splashTutorial_2", 1);
                 PlayerPrefsX.SetStringArray("ConstructionZone", new[] { (int)CoreDataShop.PartType.jet + ":0" });
             });
             CurrencyManager.SetMoney(777, CurrencyType.COINS);
