@@ -140,9 +140,12 @@ namespace Host
             shop.gameObject.SetActive(false);
             splashes.splashCategoryShop = shop;
             // GameController opens these on the build screen: the hints after the tutorial and, from
-            // the race counts the config names, the support info and the rate-me question.
+            // the race counts the config names, the support info and the rate-me question. The rover
+            // builder opens the drive screen's hints: the tutorial race's and the first turbine's.
             splashes.splashTutorial_1 = ShopScene.Tutorial("SplashTutorial_1", root);
             splashes.splashTutorial_2 = ShopScene.Tutorial("SplashTutorial_2", root);
+            splashes.splashTutorial_3 = ShopScene.Tutorial("SplashTutorial_3", root);
+            splashes.splashTutorial_4 = ShopScene.Tutorial("SplashTutorial_4", root);
             splashes.splashRateMe = MenuNewScene.Splash<RateMe>(splashes);
             splashes.splashRateMe.gameObject.SetActive(false);
             splashes.splashHelpShiftInfo = MenuNewScene.Splash<SplashHelpshiftInfo>(splashes);

@@ -1,6 +1,7 @@
 using RC;
 using RC.UI;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace Host
 {
@@ -39,10 +40,21 @@ namespace Host
             root.gameObject.AddComponent<CardNames>();
         }
 
-        /// <summary>A closed tutorial overlay: placeholder art and its close item (menuUIItem).</summary>
+        /// <summary>
+        /// A closed tutorial overlay: placeholder art, its close item (menuUIItem) and a closing
+        /// animation one frame long (a placeholder). The overlay closes itself when it is disabled,
+        /// so it must leave the stack when that animation ends, not while SplashController walks
+        /// the stack to hide it under a new splash.
+        /// </summary>
         internal static TutorialMenuSplash Tutorial(string name, Transform root)
         {
-            TutorialMenuSplash tutorial = Build.Fill(Build.Add<TutorialMenuSplash>(name, root));
+            TutorialMenuSplash tutorial = Build.Add<TutorialMenuSplash>(name, root);
+            DOEAnimation closing = tutorial.gameObject.AddComponent<DOEAnimation>();
+            closing.Duration = Host.Game.Frame;
+            UnityEvent onClose = new UnityEvent();
+            onClose.persistentCalls.Add(new PersistentCall(closing, "DOERestart"));
+            Build.Set(tutorial.gameObject.AddComponent<DOEOpeningClosing>(), "HasOnClose", true, "OnClose", onClose);
+            Build.Fill(tutorial);
             // The overlay opens itself again in OnEnable, so it must not hide the stack (itself included).
             tutorial.hidePrevious = false;
             Build.Set(tutorial, "tutorialObject", new GameObject[0]);

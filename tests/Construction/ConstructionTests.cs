@@ -174,6 +174,22 @@ namespace Tests.Construction
         }
 
         /// <summary>
+        /// A splash that hides the stack, as the stop-ads offer after the build screen's
+        /// interstitial does, opens over the hints.
+        /// </summary>
+        [Fact]
+        public void TheStopAdsOfferOpensOverTheHints()
+        {
+            Harness.StartInBuild(() =>
+            {
+                PlayerPrefs.DeleteKey("splashTutorial_1");
+                PlayerPrefs.DeleteKey("splashTutorial_2");
+            });
+            SplashController.Instance.RegisterOpenedSplash(SplashController.SplashNames.StopADSOffer);
+            Assert.Contains("titleText: Stop_ADS", Harness.Run("wait 1", "screen"));
+        }
+
+        /// <summary>
         /// From the config's race count (8) the build screen asks for a rating; each refusal is
         /// counted and at the third the question stops.
         /// </summary>

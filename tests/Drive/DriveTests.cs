@@ -143,7 +143,7 @@ namespace Tests.Drive
         {
             // A new profile starts in the tutorial's race (mission 19), which saves the rover.
             Harness.Start(Harness.TournamentSeen);
-            Harness.Run("hold BtnForward 15", "wait 3");
+            Harness.Run("tap menuUIItem", "hold BtnForward 15", "wait 3");
             Assert.Equal(CoreData.GameState.finish, CoreData.gameState);
 
             Harness.Restart();
