@@ -16,7 +16,7 @@ public class BaseSDKManager : MonoBehaviour
             {
                 return true;
             }
-            Debug.LogWarning("BaseSDKManager.InitWasSuccess : " + initWasSuccess + " gameObject " + (gameObject != null));
+            Debug.LogWarning("BaseSDKManager.InitWasSuccess : " + initWasSuccess + " gameObject " + (this != null && gameObject != null));
             return false;
         }
         set
