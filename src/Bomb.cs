@@ -75,9 +75,9 @@ public class Bomb : MonoBehaviour
             offset.Normalize();
             if (colliders[i].attachedRigidbody != null)
             {
-                // Scaling by mass gives every body the same acceleration; the force is relative,
-                // so it is applied in the body's local axes.
-                colliders[i].attachedRigidbody.AddRelativeForce(offset * colliders[i].attachedRigidbody.mass * 4500);
+                // Scaling by mass gives every body the same acceleration; the force is applied
+                // in world axes.
+                colliders[i].attachedRigidbody.AddForce(offset * colliders[i].attachedRigidbody.mass * 4500);
             }
         }
 

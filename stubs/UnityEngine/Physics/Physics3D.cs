@@ -204,5 +204,11 @@ namespace UnityEngine
         {
             force += Physics.Rotate(transform.rotation, f);
         }
+
+        // The force is given in world axes and acts over the next fixed step.
+        public void AddForce(Vector3 f)
+        {
+            force += f;
+        }
     }
 }
