@@ -232,5 +232,6 @@ public class CounterText : MonoBehaviour
         // Finishes on the exact target, since the integer steps can fall short of it.
         setText(newValue);
         valueForAnimation = newValue;
+        OnValueChanged.Invoke(valueForAnimation);
     }
 }
