@@ -24,10 +24,12 @@ public class CouponsManager : BaseSDKManager
     private const string SERVER_PREFIX = "coupon?id=";
 
     /// <summary>
-    /// The server callbacks read this field, so a reply is applied to whichever coupon is active
-    /// when it arrives.
+    /// The coupon most recently passed to ActivateCoupon. Server replies are matched to their own
+    /// coupon through pendingCoupons.
     /// </summary>
     private RC.DataItem.Coupon activeCoupon;
+
+    private Dictionary<RC.WWWPost, RC.DataItem.Coupon> pendingCoupons = new Dictionary<RC.WWWPost, RC.DataItem.Coupon>();
 
     private static CouponsManager instanceCache;
     #endregion
@@ -124,6 +126,7 @@ public class CouponsManager : BaseSDKManager
         RC.WWWPost post = RC.WWWManager.Instance.NewPOSTRequest(url, new Dictionary<string, string>(), new Dictionary<string, string>());
         // Subscribing after the request is created is still in time. The request starts no earlier
         // than the next Update and waits for the end of a frame.
+        pendingCoupons[post] = activeCoupon;
         post.WWWResponse += wwwResponseCallbackCouponServer;
         post.WWWResponseWithError += wwwResponseErrorCallback;
     }
@@ -142,16 +145,20 @@ public class CouponsManager : BaseSDKManager
         // callers.
         post.WWWResponse -= wwwResponseCallbackCouponServer;
         post.WWWResponseWithError -= wwwResponseErrorCallback;
-        activeCoupon.AddData(www.text);
+        RC.DataItem.Coupon coupon;
+        if (!pendingCoupons.TryGetValue(post, out coupon)) return;
+        pendingCoupons.Remove(post);
+        coupon.AddData(www.text);
         // Subscribed before Apply so that a reaction raised during Apply is not missed.
-        activeCoupon.CallbackReaction += couponCallbackReaction;
-        activeCoupon.Apply();
+        coupon.CallbackReaction += couponCallbackReaction;
+        coupon.Apply();
     }
 
     private void wwwResponseErrorCallback (RC.WWWPost post, WWW www, Dictionary<string, string> specialData)
     {
         post.WWWResponse -= wwwResponseCallbackCouponServer;
         post.WWWResponseWithError -= wwwResponseErrorCallback;
+        pendingCoupons.Remove(post);
         // This handler runs only after every attempt has failed, and that path is reached only
         // when error is non-empty.
         if (!string.IsNullOrEmpty(www.error))
@@ -170,7 +177,7 @@ public class CouponsManager : BaseSDKManager
     private void couponCallbackReaction( RC.DataItem.Coupon coupon)
     {
         // Detach so the handler runs at most once per subscription.
-        if (activeCoupon.CallbackReaction != null) activeCoupon.CallbackReaction -= couponCallbackReaction;
+        if (coupon.CallbackReaction != null) coupon.CallbackReaction -= couponCallbackReaction;
         if (coupon.IsUsed)
         {
             RC.UI.MessageBox.Message = coupon.Message;
