@@ -112,9 +112,7 @@ namespace DOE {
         private List<PoolOfParticles> pools = new List<PoolOfParticles>();
 
         public void DOEPlay() {
-            if (controller.IsPlaying) {
-                if (!controller.TryRun()) return;
-            }
+            if (!controller.TryRun()) return;
 
             foreach (var tween in tweens) {
                 tween.Play();
