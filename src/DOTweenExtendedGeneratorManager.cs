@@ -56,10 +56,11 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
 
     protected virtual void Awake()
     {
-        // Every template component is added to every button, but animButtons keeps only the last
-        // copy per button, so ForceRun restarts just that one.
+        // Every template component is added to every button, and animButtons keeps every copy,
+        // so ForceRun restarts all of them.
         var anims = animations.GetComponents<DOEAnimation>();
-        animButtons = new DOEAnimation[buttons.Length];
+        animButtons = new DOEAnimation[buttons.Length * anims.Length];
+        int index = 0;
         for (int i = 0; i < buttons.Length; i++)
         {
             foreach (var item in anims)
@@ -67,7 +68,7 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
                 DOEAnimation animNew = buttons[i].AddComponent<DOEAnimation>();
                 item.CopyFields(animNew);
 
-                animButtons[i] = animNew;
+                animButtons[index++] = animNew;
 
                 animNew.CreateTween();
                 // A From tween starts at its end state; completing it at once leaves the button in
@@ -95,6 +96,7 @@ public class DOTweenExtendedGeneratorManager : DOEAbstractManager, IDOEExecutabl
 
     public void ForceRun(string id)
     {
+        isRuning = true;
         foreach (var item in animButtons)
         {
             // Points each copy back here so its start and stop reach DOEStarted and DOEStoped.
