@@ -459,9 +459,9 @@ public class GameController : MonoBehaviour
     {
         // The check runs first because a coroutine cannot be started while this object is
         // inactive, so a state change that arrives then is dropped here.
-        StopCoroutine("gameSateChange");
+        StopCoroutine("IEgameSateChange");
         if (gameObject.activeSelf)
-            StartCoroutine("gameSateChange");
+            StartCoroutine("IEgameSateChange");
     }
 
     private IEnumerator IEgameSateChange(){
