@@ -101,12 +101,16 @@ public class MRGSManager : BaseSDKManager {
 	private void registerUser(string gameUserId) {
 		var users = MRGS.MRGSUsers.getInstance().getAllUsers();
 
-		// Registration is tried once for each stored user whose id differs. With no stored users,
-		// only authorization runs.
+		// Registration is tried once when no stored user has this id, including when there are
+		// no stored users.
+		bool isStored = false;
 		foreach (MRGSUsers.MRGSUser user in users) {
 			if(user.UserId.Equals(gameUserId)) {
-				continue;
+				isStored = true;
+				break;
 			}
+		}
+		if (!isStored) {
 			try {
 				string newUserId = MRGSUsers.getInstance().registerUserWithId(gameUserId);
 				Debug.Log("MRGSManager register user: "+ "["+ gameUserId +"] ["+ newUserId +"]");
