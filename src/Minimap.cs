@@ -440,6 +440,7 @@ public class Minimap : MonoBehaviour
         if (render == null)
         {
             render = new GameObject("renderMinimap").AddComponent<MeshRenderer>();
+            rendererMinimap = render;
         }
         // The quad is scaled to the minimap size, so icon local positions share the minimap units.
         render.transform.localScale = new Vector3(widthMinimap, heightMinimap, 1f);
