@@ -92,10 +92,19 @@ public class NTP : MonoBehaviour
         ntpData[0] = 0x1B; // LeapIndicator = 0 (no warning), VersionNum = 3 (IPv4 only), Mode = 3 (Client Mode)
         ntpData[2] = 0x06; //Interval between messages in seconds 2^6 = 64 sec
 
-        UdpClient udpClient = new UdpClient();
+        UdpClient udpClient = new UdpClient(ipAddress.AddressFamily);
 
         IPEndPoint iPEndPoint = new IPEndPoint(ipAddress, Instance.ntpPort);
-        udpClient.Connect(iPEndPoint);
+        try
+        {
+            udpClient.Connect(iPEndPoint);
+        }
+        catch (SocketException ex)
+        {
+            Debug.LogWarning("NTP.ThreadFunc : udpClient.Connect exception: " + ex);
+            udpClient.Close();
+            return new ThreadOperationWithRetry<DateTime>.OperationResult { IsSuccess = false }; // retry after delay
+        }
 
         // The send timeout is shorter than the 10 s receive timeout; a timeout surfaces as
         // SocketException and is turned into a retryable failure.
