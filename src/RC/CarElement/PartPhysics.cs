@@ -241,8 +241,8 @@ namespace RC.CarElement
         #endregion
 
         /// <summary>
-        /// Null joints are skipped, so the caches can be shorter than PartJoints, and their indexes
-        /// line up with it only when no skipped entry comes before a live one.
+        /// Null joints are cached as null entries, so the caches keep the same length and indexes
+        /// as PartJoints.
         /// </summary>
         private void SavePartJoints()
         {
@@ -254,6 +254,11 @@ namespace RC.CarElement
                 {
                     Rigidbody2DCache.Add(joint.GetComponent<Rigidbody2D>());
                     ConnectedbodyCache.Add(joint.connectedBody);
+                }
+                else
+                {
+                    Rigidbody2DCache.Add(null);
+                    ConnectedbodyCache.Add(null);
                 }
             }
         }
