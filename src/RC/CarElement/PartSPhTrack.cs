@@ -39,9 +39,8 @@ namespace RC.CarElement
         [SerializeField]
         private float tweakCoeff =  1f;
         /// <summary>
-        /// Sums the angular velocity of every joint's connected body, then divides by one less than
-        /// the joint count. With three joints at 30, 30 and 30 it returns 45, not 30. A single
-        /// joint divides by zero.
+        /// Sums the angular velocity of every joint's connected body, then divides by the joint
+        /// count. With three joints at 30, 30 and 30 it returns 30.
         /// </summary>
         [SerializeField]
         private float avgWheelAngularVelocity
@@ -54,8 +53,8 @@ namespace RC.CarElement
                     var joint = allWheelJoints[i];
                     avgAngle += joint.connectedBody.angularVelocity;
                 }
-                // The divisor is Length - 1, not Length.
-                return avgAngle / (allWheelJoints.Length - 1);
+                // The divisor is Length.
+                return avgAngle / allWheelJoints.Length;
             }
         }
         [SerializeField]
