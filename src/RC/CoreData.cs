@@ -183,9 +183,9 @@ namespace RC
 		public static void FindSpecialEvent()
 		{
 			DateTime now = NTP.Instance.DateNow;
-			// Going through the property makes sure the cache list exists; it is cleared and
+			// The cache list is created here if missing; it is cleared and
 			// refilled in place, so callers holding the list see the new contents.
-			List<string> activeSpecialEvents = ActiveSpecialEvents;
+			List<string> activeSpecialEvents = activeSpecialEventsCache ?? (activeSpecialEventsCache = new List<string>());
 			List<string> list = new List<string>();
 			List<string> spText = new List<string>();
 			activeSpecialEvents.Clear();
@@ -797,10 +797,10 @@ namespace RC
 
 			public static void SetMileage(int mileage, object sender = null)
 			{
-				// The event is raised before the new value is stored, so handlers reading Mileage
-				// still see the old value.
-				MileageWasChanged(sender, EventArgs.Empty);
+				// The new value is stored before the event is raised, so handlers reading Mileage
+				// see the new value.
 				mileageCache = ((mileage >= 0) ? mileage : 0);
+				MileageWasChanged(sender, EventArgs.Empty);
 			}
 		}
 
