@@ -55,6 +55,14 @@ namespace RC.DataItem
 
         private void OnEnable()
         {
+            for (var i = 0; i < constrZoneHeight; i++)
+            for (var j = 0; j < constrZoneWidth; j++)
+                if (constructionZoneGM[i, j] != null)
+                {
+                    constructionZoneGM[i, j].WasUpdated -= slotWasUpdated;
+                    constructionZoneGM[i, j].WasUpdated += slotWasUpdated;
+                }
+
             GameController.ClearConstructorZone += clearConstructionZoneAction;
             GlobalTimeCounter.OnApplicationActive += applicationIsActive;
         }
