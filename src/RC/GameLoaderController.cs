@@ -62,9 +62,10 @@ namespace RC
 
             // One-time migration: an existing sync id is reset to 1 and the AndroidIntVer key
             // stops it from repeating.
-            if (CoreDataSync.service_lastSyncID != 0 && !PlayerPrefs.HasKey("AndroidIntVer"))
+            if (!PlayerPrefs.HasKey("AndroidIntVer"))
             {
-                CoreDataSync.service_lastSyncID = 1;
+                if (CoreDataSync.service_lastSyncID != 0)
+                    CoreDataSync.service_lastSyncID = 1;
                 PlayerPrefs.SetInt("AndroidIntVer", 140000);
             }
         }

@@ -99,6 +99,8 @@ namespace Tests.Online
             Assert.True(locked);
             Assert.Equal(9999, CurrencyManager.GetCurrency(CurrencyType.COINS).Balance);
             Assert.Equal(CoreDataSync.service_DeviceID, LocalServers.Profiles["G:1234567"].DeviceId);
+            // The reload from scene 0 keeps the sync id that the server holds.
+            Assert.Equal(LocalServers.Profiles["G:1234567"].SyncId, CoreDataSync.service_lastSyncID);
         }
 
         /// <summary>
