@@ -661,7 +661,7 @@ namespace RC
 						// среди них есть попытки внезапно оказавщиеся лучшим результатом кто преодоления уровня
 						// мы исправляем рекордное время, если от это несоответствие
 
-						level.RecordTimePoint = level.RealTimePoint;
+						level.RecordTimePoint = level.RealTimePoint.ToList();
 					}
 					else
 					{
@@ -673,14 +673,14 @@ namespace RC
 					// если предыдущий результат больше нового - перезаписываем в рекорд
 					if (config.deltaTime < 0)
 					{
-						CoreData.CurrentLevel.RecordTimePoint = CoreData.CurrentLevel.RealTimePoint;
+						CoreData.CurrentLevel.RecordTimePoint = CoreData.CurrentLevel.RealTimePoint.ToList();
 					}
 				}
 				else
 				{
 					// если нет записи о рекорде - записываем текущий результат
 
-					CoreData.CurrentLevel.RecordTimePoint = CoreData.CurrentLevel.RealTimePoint;
+					CoreData.CurrentLevel.RecordTimePoint = CoreData.CurrentLevel.RealTimePoint.ToList();
 				}
 
 				if (CoreDataShop.AllLevelsInfo.ContainsKey(currLevelName))
@@ -695,7 +695,7 @@ namespace RC
 				// если это первый раз, то записываем первый раз время, и записываем если запись о прохождении что он был
 
 				level.missionWasComplete = true;
-				level.RecordTimePoint = level.RealTimePoint;
+				level.RecordTimePoint = level.RealTimePoint.ToList();
 				if (UI.SplashDevMenu.isLogDebugInfo)
 				{
 					Debug.Log("GameMode.Configurate : RecordTimePoint count " + level.RecordTimePoint.Count);
