@@ -30,11 +30,12 @@ namespace RC
             }
             set
             {
-                // Only switches pages when both the old and new index have a dot; otherwise the
-                // assignment is dropped and the pointer keeps its old value.
-                if (pageDots.Count > pagesAreaObjectsPointerCache && pageDots.Count > value)
+                // Only switches pages when the new index has a dot; otherwise the assignment is
+                // dropped and the pointer keeps its old value.
+                if (pageDots.Count > value)
                 {
-                    pageDots[pagesAreaObjectsPointerCache].SetSprite(pageDotDisable);
+                    if (pageDots.Count > pagesAreaObjectsPointerCache)
+                        pageDots[pagesAreaObjectsPointerCache].SetSprite(pageDotDisable);
                     pageDots[value].SetSprite(pageDotEnable);
                     pagesAreaObjectsPointerCache = value;
                 }
@@ -143,8 +144,8 @@ namespace RC
             // The pointer is reset to 0 before the game mode chooses the starting page, so the
             // starting page is never taken from the previous content.
             setDefaultConfiguration();
-            Transform pagesTransform = pagesAreaObjects[pagesAreaObjectsPointer];
             setActivePointerOfPage();
+            Transform pagesTransform = pagesAreaObjects[pagesAreaObjectsPointer];
             // The strip moves by the negated page x so that the chosen page ends up in view.
             pagesMoveAnimationTweener(new Vector3(-pagesTransform.localPosition.x, pagesTransform.localPosition.y, pagesTransform.localPosition.z));
         }
@@ -155,7 +156,7 @@ namespace RC
             // The old dots are destroyed before SetPagesAreaContent adds new ones; otherwise the
             // dots would pile up and indices would shift.
             foreach (tk2dSprite pageDot in pageDots)
-                Destroy(pageDot);
+                Destroy(pageDot.gameObject);
             pageDots.Clear();
             // Reuses the level-position map from the last SetPagesAreaContent call.
             SetPagesAreaContent(pagesAreaObjects, nameLevelPerPosition);
