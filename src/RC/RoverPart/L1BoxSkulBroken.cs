@@ -40,8 +40,8 @@ namespace RC.RoverPart
                 if (item.attachedRigidbody != null)
                 {
                     // Scaling by mass gives bodies of every mass the same change in velocity. The
-                    // force is relative, so it is applied in each body's local frame.
-                    item.attachedRigidbody.AddRelativeForce(explosionDir * item.attachedRigidbody.mass * RoverPartsExplosionForce);                   
+                    // force is applied in world space, along the outward direction.
+                    item.attachedRigidbody.AddForce(explosionDir * item.attachedRigidbody.mass * RoverPartsExplosionForce);                   
                 }
             }
         }
