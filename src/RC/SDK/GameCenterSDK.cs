@@ -71,9 +71,10 @@ namespace RC.SDK {
 		/// Authentathe GK.
 		/// </summary>
 		public static void AuthenticateGC(bool force) {
-			// Unlike the overload without arguments, this does not check WasInit, so it throws if
-			// the manager has not been created yet.
-			GameCenterManager.Instance.AuthenticateGC(force);
+			// Skipped until the manager has been created.
+			if( GameCenterManager.Instance != null ) {
+				GameCenterManager.Instance.AuthenticateGC(force);
+			}
 		}
 
 		/// <summary>
