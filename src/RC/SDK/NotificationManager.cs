@@ -175,13 +175,18 @@ namespace RC.SDK
                 {
                     string text = TextPresets.Get(GameEventsData.AllGameEventNotifications[gameEvent.DayActivated]);
                     // Builds the event date in the current month; a day earlier than today is
-                    // assumed to be next month, and a day that does not exist in the current month
-                    // throws.
-                    DateTime eventTime = new DateTime(currentTime.Year, currentTime.Month, gameEvent.DayActivated, 10, 0, 0);
+                    // assumed to be next month, and a day that does not exist in that month moves
+                    // to the following month.
+                    DateTime eventMonth = new DateTime(currentTime.Year, currentTime.Month, 1, 10, 0, 0);
                     if (gameEvent.DayActivated < currentTime.Day)
                     {
-                        eventTime = eventTime.AddMonths(1);
+                        eventMonth = eventMonth.AddMonths(1);
                     }
+                    if (gameEvent.DayActivated > DateTime.DaysInMonth(eventMonth.Year, eventMonth.Month))
+                    {
+                        eventMonth = eventMonth.AddMonths(1);
+                    }
+                    DateTime eventTime = eventMonth.AddDays(gameEvent.DayActivated - 1);
 
                     double delay = Math.Abs((eventTime - currentTime).TotalSeconds);
                     SetOnesNotification("GameEvent_" + gameEvent.DayActivated, text, delay);
