@@ -491,6 +491,7 @@ namespace RC
         stateString = System.Convert.ToString(data[CallbackKey.status.ToString()]);
         if (stateString.Equals("sync")) syncState = SyncState.Send;
         else if (stateString.Equals("merge")) syncState = SyncState.Merge;
+        else syncState = SyncState.None;
       }
       else
       {
@@ -598,6 +599,7 @@ namespace RC
       else
       {
         Debug.LogWarning("SyncManager.wwwResponseCallbackMerge : " + "Callback json not contains profile key;");
+        unblockingTheGame();
         return;
       }
       // A merge counts as a sync, so the next periodic send waits another syncPeriod.
