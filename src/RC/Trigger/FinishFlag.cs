@@ -80,6 +80,11 @@ namespace RC.Trigger
 			triggerActionStart();
 		}
 
+		private void OnTriggerStay2D()
+		{
+			triggerActionStart();
+		}
+
 		private void triggerActionStart()
 		{
 			if (wasTriggered)
