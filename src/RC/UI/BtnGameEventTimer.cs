@@ -67,9 +67,15 @@ namespace RC.UI
             if (gameEvent != null)
             {
                 DateTime dataSampleCache;
-                // The event end is computed as this month's day DayActivated plus Duration; a day
-                // beyond the month's length throws.
-                dataSampleCache = new DateTime(DateTime.Now.Year, DateTime.Now.Month, gameEvent.DayActivated, 0, 0, 0);
+                // The event end is computed as day DayActivated of the month it last started in
+                // (this month, or the previous one if that day is still ahead) plus Duration; a day
+                // beyond the month's length is taken as the month's last day.
+                DateTime monthStart = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1, 0, 0, 0);
+                if (gameEvent.DayActivated > DateTime.Now.Day)
+                {
+                    monthStart = monthStart.AddMonths(-1);
+                }
+                dataSampleCache = monthStart.AddDays(Math.Min(gameEvent.DayActivated, DateTime.DaysInMonth(monthStart.Year, monthStart.Month)) - 1);
                 dataSampleCache = dataSampleCache.Add(gameEvent.Duration);
                 TimeSpan timeRemaining = dataSampleCache - DateTime.Now;
                 if (timeRemaining.TotalSeconds > 0)
