@@ -178,6 +178,20 @@ namespace RC.UI
             if(canUseUserParts)
                 RoverPart.GamePartData.UserPartsChanged += userPartChanged; 
 
+            foreach (KeyValuePair<CoreDataShop.PartType, BtnPart> currentPart in partButtons) {
+                if (currentPart.Value != null) {
+                    currentPart.Value.isDown += dndOnElementBtn;
+                    currentPart.Value.isClick += clickOnElementBtn;
+                }
+            }
+
+            for (int i = 0; i < constrZoneHeight; i++)
+                for (int j = 0; j < constrZoneWidth; j++)
+                    if (constructionZoneView [i, j] != null) {
+                        constructionZoneView [i, j].isDown += clickDownOnSlotBtn;
+                        constructionZoneView [i, j].isClick += clickClickOnSlotBtn;
+                    }
+
             roverDataModel.PartSlotWasUpdated += slotWasUpdated;
 
             roverDataModel.PartWasUsed += updateUsingParts;
@@ -206,7 +220,7 @@ namespace RC.UI
         /// </summary>
         public void StartAction ()
         {
-            wasScale = false;
+            scaleConstructionZone (false);
 
             foreach (BtnPart currentobj in partButtons.Values) {
                 if (currentobj != null && currentobj.gameObject != null)
@@ -488,6 +502,7 @@ namespace RC.UI
             // The part is counted as used as soon as the drag starts. hideDndObject gives it back
             // if the drop fails.
             roverDataModel.UsePart ( btnPart.CurrentPartType );
+            tmpPartSlot = null;
 
             dnd = true;
 
@@ -594,6 +609,7 @@ namespace RC.UI
             // inventory does the tray follow inventory changes.
             if (missionParts == RoverPart.GamePartData.UserParts) {
                 canUseUserParts = true;
+                RoverPart.GamePartData.UserPartsChanged -= userPartChanged;
                 RoverPart.GamePartData.UserPartsChanged += userPartChanged;
             }
 
@@ -755,6 +771,8 @@ namespace RC.UI
                 scaleDirection = -1;
                 wasScale = false;
             }
+            else
+                return;
             constructionZoneTr.localScale += scaleDirection * ScalePresets.ZOOM_0_1;
             constructionZoneTr.transform.localPosition -= (scaleDirection * (new Vector3 (0.0f, constructionZoneOffeset, 0.0f)));
 
@@ -818,7 +836,7 @@ namespace RC.UI
                 if (!roverDataModel.CanPastePartToSlot (btnPartSlot, dndObject)) {
                     // A rejected cabin is put back on the slot it came from instead of going to
                     // the tray.
-                    if (dndObject.CurrntPartType == CoreDataShop.PartType.cabin) {
+                    if (dndObject.CurrntPartType == CoreDataShop.PartType.cabin && tmpPartSlot != null) {
                         roverDataModel.PastePartToSlot (tmpPartSlot, dndObject);
                         dndObject.Hide ();
                     }
@@ -845,7 +863,7 @@ namespace RC.UI
                     dndObject.Hide ();
                 }
             } else {
-                if (dndObject.CurrntPartType == CoreDataShop.PartType.cabin) {
+                if (dndObject.CurrntPartType == CoreDataShop.PartType.cabin && tmpPartSlot != null) {
                     roverDataModel.PastePartToSlot (tmpPartSlot, dndObject);
                     dndObject.Hide ();
                 }
