@@ -62,8 +62,8 @@ namespace RC.UI
                 }
                 return elementTransformCache.position;
             }
-            // Cabins are shifted by a quarter width and half height. The setter relies on the
-            // cache having been filled by an earlier read.
+            // Cabins are shifted by a quarter width and half height. The setter fills the
+            // cache through elementTransform when needed.
             set
             {
                 if (partType == CoreDataShop.PartType.cabin)
@@ -71,7 +71,7 @@ namespace RC.UI
                     // For example, a 2×1.6 icon moves the cabin by (0.5, 0.8).
                     value += new Vector3((Width / 4), +(Height / 2), 0);
                 }
-                elementTransformCache.position = value;
+                elementTransform.position = value;
             }
         }
 
