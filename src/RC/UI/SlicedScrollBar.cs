@@ -184,7 +184,7 @@ namespace RC.UI
             // its length minus the visible part. The ratio maps content scroll to thumb position.
             float moveSize = rightBorder - leftBorder - slicedBaloonWidth;
             float areaMovingSizeMultiplier = trackSize / moveSize;
-            float newBaloonPosition = eventArea.DestValue / areaMovingSizeMultiplier + slicedBaloonWidth / 2;
+            float newBaloonPosition = leftBorder + eventArea.DestValue / areaMovingSizeMultiplier + slicedBaloonWidth / 2;
             float halfBaloonSize = originalBaloonWidth / 2;
 
             // Near either end the thumb is pinned to the border by its edge, so shrinking keeps it
