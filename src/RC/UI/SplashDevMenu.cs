@@ -344,7 +344,7 @@ namespace RC.UI
         public void OnEnable(MonoBehaviour monoBehaviour)
         {
             devMenu = monoBehaviour;
-            thumbPosition = new Vector3(0, 0, thumbTransform.localPosition.y);
+            thumbPosition = new Vector3(0, thumbTransform.localPosition.y, thumbTransform.localPosition.z);
 
             scrollBar.OnDown += onDown;
             scrollableArea.OnScroll += onScroll;
