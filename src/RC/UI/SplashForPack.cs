@@ -63,6 +63,7 @@ namespace RC.UI
 		
         protected void AnimOpenSplash()
         {
+        if (contentTransform == null) return;
         // Scale starts at zero so the open tween grows the content from nothing over 0.2 s.
         contentTransform.localScale = Vector3.zero;
         
