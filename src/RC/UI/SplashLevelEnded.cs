@@ -147,10 +147,11 @@ namespace RC.UI
 			saveAirTime();
 			CoreDataSaver.SaveCurrentLevel();
 
-			// CloseSplash does not return here, so updateView still runs and reads configuration.
+			// CloseSplash does not return here, so OnEnable returns after it.
 			if (configuration == null)
 			{
 				CloseSplash();
+				return;
 			}
 
 			updateView();
@@ -230,6 +231,7 @@ namespace RC.UI
 			// enabled.
 			if (CoreDataOptions.EveryplayVideoRecordingActive && (CoreData.MainData.TotalRaceCount > 1))
 			{
+				shareVideoContainer.gameObject.SetActive(true);
 				setEveryplayButton();
 			}
 			else
