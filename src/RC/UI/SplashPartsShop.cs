@@ -121,13 +121,15 @@ namespace RC.UI {
 		}
 
 		void instantiateShopContent() {
-			// Flattens every part from every group into one list, sorted by shop position before
-			// filtering.
+			// Flattens every part that has a shop entry from every group into one list, sorted by
+			// shop position before filtering.
 			List<CoreDataShop.PartType> badParts = new List <CoreDataShop.PartType>();
 
 			foreach (var part in GamePartData.AllParts) {
 				foreach (var item in part.Value) {
-					badParts.Add(item);
+					if (CoreDataShop.AllParts.ContainsKey(item)) {
+						badParts.Add(item);
+					}
 				}
 			}
 
