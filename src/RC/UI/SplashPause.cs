@@ -35,6 +35,8 @@ namespace RC.UI {
 		[SerializeField]
 		ShadowTextMesh headLabelTextMesh;
 
+		private GameObject[] hiddenParts;
+
 
 		protected override void Awake () {
 			base.Awake ();
@@ -67,9 +69,16 @@ namespace RC.UI {
 			this.bottomBanner.OnClick += this.botDelayClick;
 			// These lookups use hierarchy paths by name, so renaming or moving those objects
 			// breaks them.
-			GameObject.Find ("Splash_Pause/Background60/Background30").SetActive (false);
-			GameObject.Find ("Splash_Pause/Content/Anchor (MiddleCenter)").SetActive (false);
-			GameObject.Find ("Splash_Pause/Content/Anchor (UpperCenter)").SetActive (false);
+			if (hiddenParts == null) {
+				hiddenParts = new GameObject[] {
+					GameObject.Find ("Splash_Pause/Background60/Background30"),
+					GameObject.Find ("Splash_Pause/Content/Anchor (MiddleCenter)"),
+					GameObject.Find ("Splash_Pause/Content/Anchor (UpperCenter)")
+				};
+			}
+			foreach (GameObject part in hiddenParts) {
+				part.SetActive (false);
+			}
 		}
 
 		protected override void OnDisable () {
