@@ -122,6 +122,7 @@ namespace RC
                 {
                     WWWResponseWithError.Invoke(this, www, specialData);
                     WWWResponse = (post1, www1, specialData1) =>{};
+                    WWWResponseWithError = (post1, www1, specialData1) =>{};
                     WWWManager.SessionCounter--;
                     countOfTry = 0;
                     // Completed marks the post as free for getVacantPostObj. Handlers are invoked
@@ -134,6 +135,7 @@ namespace RC
             {
                 if (SplashDevMenu.isLogDebugInfo) Debug.Log("WWWPOST.waitForRequest : Request data: " + www.text);
                 WWWResponse.Invoke(this, www, specialData);
+                WWWResponse = (post1, www1, specialData1) =>{};
                 WWWResponseWithError = (post1, www1, specialData1) =>{};
                 WWWManager.SessionCounter--;
                 countOfTry = 0;
