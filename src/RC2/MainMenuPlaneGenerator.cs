@@ -181,6 +181,7 @@ namespace RC2
             }
 
             updateSpecialEvent();
+            updateInfoOfButtos();
 
             // The instance is set here because the page callbacks below must reach this object.
             _instance = this;
