@@ -559,9 +559,10 @@ namespace RC2
             scrollManager.Planes[planeNumber].SetSelected(true);
             scrollManager.Planes[planeNumber].SetSelected(true);
 
-            if (selectedPlane.isPanelAvalible)
+            if (selectedPlane.isPanelAvalible) {
                 planetInfoText.setText(selectedPlane.infoTextValue);
-            else {
+                planetUnlockedOnText.setText(string.Empty);
+            } else {
                 planetInfoText.setText(TextPresets.Get(TextPresets.LOCKED));
                 planetUnlockedOnText.setText(selectedPlane.unlockedOnTextValue);
             }
@@ -595,6 +596,8 @@ namespace RC2
             // This stops every coroutine on the object, including any open() still running, before
             // the unlock animations are started again for the new level.
             StopAllCoroutines();
+            isAnyUnlocking = false;
+            scrollManager.isScrollingAllowed = true;
             Debug.Log("NewMainMenuPlaneGenerator.onPlayerLevelChangedAction : IEAnimateUnlock coroutine stopped");
             checkForNeededUnlockingAnimation();
         }
