@@ -96,7 +96,7 @@ namespace RC2 {
         }
 
         private void onEnableSpecialEvent() {
-            bool specialEvenActive = CoreData.EventActive("Xmas2016");
+            bool specialEvenActive = CoreData.EventActive("Halloween2016");
             if(specialEventLevelInfo == null)
                 return;
 
@@ -122,8 +122,12 @@ namespace RC2 {
             if(specialEventLevelInfo == null)
                 return;
             if(CoreData.EventActive("Halloween2016")) {
-                if(!levelsInfo.Contains(specialEventLevelInfo))
+                if(!levelsInfo.Contains(specialEventLevelInfo)) {
                     levelsInfo.Add(specialEventLevelInfo);
+                    levelsInfo.Sort((LevelInfo firstPair, LevelInfo nextPair) => {
+                        return firstPair.LevelPositionInMenu.CompareTo(nextPair.LevelPositionInMenu);
+                    });
+                }
             } else if(levelsInfo.Contains(specialEventLevelInfo))
                 levelsInfo.Remove(specialEventLevelInfo);
         }
