@@ -109,8 +109,9 @@ namespace RC2
         
         public void UpdateScrollDots(float scrollPosition)
         {
-            if(numberOfDotPageCache > 0)
-                currentDotPage = (int)Mathf.Round(scrollPosition * (numberOfDotPageCache - 1));
+            int lastDot = Mathf.Min(numberOfDotPageCache, pageDots.Count) - 1;
+            if(lastDot >= 0)
+                currentDotPage = Mathf.Clamp((int)Mathf.Round(scrollPosition * (numberOfDotPageCache - 1)), 0, lastDot);
         }
     }
 }
