@@ -341,10 +341,12 @@ namespace RC2
 		{
 			// according to server date
 			float realTime = GlobalTimeCounter.GetLeftTime(CoreDataSocial.Tournament.LeftTime);
-			// When the tournament ends the menu reloads, which moves it to Wait.
+			// When the tournament ends the menu reloads, which moves it to Wait, unless a play
+			// request is already under way.
 			if (realTime <= 0)
 			{
-				UpdateContent();
+				if (Status != TournamentsStatus.TryPlay && Status != TournamentsStatus.Play)
+					UpdateContent();
 				return;
 			}
 			
@@ -361,6 +363,8 @@ namespace RC2
 		
 		private void updateLeaders()
 		{
+			countOfLeaders = 0;
+			countOfUsedLines = 0;
 			if (CoreDataSocial.Tournament.tournamentData.Leaders == null) 
 				return;
 			// At most 3 leader lines; fewer when the board is short, e.g. 2 leaders use lines 0
