@@ -167,7 +167,7 @@ public class SplashController : MonoBehaviour
 				if (curOpenSplash.hidePrevious)
 				{
 					// Hides every splash already on the stack, not only the top one. CloseSplash
-					// later shows just the new top splash again.
+					// later shows them again, down to the next splash that hides its previous ones.
 					foreach (SplashBase item in SplashesStack)
 					{
 						item.hide_thisIsServiceMethod();
@@ -231,7 +231,7 @@ public class SplashController : MonoBehaviour
 			// The splash underneath is shown again only if the closed one had hidden it.
 			if (topItem != null && popItem.hidePrevious)
 			{
-				topItem.show_thisIsServiceMethod();
+				showUncoveredSplashes();
 			}
 			else if (SplashDevMenu.isLogDebugInfo)
 			{
@@ -257,7 +257,7 @@ public class SplashController : MonoBehaviour
 				continue;
 			}
 			// If the name occurs several times, the last one popped, the lowest in the stack,
-			// decides whether the new top is shown again.
+			// decides whether the remaining splashes are shown again.
 			showNext = item.hidePrevious;
 			item.hide_thisIsServiceMethod();
 		}
@@ -266,7 +266,7 @@ public class SplashController : MonoBehaviour
 		SplashesStack = new Stack<SplashBase>(tmpStack);
 		if (HasOpenedSplases && showNext && GetTopSplash() != null)
 		{
-			GetTopSplash().show_thisIsServiceMethod();
+			showUncoveredSplashes();
 		}
 	}
 
@@ -338,6 +338,19 @@ public class SplashController : MonoBehaviour
 		get { return SplashesStack.Count; }
 	}
 	#endregion Properties
+
+	private void showUncoveredSplashes()
+	{
+		// Stack enumerates from top to bottom; stop after a splash that hides the ones beneath it.
+		foreach (SplashBase item in SplashesStack)
+		{
+			item.show_thisIsServiceMethod();
+			if (item.hidePrevious)
+			{
+				break;
+			}
+		}
+	}
 
 	private void add(SplashNames splashNames, SplashBase splashBase)
 	{
