@@ -131,6 +131,7 @@ namespace RC.ActionObjects
         private void OnDisable()
         {
             ServiceObjectsPositionChanged -= ServiceObjectsPositionChangedAction;
+            elevatorMotionTweener = null;
         }
 
         private void Update()
