@@ -265,7 +265,7 @@ namespace RC
             List<String> keys = allRealStopwatches.Keys.ToList<String>();
             foreach (String key in keys)
                 if (allRealStopwatches.ContainsKey(key))
-                    allRealStopwatches[key] += UnityEngine.Time.deltaTime;
+                    allRealStopwatches[key] += deltatime;
         }
 
         /// <summary>
