@@ -152,7 +152,7 @@ public class UIProgressBar : MonoBehaviour
     public void IndicateOverflow()
     {
         // A pulse already running is not restarted; 4 yoyo loops scale up and back down twice.
-        if (pointerTweener == null || pointerTweener.IsComplete())
+        if (pointerTweener == null || !pointerTweener.IsActive() || pointerTweener.IsComplete())
         {
             pointerTweener = labelTransform.DOScale(1.15f, 0.5f)
                 .SetEase(Ease.InOutQuart)

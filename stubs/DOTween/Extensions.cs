@@ -102,6 +102,11 @@ namespace DG.Tweening
             }
         }
 
+        public static bool IsActive(this Tween t)
+        {
+            return t.active;
+        }
+
         public static bool IsPlaying(this Tween t)
         {
             return t.active && t.playing;
