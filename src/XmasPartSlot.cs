@@ -37,11 +37,11 @@ public class XmasPartSlot : MonoBehaviour
 		this.backgroundNormal.SetActive(false);
 		this.numberOfPart.gameObject.SetActive(false);
 
-		// Remaining count; 0 shows the collected look, 1 shows the plain background without a
+		// Remaining count; 0 or less shows the collected look, 1 shows the plain background without a
 		// number, more than 1 shows the number.
 		int number = this.count - this.countOfUserParts;
 
-		if(number == 0)
+		if(number <= 0)
 		{
 			this.backgroundCollected.SetActive(true);
 			this.iconCollected.SetActive(true);
