@@ -297,22 +297,22 @@ public class Minimap : MonoBehaviour
         {
             return false;
         }
-        // num is the world-to-minimap scale. Example: top 30 and bottom -20 give a height of 50;
-        // with heightMinimap 2, num is 0.04 minimap units per world unit.
+        // scale is the world-to-minimap scale. Example: top 30 and bottom -20 give a height of 50;
+        // with heightMinimap 2, scale is 0.04 minimap units per world unit.
         heightCamera = topCamera - bottomCamera;
-        float num = heightMinimap / heightCamera;
+        float scale = heightMinimap / heightCamera;
         Vector3 position = flag.transform.position;
-        // The captured span runs from -xOffset/num to the flag's x plus xOffset/num. With xOffset
-        // 1, num 0.04 and the flag at x 200, that is -25 to 225, width 250.
-        float num2 = position.x + xOffset / num;
-        float num3 = (0f - xOffset) / num;
-        widthCamera = num2 - num3;
+        // The captured span runs from -xOffset/scale to the flag's x plus xOffset/scale. With
+        // xOffset 1, scale 0.04 and the flag at x 200, that is -25 to 225, width 250.
+        float rightEdge = position.x + xOffset / scale;
+        float leftEdge = -xOffset / scale;
+        widthCamera = rightEdge - leftEdge;
         // widthTexture keeps the same scale as the height: 0.04 * 250 = 10, so at 50 pixels per
         // unit the texture is 500 by 200 pixels.
-        widthTexture = num * widthCamera;
+        widthTexture = scale * widthCamera;
         region.z = widthMinimap / widthTexture;
         region.w = heightMinimap / heightTexture;
-        cameraPosition.x = (num3 + num2) / 2f;
+        cameraPosition.x = (leftEdge + rightEdge) / 2f;
         cameraPosition.y = (topCamera + bottomCamera) / 2f;
         cameraPosition.z = zOffsetOfCamera;
         RC2Utill.SetOrthoMatrix(unityCameraMinimap, widthCamera, heightCamera);
@@ -321,41 +321,41 @@ public class Minimap : MonoBehaviour
 
     private void updateOffset()
     {
-        Vector3 vector = CarBlackBox.cabinTransformPosition - cameraPosition;
-        // vector2 is the visible fraction of the texture. With minimap 4 by 2, scale 1 and texture
+        Vector3 cabinOffset = CarBlackBox.cabinTransformPosition - cameraPosition;
+        // The visible fraction of the texture. With minimap 4 by 2, scale 1 and texture
         // 10 by 4, it is (0.4, 0.5).
-        Vector3 vector2 = new Vector2(widthMinimap / scaleMinimap.x / widthTexture, heightMinimap / scaleMinimap.y / heightTexture);
-        // num is the world width visible in the minimap; a checkpoint counts as nearby within that
+        Vector3 visibleFraction = new Vector2(widthMinimap / scaleMinimap.x / widthTexture, heightMinimap / scaleMinimap.y / heightTexture);
+        // The world width visible in the minimap; a checkpoint counts as nearby within that
         // distance in x of the cabin.
-        float num = vector2.x * widthCamera;
-        float y = 2f * Mathf.Clamp(vector.y / heightCamera, -0.5f, 0.5f);
+        float visibleWidth = visibleFraction.x * widthCamera;
+        float y = 2f * Mathf.Clamp(cabinOffset.y / heightCamera, -0.5f, 0.5f);
         // The view centre is clamped so the visible window never leaves the texture: with width
         // fraction 0.4, x stays within -0.3..0.3.
-        float x = Mathf.Clamp(vector.x / widthCamera + xOffset / widthTexture, (-0.5f) + vector2.x / 2f, 0.5f - vector2.x / 2f);
-        roverMiniObj.PositionInCamera = vector;
+        float x = Mathf.Clamp(cabinOffset.x / widthCamera + xOffset / widthTexture, (-0.5f) + visibleFraction.x / 2f, 0.5f - visibleFraction.x / 2f);
+        roverMiniObj.PositionInCamera = cabinOffset;
         ObjectInMinimap objectInMinimap = null;
         int count = allCheckPointsInMinimap.Count;
         if (count > 0)
         {
-            ObjectInMinimap objectInMinimap2 = null;
+            ObjectInMinimap candidate = null;
             // The cached index is never assigned here, so it stays -1 and the list is scanned from
             // the lowest x each frame.
             if (currMiniObjIndex >= 0)
             {
-                objectInMinimap2 = allCheckPointsInMinimap[currMiniObjIndex];
+                candidate = allCheckPointsInMinimap[currMiniObjIndex];
             }
-            if (objectInMinimap2 != null && Mathf.Abs(objectInMinimap2.PositionInCamera.x - vector.x) <= num)
+            if (candidate != null && Mathf.Abs(candidate.PositionInCamera.x - cabinOffset.x) <= visibleWidth)
             {
-                objectInMinimap = objectInMinimap2;
+                objectInMinimap = candidate;
             }
             else
             {
                 for (int i = 0; i < count; i++)
                 {
-                    objectInMinimap2 = allCheckPointsInMinimap[i];
-                    if (Mathf.Abs(objectInMinimap2.PositionInCamera.x - vector.x) <= num)
+                    candidate = allCheckPointsInMinimap[i];
+                    if (Mathf.Abs(candidate.PositionInCamera.x - cabinOffset.x) <= visibleWidth)
                     {
-                        objectInMinimap = objectInMinimap2;
+                        objectInMinimap = candidate;
                         break;
                     }
                 }
@@ -363,7 +363,7 @@ public class Minimap : MonoBehaviour
         }
         // The vertical offset is shaped by the yOffsetOfMinimap curve on |y| in 0..1 and keeps the
         // sign of the cabin's vertical side.
-        updateOffset(new Vector2(widthCamera * x, (1f - vector2.y) / 2f * heightCamera * (float)Math.Sign(y) * yOffsetOfMinimap.Evaluate(Math.Abs(y))), vector2, roverMiniObj, objectInMinimap, finishMiniObj);
+        updateOffset(new Vector2(widthCamera * x, (1f - visibleFraction.y) / 2f * heightCamera * (float)Math.Sign(y) * yOffsetOfMinimap.Evaluate(Math.Abs(y))), visibleFraction, roverMiniObj, objectInMinimap, finishMiniObj);
     }
 
     private void updateOffset(Vector2 mapOffset, Vector2 uvMapSize, params ObjectInMinimap[] objectsInMinimap)
@@ -382,54 +382,54 @@ public class Minimap : MonoBehaviour
                 continue;
             }
             Vector3 size = objectInMinimap.Icon.GetBounds().size;
-            int num4 = 0;
-            int num5 = 0;
-            float num6 = 0f;
-            float num7;
-            float num8;
+            int sideX = 0;
+            int sideY = 0;
+            float iconX = 0f;
+            float uvX;
+            float limitX;
             if (objectInMinimap.IsPositing(ObjectInMinimap.PositingEnum.X))
             {
-                num7 = 0.5f + objectInMinimap.PositionInCamera.x / widthCamera;
+                uvX = 0.5f + objectInMinimap.PositionInCamera.x / widthCamera;
                 // Converts the UV distance from the view centre into minimap local units; beyond
                 // half the minimap width, the icon is off to that side.
-                num6 = widthMinimap * (num7 - center.x) / uvMapSize.x;
-                if (Math.Abs(num6) > widthMinimap / 2f)
+                iconX = widthMinimap * (uvX - center.x) / uvMapSize.x;
+                if (Math.Abs(iconX) > widthMinimap / 2f)
                 {
-                    num4 = (int)Mathf.Sign(num6);
+                    sideX = (int)Mathf.Sign(iconX);
                 }
                 if (objectInMinimap.Claming)
                 {
                     // Clamping keeps the whole icon inside the frame, using half its bounds as
                     // margin.
-                    num8 = (widthMinimap - size.x) / 2f;
-                    num6 = Mathf.Clamp(num6, 0f - num8, num8);
+                    limitX = (widthMinimap - size.x) / 2f;
+                    iconX = Mathf.Clamp(iconX, -limitX, limitX);
                 }
             }
-            float num9 = 0f;
+            float iconY = 0f;
             if (objectInMinimap.IsPositing(ObjectInMinimap.PositingEnum.Y))
             {
-                float num10 = 0.5f + objectInMinimap.PositionInCamera.y / heightCamera;
-                num9 = heightMinimap * (num10 - center.y) / uvMapSize.y;
-                if (Math.Abs(num9) > heightMinimap / 2f)
+                float uvY = 0.5f + objectInMinimap.PositionInCamera.y / heightCamera;
+                iconY = heightMinimap * (uvY - center.y) / uvMapSize.y;
+                if (Math.Abs(iconY) > heightMinimap / 2f)
                 {
-                    num5 = (int)Mathf.Sign(num9);
+                    sideY = (int)Mathf.Sign(iconY);
                 }
                 if (objectInMinimap.Claming)
                 {
-                    float num11 = (heightMinimap - size.y) / 2f;
-                    num9 = Mathf.Clamp(num9, 0f - num11, num11);
+                    float limitY = (heightMinimap - size.y) / 2f;
+                    iconY = Mathf.Clamp(iconY, -limitY, limitY);
                 }
             }
-            objectInMinimap.Icon.transform.localPosition = new Vector3(num6, num9, zOffsetOfMiniObject);
-            // num4/num5 carry only the side (-1, 0, 1) of the overflow; callbacks see the value
+            objectInMinimap.Icon.transform.localPosition = new Vector3(iconX, iconY, zOffsetOfMiniObject);
+            // sideX/sideY carry only the side (-1, 0, 1) of the overflow; callbacks see the value
             // before clamping.
-            if (num4 == 0 && num5 == 0)
+            if (sideX == 0 && sideY == 0)
             {
                 objectInMinimap.IsInside(objectInMinimap);
             }
             else
             {
-                objectInMinimap.IsOutside(objectInMinimap, num4, num5);
+                objectInMinimap.IsOutside(objectInMinimap, sideX, sideY);
             }
         }
         updateMaterial();
