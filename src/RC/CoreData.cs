@@ -92,41 +92,41 @@ namespace RC
 
 		public static int GetVideoViewBonus(CurrencyType currency)
 		{
-			float num = 0f;
-			int num2 = 0;
+			float scaledCoins = 0f;
+			int bonus = 0;
 			switch (currency)
 			{
 			case CurrencyType.COINS:
 				// Coin reward scales with the level's coin value but never drops below
 				// GAME_COINS_FOR_VIDEO.
-				num = Mathf.Max((float)CurrentLevel.Coin * CoreDataSocial.GameCoinsRewardvideoCoef, GAME_COINS_FOR_VIDEO);
-				num2 = (int)num;
+				scaledCoins = Mathf.Max(CurrentLevel.Coin * CoreDataSocial.GameCoinsRewardvideoCoef, GAME_COINS_FOR_VIDEO);
+				bonus = (int)scaledCoins;
 				// Any value other than the exact floor is pushed up to the next multiple of
 				// GAME_COINS_FOR_VIDEO_ROUNDER, even one already on a multiple. With a rounder of
 				// 50, 130 becomes 150 and 150 becomes 200; the floor 100 stays 100.
-				if (num != (float)GAME_COINS_FOR_VIDEO || num % (float)GAME_COINS_FOR_VIDEO_ROUNDER > 0f)
+				if (scaledCoins != GAME_COINS_FOR_VIDEO || scaledCoins % GAME_COINS_FOR_VIDEO_ROUNDER > 0f)
 				{
 					// Integer division truncates first, so the +1 always moves to the next step
 					// above the truncated value.
-					num2 = (num2 / GAME_COINS_FOR_VIDEO_ROUNDER + 1) * GAME_COINS_FOR_VIDEO_ROUNDER;
+					bonus = (bonus / GAME_COINS_FOR_VIDEO_ROUNDER + 1) * GAME_COINS_FOR_VIDEO_ROUNDER;
 				}
 				break;
 			case CurrencyType.CRYSTALS:
 			{
-				num = (float)CurrentLevel.Coin * CoreDataSocial.GameCoinsRewardvideoCoef;
+				scaledCoins = CurrentLevel.Coin * CoreDataSocial.GameCoinsRewardvideoCoef;
 				// Crystals are the scaled coin value divided by COINS_TO_CRYSTAL_COEF, rounded
 				// half up by the remainder check below. With a coefficient of 125, 300 coins gives
 				// 2 with remainder 50, which stays 2; 320 leaves 70, which exceeds 62, so it gives
 				// 3.
-				num2 = (int)num / COINS_TO_CRYSTAL_COEF;
-				float num3 = num % (float)COINS_TO_CRYSTAL_COEF;
-				if (num3 > (float)(COINS_TO_CRYSTAL_COEF / 2))
+				bonus = (int)scaledCoins / COINS_TO_CRYSTAL_COEF;
+				float remainder = scaledCoins % COINS_TO_CRYSTAL_COEF;
+				if (remainder > COINS_TO_CRYSTAL_COEF / 2)
 				{
-					num2++;
+					bonus++;
 				}
 				// Always grant at least GAME_CRYSTALS_FOR_VIDEO_MIN, even when the level has no
 				// coins.
-				num2 = Mathf.Max(num2, GAME_CRYSTALS_FOR_VIDEO_MIN);
+				bonus = Mathf.Max(bonus, GAME_CRYSTALS_FOR_VIDEO_MIN);
 				break;
 			}
 			}
@@ -137,10 +137,10 @@ namespace RC
 				GameEvent activeGameEvent = GameEventsData.ActiveGameEvent;
 				if (activeGameEvent.CurrentEventTarget == GameEvent.EventTarget.Ad && activeGameEvent.CurrentEventType == GameEvent.EventType.DoubleCount)
 				{
-					num2 *= 2;
+					bonus *= 2;
 				}
 			}
-			return num2;
+			return bonus;
 		}
 
 		public static List<string> ActiveSpecialEvents
@@ -551,10 +551,10 @@ namespace RC
 				{
 					for (int j = 0; j < zone.GetLength(1); j++)
 					{
-						int num = ((zone[i, j] != null) ? ((int)zone[i, j].ObjectType) : 0);
+						int partType = ((zone[i, j] != null) ? ((int)zone[i, j].ObjectType) : 0);
 						// Rotation is only counted for a non-empty part type.
-						int num2 = ((zone[i, j] == null || num == 0) ? 0 : ((int)zone[i, j].RotatePosition));
-						text = text + num + ":" + num2 + ";";
+						int rotation = ((zone[i, j] == null || partType == 0) ? 0 : ((int)zone[i, j].RotatePosition));
+						text = text + partType + ":" + rotation + ";";
 					}
 					text += "|";
 				}
@@ -571,9 +571,9 @@ namespace RC
 					string text = string.Empty;
 					for (int j = 0; j < 10; j++)
 					{
-						int num = ((ConstructionZone[i, j] != null) ? ((int)ConstructionZone[i, j].ObjectType) : 0);
-						int num2 = ((ConstructionZone[i, j] != null) ? ((int)ConstructionZone[i, j].RotatePosition) : 0);
-						text = text + num + ":" + num2 + "|";
+						int partType = ((ConstructionZone[i, j] != null) ? ((int)ConstructionZone[i, j].ObjectType) : 0);
+						int rotation = ((ConstructionZone[i, j] != null) ? ((int)ConstructionZone[i, j].RotatePosition) : 0);
+						text = text + partType + ":" + rotation + "|";
 					}
 					list.Add(text);
 				}
@@ -662,13 +662,13 @@ namespace RC
 			{
 				get
 				{
-					int num = 0;
+					int total = 0;
 					// This sums finish counts over all levels; it is recomputed on every read.
 					foreach (KeyValuePair<int, LevelData> item in CoreData.AllLevel)
 					{
-						num += item.Value.TotalFinishLevelCount;
+						total += item.Value.TotalFinishLevelCount;
 					}
-					return num;
+					return total;
 				}
 			}
 
