@@ -547,10 +547,10 @@ namespace RC
             // is stored as "TransactionReceipt_1". Receipts are never overwritten. The string is
             // written before the index, so an interrupted save leaves the index pointing at the
             // previous receipt.
-            int num = PlayerPrefs.GetInt("TransactionReceiptIndex", 0);
-            ++num;
-            PlayerPrefs.SetString("TransactionReceipt_" + num, receipt);
-            PlayerPrefs.SetInt("TransactionReceiptIndex", num);
+            int receiptIndex = PlayerPrefs.GetInt("TransactionReceiptIndex", 0);
+            ++receiptIndex;
+            PlayerPrefs.SetString("TransactionReceipt_" + receiptIndex, receipt);
+            PlayerPrefs.SetInt("TransactionReceiptIndex", receiptIndex);
         }
 
         /// <summary>

@@ -183,7 +183,7 @@ namespace RC {
                 string id = null;
                 float seconds = 0, target = 0;
                 int type = 0;
-                bool flag = false;
+                bool serverTime = false;
 
                 switch (data.Length) {
                     // Пример строки "id/seconds/target/type"
@@ -220,11 +220,11 @@ namespace RC {
                         if (!float.TryParse(data[1], out target))
                             return logError("(2ab584-3-2) Wrong target, strs.Length:3, str:" + str);
 
-                        if (!bool.TryParse(data[2], out flag))
+                        if (!bool.TryParse(data[2], out serverTime))
                             return logError("(2ab584-3-3) Wrong type, strs.Length:3, str:" + str);
                         seconds = 0;
-                        // The legacy flag maps true to ServerTime (2) and false to LocalTime (1).
-                        type = flag ? 2 : 1;
+                        // The legacy flag maps true to ServerTime and false to LocalTime.
+                        type = (int)(serverTime ? TimerType.ServerTime : TimerType.LocalTime);
                         break;
 
                     // Пример строки "id/target"

@@ -118,15 +118,15 @@ namespace RC.CarElement
         {
             if (this.partSProperties.AnchorWheelTransform != null)
             {
-                Vector3 vector = new Vector3(this.partSProperties.WheelTransform.position.x, this.partSProperties.WheelTransform.position.y, this.partSProperties.AnchorWheelTransform.position.z);
-                this.partSProperties.AnchorWheelTransform.position = vector;
+                Vector3 anchorPosition = new Vector3(this.partSProperties.WheelTransform.position.x, this.partSProperties.WheelTransform.position.y, this.partSProperties.AnchorWheelTransform.position.z);
+                this.partSProperties.AnchorWheelTransform.position = anchorPosition;
                 this.partSProperties.AnchorWheelTransform.rotation = Quaternion.Euler(0f, 0f, 0f);
             }
             if (this.partSProperties.EngineTransform != null)
             {
-                Vector3 vector2 = new Vector3(this.partSProperties.BgTransform.position.x + UnityEngine.Random.Range(-0.1f, 0.1f), this.partSProperties.BgTransform.position.y, this.partSProperties.EngineTransform.position.z);
+                Vector3 enginePosition = new Vector3(this.partSProperties.BgTransform.position.x + UnityEngine.Random.Range(-0.1f, 0.1f), this.partSProperties.BgTransform.position.y, this.partSProperties.EngineTransform.position.z);
                 this.partSProperties.EngineTransform.rotation = this.partSProperties.BgTransform.rotation;
-                this.partSProperties.EngineTransform.position = vector2;
+                this.partSProperties.EngineTransform.position = enginePosition;
             }
         }
 

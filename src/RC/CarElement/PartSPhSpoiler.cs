@@ -30,8 +30,8 @@ namespace RC.CarElement
             base.FixedUpdate();
             // Factor is 1 when velocity is perpendicular to world up and 0 when straight up or
             // down; example: 45 degrees gives 1 - 0.25*2 = 0.5.
-            float num = 1f - (Mathf.Abs((float) ((Vector3.Angle(Vector3.up, this.thisRigidbody.velocity) / 180f) - 0.5f)) * 2f);
-            this.thisRigidbody.AddForce((Vector2) (((-base.transform.up * num) * this.properties.Properties.LiftCoefficient)));
+            float factor = 1f - (Mathf.Abs((Vector3.Angle(Vector3.up, this.thisRigidbody.velocity) / 180f) - 0.5f) * 2f);
+            this.thisRigidbody.AddForce(-base.transform.up * factor * this.properties.Properties.LiftCoefficient);
         }
     }
 }
