@@ -12,7 +12,7 @@ using PT = RC.CoreDataShop.PartType;
 namespace Tests.Construction
 {
     /// <summary>
-    /// The build screen (issue 12), driven by typed commands. The profile has raced (so the build
+    /// The build screen, driven by typed commands. The profile has raced (so the build
     /// screen stays up: the first race starts by itself); it owns the starter rover.
     /// </summary>
     public class ConstructionTests

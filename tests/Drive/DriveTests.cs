@@ -13,7 +13,7 @@ using PT = RC.CoreDataShop.PartType;
 namespace Tests.Drive
 {
     /// <summary>
-    /// Play on the plain level scene (issue 13), from the menu's PlayBtn (Earth), driven by typed
+    /// Play on the plain level scene, from the menu's PlayBtn (Earth), driven by typed
     /// commands. The starter rover:
     /// cabin at 2_4, battery 2_3, frame 2_6, wheels 1_3 and 1_6; the track has a checkpoint at
     /// x 40, a battery at x 70 and the finish flag at x 100 (50 m).

@@ -12,7 +12,7 @@ using Task = RC.CoreDataShop.TrophyTask;
 namespace Tests.Events
 {
     /// <summary>
-    /// Trophies, timers, game events and the level-up splash (issue 18). Time away is what the
+    /// Trophies, timers, game events and the level-up splash. Time away is what the
     /// code reads: the saved time ("currentTimeState", "LocalTimeWasValid") against the clock and
     /// the NTP answer. The event calendar is by today's date, so a test that needs an event puts
     /// one of two days on today (so over a day is left; the calendar is restored after).

@@ -11,7 +11,7 @@ namespace Tests.Modes
 {
     /// <summary>
     /// Each game mode entered from the menu as a player does, played on the plain track (finish at
-    /// 50 m) and ended with its own result (issue 14).
+    /// 50 m) and ended with its own result.
     /// </summary>
     public class ModesTests
     {

@@ -12,7 +12,7 @@ using PT = RC.CoreDataShop.PurchaseType;
 namespace Tests.Shop
 {
     /// <summary>
-    /// The shop and economy jobs (issue 15), typed as a player would on the build screen (the
+    /// The shop and economy jobs, typed as a player would on the build screen (the
     /// shop button) or in the menu. Wallets are seeded through the currency API before the start.
     /// </summary>
     public class ShopTests
