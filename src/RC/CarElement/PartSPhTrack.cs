@@ -53,7 +53,6 @@ namespace RC.CarElement
                     var joint = allWheelJoints[i];
                     avgAngle += joint.connectedBody.angularVelocity;
                 }
-                // The divisor is Length.
                 return avgAngle / allWheelJoints.Length;
             }
         }

@@ -147,7 +147,7 @@ namespace RC.UI
 			saveAirTime();
 			CoreDataSaver.SaveCurrentLevel();
 
-			// CloseSplash does not return here, so OnEnable returns after it.
+			// Without a configuration the splash closes before updateView reads it.
 			if (configuration == null)
 			{
 				CloseSplash();
