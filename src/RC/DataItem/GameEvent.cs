@@ -86,5 +86,20 @@ namespace RC.DataItem
             DateTime start = new DateTime(time.Year, time.Month, DayActivated);
             return time >= start && time < start + Duration;
         }
+
+        /// <summary>
+        /// The end of the run that started last by now: day DayActivated of this month, or of the
+        /// previous one while that day is still ahead, plus Duration; a day beyond the month's
+        /// length is taken as the month's last day.
+        /// </summary>
+        internal DateTime EndOfLastStart(DateTime now)
+        {
+            DateTime month = new DateTime(now.Year, now.Month, 1);
+            if (DayActivated > now.Day)
+            {
+                month = month.AddMonths(-1);
+            }
+            return month.AddDays(Math.Min(DayActivated, DateTime.DaysInMonth(month.Year, month.Month)) - 1).Add(Duration);
+        }
     }
 }

@@ -67,16 +67,8 @@ namespace RC.UI
             if (gameEvent != null)
             {
                 DateTime dataSampleCache;
-                // The event end is computed as day DayActivated of the month it last started in
-                // (this month, or the previous one if that day is still ahead) plus Duration; a day
-                // beyond the month's length is taken as the month's last day.
-                DateTime monthStart = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1, 0, 0, 0);
-                if (gameEvent.DayActivated > DateTime.Now.Day)
-                {
-                    monthStart = monthStart.AddMonths(-1);
-                }
-                dataSampleCache = monthStart.AddDays(Math.Min(gameEvent.DayActivated, DateTime.DaysInMonth(monthStart.Year, monthStart.Month)) - 1);
-                dataSampleCache = dataSampleCache.Add(gameEvent.Duration);
+                // The event ends where the run that started last by now ends.
+                dataSampleCache = gameEvent.EndOfLastStart(DateTime.Now);
                 TimeSpan timeRemaining = dataSampleCache - DateTime.Now;
                 if (timeRemaining.TotalSeconds > 0)
                 {

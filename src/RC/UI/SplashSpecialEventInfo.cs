@@ -89,8 +89,8 @@ namespace RC.UI
 		}
 
 		/// <summary>
-		/// The event ends on day DayActivated of the month it last started in (this month, or the
-		/// previous one if that day is still ahead) plus Duration; at the end the popup closes.
+		/// The event ends where the run that started last by now ends; at the end the popup
+		/// closes.
 		/// </summary>
 		private void updateTimer()
 		{
@@ -99,13 +99,7 @@ namespace RC.UI
 				return;
 			}
 			DateTime now = DateTime.Now;
-			DateTime month = new DateTime(now.Year, now.Month, 1);
-			if (gameEvent.DayActivated > now.Day)
-			{
-				month = month.AddMonths(-1);
-			}
-			int day = Math.Min(gameEvent.DayActivated, DateTime.DaysInMonth(month.Year, month.Month));
-			DateTime end = month.AddDays(day - 1).Add(gameEvent.Duration);
+			DateTime end = gameEvent.EndOfLastStart(now);
 			TimeSpan left = end - now;
 			if (left.TotalSeconds <= 0)
 			{
