@@ -45,13 +45,13 @@ namespace RC2 {
         protected override void preGenerationInitialize() {
             _instance = this;
             levelsInfo = new List<LevelInfo>(CoreDataShop.AllLevelsInfo.Values);
-            // Only Simple levels appear as planets; the event level is added afterwards on its
-            // own.
+            // Only Simple levels appear as planets; the event level is added on its own before the
+            // sort.
             levelsInfo.RemoveAll(notSimpleLevel);            
+            updateSpecialEvent();
             levelsInfo.Sort((LevelInfo firstPair, LevelInfo nextPair) => {
                 return firstPair.LevelPositionInMenu.CompareTo(nextPair.LevelPositionInMenu);
             });
-            updateSpecialEvent();
             updateUserLevelUnlocked();
             // Planes and dot pages are counted after the event level is added or removed, so they
             // match the final list.
@@ -122,12 +122,8 @@ namespace RC2 {
             if(specialEventLevelInfo == null)
                 return;
             if(CoreData.EventActive("Halloween2016")) {
-                if(!levelsInfo.Contains(specialEventLevelInfo)) {
+                if(!levelsInfo.Contains(specialEventLevelInfo))
                     levelsInfo.Add(specialEventLevelInfo);
-                    levelsInfo.Sort((LevelInfo firstPair, LevelInfo nextPair) => {
-                        return firstPair.LevelPositionInMenu.CompareTo(nextPair.LevelPositionInMenu);
-                    });
-                }
             } else if(levelsInfo.Contains(specialEventLevelInfo))
                 levelsInfo.Remove(specialEventLevelInfo);
         }
