@@ -737,11 +737,6 @@ public class GameController : MonoBehaviour
 
     #endregion gameSates
 
-    private void gameSateChange()
-    {
-        StartCoroutine(IEgameSateChange());
-    }
-
     public IEnumerator showSplashLevelEnd()
     {
         var topSplash = SplashController.Instance.GetTopSplash();

@@ -143,12 +143,8 @@ namespace RC.UI {
 			var orderIndex = 0;
 
 			foreach (var item in badParts) {
-				// Locked parts and parts missing from the shop table get no card at all.
+				// Locked parts get no card at all.
 				if (CoreDataShop.IsLockedPart (item)) {
-					continue;
-				}
-
-				if(CoreDataShop.AllParts.ContainsKey(item) == false) {
 					continue;
 				}
 
