@@ -1,6 +1,7 @@
 using RC.CarElement;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace RC
@@ -114,12 +115,12 @@ namespace RC
         }      
 
         /// <summary>
-        /// Called by every part event; the summPower computed here is only this part's change (new
-        /// minus stored), not the total.
+        /// Called by every part event; summPower starts from the stored total and swaps this part's
+        /// stored report for the new one.
         /// </summary>
         private void partIsActive(int instanceID, float power)
         {
-            float summPower = Mathf.Round(power);
+            float summPower = objectIDperForce.Values.Sum();
 
             // A report at or below 0.01 means the part went idle: its stored contribution is
             // subtracted and its entry dropped.

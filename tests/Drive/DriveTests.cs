@@ -44,7 +44,13 @@ namespace Tests.Drive
             Harness.StartInBuild();
             Harness.Run("tap BtnPlay", "wait 1");
             float icon = Host.Game.Find("MinimapRover").transform.localPosition.x;
+            float oneWheel = 0f;
+            Action<int, float> report = (id, power) => oneWheel = Math.Max(oneWheel, power);
+            RC.CarElement.PartSPhWheel.WheelPowerActive += report;
             Harness.Run("hold BtnForward 8");
+            RC.CarElement.PartSPhWheel.WheelPowerActive -= report;
+            // Both wheels drive: the voltmeter follows their summed power, more than one wheel gives.
+            Assert.True((float)Host.Build.Get(Host.Game.Find("Voltmeter").GetComponent<Voltmeter>(), "powerCahce") > oneWheel);
             Assert.True(CoreData.CurrentLevel.mileage > 20f, "mileage " + CoreData.CurrentLevel.mileage);
             Assert.True(CarBlackBox.cabinTransformPosition.x > 40f);
             Assert.NotEqual(110f, Host.Game.Find("Voltmeter/Needle").transform.localEulerAngles.z, 0);
