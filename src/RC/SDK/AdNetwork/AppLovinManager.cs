@@ -13,7 +13,7 @@ namespace RC.SDK.AdNetwork
         private const string AppLovinSdkKey = "YOUR_APPLOVIN_SDK_KEY";
 
         /// <summary>
-        /// Set from SDK display events and reset to none when a video finishes or a load fails. The
+        /// Set from SDK display events and reset to none when a video finishes. The
         /// show methods refuse to open another ad while it is not none.
         /// </summary>
         private MobMediationSDK.AdType activeAdType = MobMediationSDK.AdType.none;
@@ -268,9 +268,6 @@ namespace RC.SDK.AdNetwork
                 {
                     Debug.Log("AppLovinManager.AppLovin : The SDK failed to load an interstitial.");
                 }
-                // A failed load also releases the one-ad lock, so a later show attempt is not
-                // refused.
-                activeAdType = MobMediationSDK.AdType.none;
             }
             else if (ev.Equals("LOADREWARDEDFAILED"))
             {
@@ -278,7 +275,6 @@ namespace RC.SDK.AdNetwork
                 {
                     Debug.Log("AppLovinManager.AppLovin : The SDK failed to load a rewarded video.");
                 }
-                activeAdType = MobMediationSDK.AdType.none;
             }
             else if (ev.Contains("DISPLAYEDINTER"))
             {
