@@ -284,9 +284,8 @@ namespace RC.Currency
             switch (CurrencyType)
             {
                 case CurrencyType.CRYSTALS:
-                    // The argument is overwritten by this item, so in the crystal case the
-                    // caller's object is never filled in; the item itself is returned unchanged.
-                    resultOfConversion = this;
+                    // The caller's item, if any, receives the same crystal amount; the item itself is
+                    // returned unchanged.
                     if (resultOfConversion != null)
                     {
                         resultOfConversion.Money = Money;
