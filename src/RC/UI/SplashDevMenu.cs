@@ -927,9 +927,7 @@ namespace RC.UI
                     ExperienceManager.Level += val;
                     break;
                 case SPIN:
-                    // Spins are assigned here, not added, so plus and minus both set the count to
-                    // the signed value.
-                    CoreData.SpinsAvailable = val;
+                    CoreData.SpinsAvailable += val;
                     break;
                 case ATTEMPTS:
                     CoreData.GameModes.Moon.ChallengeData.Attempts += val;
